@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class HeadAccessory : AccessoryLWF 
+{
+	public HeadAccessoryID headAccessoryID;
+
+	protected override void Awake() 
+	{
+		base.Awake();
+
+		// An unset ID falls back to BeeCap so the texture folder path is never built from Empty.
+		if(headAccessoryID == HeadAccessoryID.Empty)
+			headAccessoryID = HeadAccessoryID.BeeCap;
+
+		sprite.animationBytesPath 		= "LWFSprites/AccessoriesHead/AccessoryHeadLWF";
+		sprite.animationTextureFolder 	= "LWFSprites/AccessoriesHead/" + headAccessoryID + "/";
+	}
+}

@@ -1,0 +1,45 @@
+public enum HeadAccessoryID
+{
+	none = 0,
+	Bandage = 1,
+	BeeCap = 2,
+	BlueZCap = 3,
+	/// <summary>
+	/// Values 4 to 6 are unused between BlueZCap and Construction; numbers are explicit, so
+	/// reordering members leaves them unchanged.
+	/// </summary>
+	Construction = 7,
+	Fishball = 8,
+	Flowers = 9,
+	Hairband1 = 10,
+	Hairband2 = 11,
+	LadyBug = 12,
+	MechCap = 13,
+	Princess = 14,
+	PurpleGem = 15,
+	Roman = 16,
+	VikingCap = 17,
+	Army1 = 18,
+	Army2 = 19,
+	PenguinCap = 20,
+	PinkBow = 21,
+	CowboyHat = 22,
+	DeerHat = 23,
+	FootballHelmet = 24,
+	GoldenHelm = 25,
+	ElfHat = 26,
+	RedRobotHelmet = 27,
+	GoldenCrown = 28,
+	SpaceHelmet = 29,
+	SantaHat = 30,
+	Dreidel = 31,
+	NinjaMask = 32,
+	CoinMask = 33,
+	BunnyEars = 34,
+	RacingHelmet = 35,
+	BowlerHat = 36,
+	DragonCrown = 37,
+	MilitaryHat = 38,
+	TotoroHat = 39,
+	FootballHat = 40
+}

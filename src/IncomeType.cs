@@ -1,0 +1,12 @@
+public enum IncomeType
+{
+	/// <summary>
+	/// Unknown is zero, so an unset income type reads as Unknown.
+	/// </summary>
+	Unknown,
+	InGame,
+	IAP,
+	MiniGame,
+	Rewards,
+	Ads
+}

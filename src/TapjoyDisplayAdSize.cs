@@ -1,0 +1,16 @@
+using System.ComponentModel;
+
+public enum TapjoyDisplayAdSize
+{
+	/// <summary>
+	/// The Description text is the width x height of the ad in pixels.
+	/// </summary>
+	[Description("320x50")]
+	SIZE_320X50,
+	
+	[Description("640x100")]
+	SIZE_640X100,
+	
+	[Description("768x90")]
+	SIZE_768X90
+}
