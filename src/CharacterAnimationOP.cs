@@ -1634,7 +1634,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
         (parent.GetComponent<CharacterSpriteAnimationHelper>()).InitializeCharacterHeadSprite(headSprite);
         headSprite.transform.parent = parent.transform;
 
-        if (characterLookInfo.headAccessoryID != HeadAccessoryID.None)
+        if (characterLookInfo.headAccessoryID != HeadAccessoryID.none)
         {
             spritePos = pos + new Vector3(0.0f, 0.0f, 0.0f);
             GameObject headAccessorySprite = (parent.GetComponent<CharacterSpriteAnimationHelper>()).
@@ -1643,7 +1643,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
             headAccessorySprite.transform.parent = parent.transform;
         }
 
-        if (characterLookInfo.faceAccessoryId != FaceAccessoryID.None)
+        if (characterLookInfo.faceAccessoryId != FaceAccessoryID.none)
         {
             spritePos = pos + new Vector3(0.0f, 0.0f, 0.04f);
             GameObject faceAccessorySprite = (parent.GetComponent<CharacterSpriteAnimationHelper>()).
@@ -1904,7 +1904,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
         animationHeadSpriteGO.transform.parent = characterSpriteAnimationHelper.gameObject.transform;
         characterSpriteAnimationHelper.InitializeCharacterHeadSprite(animationHeadSpriteGO);
 
-        if (headAccessoryID != HeadAccessoryID.None)
+        if (headAccessoryID != HeadAccessoryID.none)
         {
             accessoryPosition = pos + new Vector3(0.0f, 0.0f, 0.0f);
             animationHeadAccessorySpriteGO = characterSpriteAnimationHelper.
@@ -1913,7 +1913,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
             characterSpriteAnimationHelper.InitializeCharacterHeadAccessorySprite(animationHeadAccessorySpriteGO);
         }
 
-        if (faceAccessoryId != FaceAccessoryID.None)
+        if (faceAccessoryId != FaceAccessoryID.none)
         {
             accessoryPosition = pos + new Vector3(0.0f, 0.0f, 0.04f);
             animationFaceAccessorySpriteGO = characterSpriteAnimationHelper.
@@ -1922,7 +1922,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
             characterSpriteAnimationHelper.InitializeCharacterFaceAccessorySprite(animationFaceAccessorySpriteGO);
         }
 
-        if (trailID != TrailID.None)
+        if (trailID != TrailID.none)
         {
             GameObject trailEffect = null;
             // Trail prefabs are looked up by name, "TrailPS" followed by the TrailID. A missing
@@ -1959,21 +1959,21 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
         ragdollPrefab =
             Resources.Load("PrefabsRagdolls/Characters/" + baseString + "Ragdoll") as GameObject;
 
-        if (faceAccessoryId != FaceAccessoryID.None)
+        if (faceAccessoryId != FaceAccessoryID.none)
         {
             ragdollFaceAccessoryPrefab =
                        Resources.Load("PrefabsRagdolls/AccessoriesFace/" + faceAccessoryId + "Ragdoll") as
                            GameObject;
         }
 
-        if (headAccessoryID != HeadAccessoryID.None)
+        if (headAccessoryID != HeadAccessoryID.none)
         {
             ragdollHeadAccessoryPrefab =
                 Resources.Load("PrefabsRagdolls/AccessoriesHead/" + headAccessoryID + "Ragdoll") as
                     GameObject;
         }
 
-        if (clothID != ClothID.None)
+        if (clothID != ClothID.none)
         {
             ragdollClothesAccessoryPrefab =
                 Resources.Load("PrefabsRagdolls/AccessoriesClothes/" + clothID + "Ragdoll") as GameObject;

@@ -244,7 +244,7 @@ public class CharacterPanel : MonoBehaviour
         InitializeCharacter(characterLookInfo);
 
         // None is skipped here. At first setup there is no earlier trail to remove.
-        if (characterLookInfo.trailID != TrailID.None)
+        if (characterLookInfo.trailID != TrailID.none)
         {
             SetTrail(characterLookInfo.trailID);
         }
@@ -515,7 +515,7 @@ public class CharacterPanel : MonoBehaviour
 
     private void SetFaceAccessory(FaceAccessoryID faceAccessoryID)
     {
-        if (faceAccessoryID == FaceAccessoryID.None)
+        if (faceAccessoryID == FaceAccessoryID.none)
         {
             // None moves the accessory off screen instead of destroying it, so a later accessory
             // can reuse the same object.
@@ -530,7 +530,7 @@ public class CharacterPanel : MonoBehaviour
 
     private void SetHeadAccessory(HeadAccessoryID headAccessoryID)
     {
-        if (headAccessoryID == HeadAccessoryID.None)
+        if (headAccessoryID == HeadAccessoryID.none)
         {
             animationHeadAccessorySpriteGO.transform.localPosition = GHConst.POS_OFF_SCREEN;
         }
@@ -549,7 +549,7 @@ public class CharacterPanel : MonoBehaviour
         {
             Destroy(trailPSGO);
         }
-        if (trailID == TrailID.None)
+        if (trailID == TrailID.none)
         {
             return;
         }

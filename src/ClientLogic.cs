@@ -640,7 +640,7 @@ public class ClientLogic : uLink.MonoBehaviour
         }
         else // The stage is built in using resources.load.  don't pass the stage base prefab
         {   
-            currentStage = stageLoader.LoadStage(iStageID, iSeed, iStageLength, iStageDiff);
+            currentStage = stageLoader.LoadStage(iStageID, iSeed, iStageLength, iStageDiff, null);
         }
 
         Camera.mainCamera.GetComponent<CameraScript>().ResetCameraToIntitialPosition();

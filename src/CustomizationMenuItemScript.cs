@@ -164,8 +164,8 @@ public class CustomizationMenuItemScript : MonoBehaviour
 		CustomizationModel model = GameModel.instance.customizationModel;
 		CustomizationState state = model.GetCustomizationState(customizationID);
 		
-		// Owned and InStore both dim the icon; only Purchased shows it at full colour.
-		if(state == CustomizationState.Owned)
+		// Locked and InStore both dim the icon; only Purchased shows it at full colour.
+		if(state == CustomizationState.Locked)
 		{
 			itemIcon.color = COLOR_SEMI_BLACK;
 		}
@@ -178,7 +178,7 @@ public class CustomizationMenuItemScript : MonoBehaviour
 			itemIcon.color = COLOR_ORIGINAL;
 		}
 		
-		if(state == CustomizationState.Owned)
+		if(state == CustomizationState.Locked)
 		{
 			costSprite.gameObject.SetActive(false);
 			costText.gameObject.SetActive(false);

@@ -310,7 +310,7 @@ public class CustomizationPanelScript : MonoBehaviour {
 		// Clothes that are the default for some character are left out of the list. They are shown
 		// through the ClothID.none item instead.
 		for (int i = 0; i < allClothIDs.Length; i++) {
-			if (((ClothesInfo)GameModel.instance.customizationModel.GetCustomizationInfo(CustomizationModel.GetCustomizationID(allClothIDs[i]))).defaultToCharacter == false) 
+			if (((ClothesInfo)GameModel.instance.customizationModel.GetCustomizationInfo(CustomizationModel.GetCustomizationID(allClothIDs[i]))).defaultToCharacter == BaseCharacterID.none) 
 			{
 				allClothIDsForScrollList.Add(allClothIDs[i]);
 			}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using uLink;
 using UnityEngine;
+using Network = uLink.Network;
 
 /// <summary>
 /// Slows players who stand in egg goo; the slow starts only once a player's height is within

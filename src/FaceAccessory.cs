@@ -9,7 +9,7 @@ public class FaceAccessory : AccessoryLWF
 		base.Awake();
 		
 		// A None ID falls back to Beak so the texture folder path always names a folder.
-		if (faceAccessoryID == FaceAccessoryID.None)
+		if (faceAccessoryID == FaceAccessoryID.none)
 		{
 			faceAccessoryID = FaceAccessoryID.Beak;
 		}

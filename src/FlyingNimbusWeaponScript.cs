@@ -1,5 +1,6 @@
 using uLink;
 using UnityEngine;
+using Network = uLink.Network;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -276,7 +276,7 @@ public class GenericMountScript : uLink.MonoBehaviour
 			Instantiate(destroyAnimationPS, position, transform.rotation);
 		}
 		
-		if (uLink.Network.isClient && destructionSound != SoundEnum.NoSound)
+		if (uLink.Network.isClient && destructionSound != SoundEnum.none)
 		{
 			SoundManager.instance.PlaySound(destructionSound, this.transform.position);
 		}
@@ -363,7 +363,7 @@ public class GenericMountScript : uLink.MonoBehaviour
 			Vector3 position = new Vector3(pos.x, pos.y, -.15f);
 			Instantiate(hitPSPrefab, position, Quaternion.identity);
 		}
-		if (attackSound != SoundEnum.NoSound)
+		if (attackSound != SoundEnum.none)
 		{
 			SoundManager.instance.PlaySound(attackSound, this.gameObject);
 		}

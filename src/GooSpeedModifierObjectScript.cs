@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using uLink;
 using UnityEngine;
+using Network = uLink.Network;
 
 /// <summary>
 /// The goo-drop version of the egg slow, differing only in using Duration for the modifier instead

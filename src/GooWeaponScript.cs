@@ -1,5 +1,6 @@
 using uLink;
 using UnityEngine;
+using Network = uLink.Network;
 
 /// <summary>
 /// A goo blob that falls under acceleration onto ground on layer 10, then acts as a slowing hazard.

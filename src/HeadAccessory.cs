@@ -9,7 +9,7 @@ public class HeadAccessory : AccessoryLWF
 		base.Awake();
 
 		// An unset ID falls back to BeeCap so the texture folder path is never built from Empty.
-		if(headAccessoryID == HeadAccessoryID.Empty)
+		if(headAccessoryID == HeadAccessoryID.none)
 			headAccessoryID = HeadAccessoryID.BeeCap;
 
 		sprite.animationBytesPath 		= "LWFSprites/AccessoriesHead/AccessoryHeadLWF";

@@ -107,7 +107,7 @@ using NetworkMessageInfo = uLink.NetworkMessageInfo;
 			
 		}
 
-		[RPCAttribute]
+		[RPC]
 		public void InitializeHomingMissileWeaponState(NetworkViewID characterViewID, int level)
 		{
 			// Runs on every peer, so client and server use the same turn rate and lifetime for
@@ -137,7 +137,7 @@ using NetworkMessageInfo = uLink.NetworkMessageInfo;
 			lightSprite.renderer.enabled = false;
 		}
 
-		[RPCAttribute]
+		[RPC]
 		public void DoNoTargetAnimation()
 		{
 			doNoTargetAnimation = true;
@@ -145,7 +145,7 @@ using NetworkMessageInfo = uLink.NetworkMessageInfo;
 		
 		
 
-		[RPCAttribute]
+		[RPC]
 		public void UpdateState(Vector2 position, Vector2 heading, float speed, NetworkMessageInfo info)
 		{
 			// Packets are ignored during the fly-off animation so they cannot pull the missile

@@ -66,7 +66,7 @@ public class LandMineWeaponScript : WeaponScript
 
 	}
 
-	[RPCAttribute]
+	[RPC]
 	public void InitializeLandMine(Vector3 startPosition, Vector3 endPosition)
 	{
 		transform.position = startPosition;

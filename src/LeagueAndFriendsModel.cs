@@ -106,11 +106,11 @@ public class LeagueAndFriendsModel : MonoBehaviour
 	public void UpdateFriendsListEnum()
 	{
 		// Timer entry started by InvokeRepeating. It fetches only while no friends download is
-		// running, the client is in Login or Lobby, and the Friends tab is active. It sets the
+		// running, the client is in MainMenu or Lobby, and the Friends tab is active. It sets the
 		// busy flag that the success and failure handlers clear.
 		if (!isDownloadingFriendsList)
 		{
-			if (ClientLogic.instance.clientState == ClientState.Login ||
+			if (ClientLogic.instance.clientState == ClientState.MainMenu ||
 			    ClientLogic.instance.clientState == ClientState.Lobby)
 			{
 				if (instance.leaguePanelState == LeaguePanelState.Friends)

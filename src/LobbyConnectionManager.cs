@@ -160,7 +160,7 @@ public class LobbyConnectionManager : uLink.MonoBehaviour {
 		yield return new WaitForSeconds((float)serverAliveTime);
 		
 		// A room that is creating, ready or mid-game is left running; the check happens once only.
-		if (roomState == RoomState.Idle || roomState == RoomState.Gameover)
+		if (roomState == RoomState.Idle)
 		{
 			KillRoom();
 		}

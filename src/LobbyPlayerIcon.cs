@@ -173,7 +173,7 @@ public class LobbyPlayerIcon : MonoBehaviour
     {
         // With no accessory, the sprite is moved far away rather than disabled, and the sprite
         // kept from the previous look is left as it is.
-        if (faceAccessoryID == FaceAccessoryID.NoFaceAccessory)
+        if (faceAccessoryID == FaceAccessoryID.none)
         {
             animationFaceAccessorySpriteGO.transform.localPosition = Vector3.one * 9999f;
         }
@@ -186,7 +186,7 @@ public class LobbyPlayerIcon : MonoBehaviour
 
     void SetHeadAccessory(HeadAccessoryID headAccessoryID)
     {
-        if (headAccessoryID == HeadAccessoryID.NoHeadAccessory)
+        if (headAccessoryID == HeadAccessoryID.none)
         {
             animationHeadAccessorySpriteGO.transform.localPosition = Vector3.one * 9999f;
         }

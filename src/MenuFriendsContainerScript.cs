@@ -116,7 +116,7 @@ public class MenuFriendsContainerScript : MonoBehaviour
 		AllPlayerInfoModel.instance.GetPlayerImage(this.loginName, this.LoadPlayerImageSuccesfullHandler,
 			this.LoadPlayerImageFailedHandler, true);
 
-		this.isOnline = iOnlineState == PlayerOnlineState.OnLobby || iOnlineState == PlayerOnlineState.InGame;
+		this.isOnline = iOnlineState == PlayerOnlineState.Online || iOnlineState == PlayerOnlineState.InGame;
 		playButtonState = iOnlineState;
 
 		this.UpdateFriendState(iFriendState);
@@ -283,12 +283,12 @@ public class MenuFriendsContainerScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Online means OnLobby or InGame. A resort moves the row to its new place in the list after
+	/// Online means Online or InGame. A resort moves the row to its new place in the list after
 	/// the status changes.
 	/// </summary>
 	public void UpdateOnlineStatus(PlayerOnlineState iOnlineState, bool iNeedToResortItem)
 	{
-        this.isOnline = iOnlineState == PlayerOnlineState.OnLobby || iOnlineState == PlayerOnlineState.InGame;
+        this.isOnline = iOnlineState == PlayerOnlineState.Online || iOnlineState == PlayerOnlineState.InGame;
         this.SetPlayButtonState(iOnlineState);
 
         if (iNeedToResortItem)
@@ -338,7 +338,7 @@ public class MenuFriendsContainerScript : MonoBehaviour
 		Vector3 pos = playerButtonGO.transform.localPosition;
 		this.playButtonState = iPlayButtonState;
 
-		if (iPlayButtonState == PlayerOnlineState.OnLobby)
+		if (iPlayButtonState == PlayerOnlineState.Online)
 		{
 			playerButtonText.Text = "PLAY";
 			playButtonBackgroundSprite.color = COLOR_PLAY_BUTTON_ENABLED;
@@ -390,12 +390,12 @@ public class MenuFriendsContainerScript : MonoBehaviour
 	}
 
     /// <summary>
-    /// Invites only friends shown as OnLobby. Restarting the coroutine by name means only the
+    /// Invites only friends shown as Online. Restarting the coroutine by name means only the
     /// latest tap's timer runs.
     /// </summary>
     private void PlayButtonPressedHandler(ref POINTER_INFO ptr)
     {
-        if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && this.playButtonState == PlayerOnlineState.OnLobby)
+        if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && this.playButtonState == PlayerOnlineState.Online)
 		{
 			this.StopCoroutine("SetPlayButtonDisabledForDuration");
 			this.StartCoroutine("SetPlayButtonDisabledForDuration");

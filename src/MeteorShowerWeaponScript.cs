@@ -25,7 +25,7 @@ public class MeteorShowerWeaponScript : WeaponScript
 		networkView.RPC("MeteorShowerInit", RPCMode.All, spawnPOS, Random.Range(.5f, 1.0f), new Vector2(Random.Range(16.0f, 18.0f), Random.Range(-11.0f, -13.0f)), Random.Range(-90.0f, 90.0f));
 	}
 	
-	[RPCAttribute]
+	[RPC]
 	public void MeteorShowerInit(Vector2 spawnPOS, float scale,Vector2 velocity, float iRotation)
 	{
 		transform.position = spawnPOS;

@@ -111,7 +111,7 @@ public class MissileSalvoWeaponScript : WeaponScript {
 		}
 	}
 
-	[RPCAttribute]
+	[RPC]
 	public void PlayExplosion()
 	{
 		// Guards against a second explosion when a timeout and a hit both send PlayExplosion.

@@ -145,7 +145,7 @@ public class MountBabyLooWeaponScript : WeaponScript
 		}
 		
 		// play sound
-		if(attackSound != SoundEnum.NoSound)
+		if(attackSound != SoundEnum.none)
 		{
 			SoundManager.instance.PlaySound(attackSound, gameObject);
 		}

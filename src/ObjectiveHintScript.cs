@@ -445,7 +445,7 @@ public class ObjectiveHintScript : MonoBehaviour
 		fontModel.SetDefaultMyraidFont(this.secondText);
 		fontModel.SetDefaultMyraidFont(this.description);
 		fontModel.SetDailyObjectiveTabFont(this.objectiveBGText);
-		if(GameModel.instance.playerModel.optionLanguage == SystemLanguage.English)
+		if(GameModel.instance.playerModel.optionLanguage == Language.English)
 		{
 			this.objectiveBGText.Text = "OBJECTIVE";
 		}

@@ -341,7 +341,7 @@ public class PlayerDataPanelScript: PanelScript
             // offered only while this client is idle or in the lobby.
             if (iPlayerOnlineState != PlayerOnlineState.Disabled && iPlayerOnlineState != PlayerOnlineState.Offline)
             {
-                if (ClientLogic.instance.clientState == ClientState.None || ClientLogic.instance.clientState == ClientState.Lobby)
+                if (ClientLogic.instance.clientState == ClientState.MainMenu || ClientLogic.instance.clientState == ClientState.Lobby)
                 {
                     inviteGameButton.gameObject.SetActive(true);
                 }
@@ -357,7 +357,7 @@ public class PlayerDataPanelScript: PanelScript
                 inviteGameButton.gameObject.SetActive(false);
                 leftChatPanel.SetActive(false);
                 statusLabel.gameObject.SetActive(true);
-                if (GameModel.instance.playerModel.optionLanguage == GHConst.Language_English)
+                if (GameModel.instance.playerModel.optionLanguage == Language.English)
                 {
                     statusLabel.Text = this.STATUS_TEXT_NAME_COLOR + this.playerName.Text + this.STATUS_TEXT_COLOR + " is offline.";
                 }
@@ -381,7 +381,7 @@ public class PlayerDataPanelScript: PanelScript
             inviteGameButton.gameObject.SetActive(false);
             friendsButton.gameObject.SetActive(false);
             statusLabel.gameObject.SetActive(true);
-            if (GameModel.instance.playerModel.optionLanguage == GHConst.Language_English)
+            if (GameModel.instance.playerModel.optionLanguage == Language.English)
             {
                 statusLabel.Text = this.STATUS_TEXT_COLOR + "Waiting for " + this.STATUS_TEXT_NAME_COLOR + this.playerName.Text + this.STATUS_TEXT_COLOR + " to accept your friend request.";
             }
@@ -639,7 +639,7 @@ public class PlayerDataPanelScript: PanelScript
             Destroy(this.trailPSGO);
         }
         
-        if (trailID == TrailID.None)
+        if (trailID == TrailID.none)
         {
             return;
         }
@@ -741,7 +741,7 @@ public class PlayerDataPanelScript: PanelScript
     {
          PanelScript panel; 
         
-        if (GameModel.instance.playerModel.optionLanguage == GHConst.Language_English)        
+        if (GameModel.instance.playerModel.optionLanguage == Language.English)        
         {
             string removeFriend = LocalizationModel.GetLocalizedString(199);
             string removalText = LocalizationModel.GetLocalizedString(200);

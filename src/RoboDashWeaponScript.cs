@@ -117,7 +117,7 @@ public class RoboDashWeaponScript : WeaponScript
 		
 	}
 	
-	[RPCAttribute]
+	[RPC]
 	public void RoboDashEffects()
 	{
 		if(Network.isClient && attackSound != null)

@@ -250,7 +250,7 @@ public class SlimeGunWeaponScript : WeaponScript
       }
     }
     
-    if(Network.isClient == true && destructionSound != SoundEnum.Null )
+    if(Network.isClient == true && destructionSound != SoundEnum.none )
     {
       SoundManager.instance.PlaySound(destructionSound, transform.position);
     }
@@ -334,7 +334,7 @@ public class SlimeGunWeaponScript : WeaponScript
       }
     }
 
-    if(Network.isClient == true && destructionSound != SoundEnum.Null )
+    if(Network.isClient == true && destructionSound != SoundEnum.none )
     {
       SoundManager.instance.PlaySound(destructionSound, transform.position);
     }

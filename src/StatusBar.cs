@@ -171,7 +171,7 @@ public class StatusBar : MonoBehaviour
 		
 		// Queued announcements are flushed only in the Menu state. In any other state they stay
 		// queued until the next Show call that happens in Menu.
-		if (ClientLogic.instance.clientState == ClientState.Menu)
+		if (ClientLogic.instance.clientState == ClientState.MainMenu)
 		{
 			// ShowAnnouncements always dequeues an item whenever the queue is non-empty, so this
 			// loop terminates.
@@ -190,7 +190,7 @@ public class StatusBar : MonoBehaviour
 		GHTool.MoveIn(gameObject);
 		GHTool.MoveIn(MenuHandler.instance.playerInfoPanel.gameObject);
 		
-		if (ClientLogic.instance.clientState == ClientState.Menu)
+		if (ClientLogic.instance.clientState == ClientState.MainMenu)
 		{
 			while (queueAnnouncements.Count > 0)
 			{
@@ -530,7 +530,7 @@ public class StatusBar : MonoBehaviour
 				queueAnnouncements.Enqueue(AnnouncementID.LeagueDown);
 			}
 			
-			if (ClientLogic.instance.clientState == ClientState.Menu)
+			if (ClientLogic.instance.clientState == ClientState.MainMenu)
 				ShowAnnouncements();
 		}
 	}
@@ -571,7 +571,7 @@ public class StatusBar : MonoBehaviour
 				levelProgressBarSprite.scale = progressBarScale;
 			}
 			
-			if (ClientLogic.instance.clientState == ClientState.Menu)
+			if (ClientLogic.instance.clientState == ClientState.MainMenu)
 				ShowAnnouncements();
 		}
 		

@@ -137,7 +137,7 @@ public class TankBulletWeaponScript : WeaponScript
     
     if(Network.isClient == true)
     {
-      if(destructionSound != SoundEnum.Null )
+      if(destructionSound != SoundEnum.none )
       {
         SoundManager.instance.PlaySound(destructionSound, gameObject);
       }

@@ -253,7 +253,7 @@ public class ThrowingBoneWeaponScript : WeaponScript
 		base.StartCoroutine(this.FadeTrail());
 		if (uLink.Network.isClient)
 		{
-			if (this.destructionSound != SoundEnum.None)
+			if (this.destructionSound != SoundEnum.none)
 			{
 				SoundManager.instance.PlaySound(this.destructionSound, base.transform.position);
 			}
@@ -272,7 +272,7 @@ public class ThrowingBoneWeaponScript : WeaponScript
 		base.StartCoroutine(this.FadeTrail());
 		if (uLink.Network.isClient)
 		{
-			if (this.destructionSound != SoundEnum.None)
+			if (this.destructionSound != SoundEnum.none)
 			{
 				SoundManager.instance.PlaySound(this.destructionSound, base.transform.position);
 			}

@@ -286,7 +286,7 @@ public class ThrowingEggWeaponScript : WeaponScript
 			Instantiate(destroyAnimationPS, effectPosition, Quaternion.identity);
 		}
 		
-		if(Network.isClient && destructionSound != SoundEnum.None)
+		if(Network.isClient && destructionSound != SoundEnum.none)
 		{
 			SoundManager.instance.PlaySound(destructionSound,transform.position);
 		}
@@ -365,7 +365,7 @@ public class ThrowingEggWeaponScript : WeaponScript
 			}
 		}
 		
-		if(Network.isClient && destructionSound != SoundEnum.None)
+		if(Network.isClient && destructionSound != SoundEnum.none)
 		{
 			SoundManager.instance.PlaySound(destructionSound,transform.position);
 		}

@@ -121,7 +121,7 @@ public class TurtleEggWeaponScript : WeaponScript
 		}
 		if(Network.isClient)
 		{
-			if(destructionSound != SoundEnum.None)
+			if(destructionSound != SoundEnum.none)
 			{
 				SoundManager.instance.PlaySound(destructionSound,this.gameObject);
 			}
