@@ -814,7 +814,13 @@ public class GameModel : MonoBehaviour
 	
 #region url related
 	
+	// The web server this game talks to when a start or a test names one on this machine.
+	public static string lobbyURL = null;
+	
 	public static string GetLobbyURL(){
+		if( lobbyURL != null ){
+			return lobbyURL;
+		}
 		if( useProductionURL ){
 			return "http://api.racegame.example";
 		} else {

@@ -168,6 +168,15 @@ namespace UnityEngine
 			quitRequested = false;
 			hasQuit = false;
 			Resources.cache.Clear();
+			// As a new process would: no subscriber and no singleton outlives the old scene.
+			foreach (Type t in typeof(Engine).Assembly.GetTypes())
+			{
+				if (t == typeof(Engine) || t.ContainsGenericParameters)
+					continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly && (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Object).IsAssignableFrom(f.FieldType)))
+						f.SetValue(null, null);
+			}
 		}
 
 		internal static void LoadLevel(string name) { levelToLoad = name; }

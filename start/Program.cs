@@ -1,0 +1,98 @@
+// The start: engine scenes are not written, so this builds the root objects the client's and the dedicated server's
+// scenes hold, with the game's own classes, and runs the engine stand-in's frame loop.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Program
+{
+	// The scene network view that ClientLogic and ServerLogic share; a scene would assign it.
+	public const int SceneViewID = 1;
+
+	public static int Main(string[] args)
+	{
+		Dictionary<string, string> options = ReadOptions(args);
+		string web = Option(options, "web", "http://127.0.0.1:8080");
+		if (args.Length > 0 && args[0] == "server")
+			StartServer(web, int.Parse(Option(options, "port", "7100")), options.ContainsKey("lobby"));
+		else
+			StartClient(web, Option(options, "host", "127.0.0.1"), int.Parse(Option(options, "port", "7100")));
+		Engine.RunUntilQuit();
+		return 0;
+	}
+
+	// The loading scene holds the LoadingModel and a camera; LoadingModel then loads "clientScene".
+	public static void StartClient(string webURL, string host, int port)
+	{
+		GameModel.lobbyURL = webURL;
+		MainCamera();
+		new GameObject("LoadingModel").AddComponent<LoadingModel>();
+		Engine.scenes["clientScene"] = () => BuildClientScene(host, port);
+	}
+
+	private static void BuildClientScene(string host, int port)
+	{
+		MainCamera();
+		GameObject game = new GameObject("GameModel");
+		foreach (Type t in new Type[] { typeof(WebModel), typeof(ServerVarsModel), typeof(SoundManager), typeof(FontModel),
+			typeof(AccountLoginModel), typeof(BackgroundUpdateManager), typeof(BundleHandler), typeof(ChatModel),
+			typeof(KeyboardModel), typeof(TutorialModel), typeof(SmallNotificationModel), typeof(FaceBookModel),
+			typeof(IAPModel), typeof(MountModel), typeof(StatsModel), typeof(AdsModel), typeof(AllPlayerInfoModel),
+			typeof(AnalyticsModel) })
+		{
+			game.AddComponent(t);
+		}
+		game.GetComponent<BackgroundUpdateManager>().enableBackgroundUpdates = true;
+		game.AddComponent<GameModel>();
+		new GameObject("MenuHandler").AddComponent<MenuHandler>();
+		GameObject client = new GameObject("ClientLogic");
+		client.AddComponent<uLinkNetworkView>().viewID = new uLink.NetworkViewID(SceneViewID);
+		ClientLogic clientLogic = client.AddComponent<ClientLogic>();
+		clientLogic.clientConnectionManager.testHost = host;
+		clientLogic.clientConnectionManager.testPort = port;
+	}
+
+	// The dedicated server's scene: ServerLogic (before GameModel, which tells server from client by it),
+	// GameModel with WebModel, and a main camera with CameraScript. LobbyConnectionManager reads config.txt.
+	public static void StartServer(string webURL, int port, bool useLobby)
+	{
+		GameModel.lobbyURL = webURL;
+		MainCamera().AddComponent<CameraScript>();
+		GameObject server = new GameObject("ServerLogic");
+		server.AddComponent<uLinkNetworkView>().viewID = new uLink.NetworkViewID(SceneViewID);
+		ServerLogic serverLogic = server.AddComponent<ServerLogic>();
+		server.AddComponent<WeaponHandler>();
+		serverLogic.connectionManager.useLobby = useLobby;
+		serverLogic.connectionManager.currentDedicatedPort = port;
+		GameObject game = new GameObject("GameModel");
+		game.AddComponent<WebModel>();
+		game.AddComponent<GameModel>();
+	}
+
+	private static GameObject MainCamera()
+	{
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		return camera;
+	}
+
+	private static Dictionary<string, string> ReadOptions(string[] args)
+	{
+		Dictionary<string, string> options = new Dictionary<string, string>();
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (!args[i].StartsWith("--"))
+				continue;
+			bool hasValue = i + 1 < args.Length && !args[i + 1].StartsWith("--");
+			options[args[i].Substring(2)] = hasValue ? args[++i] : "true";
+		}
+		return options;
+	}
+
+	private static string Option(Dictionary<string, string> options, string name, string fallback)
+	{
+		string value;
+		return options.TryGetValue(name, out value) ? value : fallback;
+	}
+}
