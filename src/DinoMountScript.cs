@@ -3,7 +3,7 @@ using UnityEngine;
 public class DinoMountScript : GenericMountScript 
 {
 	public GameObject PSEffects;
-	public AudioRepeatScript repeatAudio;
+	public RandomAudioRepeatScript repeatAudio;
 	
 	#region Monoevents
 	public override void PlayMountAttackAnimation()

@@ -3,7 +3,7 @@ using UnityEngine;
 public class DragonMountScript : GenericMountScript 
 {
 	public ParticleSystem dragonBreathPS;
-	public AudioRepeatScript repeatAudio;
+	public RandomAudioRepeatScript repeatAudio;
 	
 	protected float mountHeight = 1f;
 	

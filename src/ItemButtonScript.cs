@@ -28,7 +28,7 @@ public class ItemButtonScript : MonoBehaviour
 		itemButton.ButtonUpEvent += ItemButtonUpHandler;
 		// This baked position only lasts until the first shake, since DoShakeAnimation captures
 		// the current local position again.
-		orignalPosition = TeltaRel.GetBakedPosition(gameObject, true);
+		orignalPosition = GHTool.GetBakedPosition(gameObject, true);
 	}
 
 	private void Update()
@@ -123,13 +123,13 @@ public class ItemButtonScript : MonoBehaviour
 		if (itemID == ItemID.none)
 		{
 			// A transparent sprite blanks the slot without hiding the object.
-			TeltaRel.ChangeSprite(itemSprite, "hudTransparentPixel");
+			GHTool.ChangeSprite(itemSprite, "hudTransparentPixel");
 		}
 		else
 		{
 			// Sprite names come from the enum names, so renaming an ItemID or ItemCategory also
 			// requires renaming its sprite.
-			TeltaRel.ChangeSprite(itemSprite, "itemIcon" + itemID.ToString());
+			GHTool.ChangeSprite(itemSprite, "itemIcon" + itemID.ToString());
 		}
 	}
 
@@ -137,12 +137,12 @@ public class ItemButtonScript : MonoBehaviour
 	{
 		if (itemID == ItemID.none)
 		{
-			TeltaRel.ChangeSprite(itemCategorySprite, "hudTransparentPixel");
+			GHTool.ChangeSprite(itemCategorySprite, "hudTransparentPixel");
 		}
 		else
 		{
 			ItemCategory category = GameModel.instance.itemModel.GetItemCategory(itemID);
-			TeltaRel.ChangeSprite(itemCategorySprite, "itemBG" + category.ToString());
+			GHTool.ChangeSprite(itemCategorySprite, "itemBG" + category.ToString());
 		}
 	}
 

@@ -88,11 +88,11 @@ public class ItemIconScript : MonoBehaviour
 	{
 		if (itemID == ItemID.none)
 		{
-			TeltaRel.ChangeSprite(itemSprite, "hudTransparentPixel");
+			GHTool.ChangeSprite(itemSprite, "hudTransparentPixel");
 		}
 		else
 		{
-			TeltaRel.ChangeSprite(itemSprite, "itemIcon" + itemID.ToString());
+			GHTool.ChangeSprite(itemSprite, "itemIcon" + itemID.ToString());
 		}
 	}
 
@@ -100,12 +100,12 @@ public class ItemIconScript : MonoBehaviour
 	{
 		if (itemID == ItemID.none)
 		{
-			TeltaRel.ChangeSprite(itemCategorySprite, "hudTransparentPixel");
+			GHTool.ChangeSprite(itemCategorySprite, "hudTransparentPixel");
 		}
 		else
 		{
 			ItemCategory category = GameModel.instance.itemModel.GetItemCategory(itemID);
-			TeltaRel.ChangeSprite(itemCategorySprite, "itemBG" + category.ToString());
+			GHTool.ChangeSprite(itemCategorySprite, "itemBG" + category.ToString());
 		}
 	}
 }

@@ -40,8 +40,8 @@ public class ItemInfoPanelScript : PanelScript
 		// "Lv.1".
 		itemTitle.Text = itemModel.GetItemName(iItemID) + " Lv." + (itemModel.GetItemLevel(iItemID) + 1);
 		itemDescription.Text = itemModel.GetItemDescription(iItemID);
-		TeltaRel.ChangeSprite(itemSprite, "itemIcon" + iItemID);
-		TeltaRel.ChangeSprite(itemCategorySprite, "itemBG" + itemModel.GetItemCategory(iItemID));
+		GHTool.ChangeSprite(itemSprite, "itemIcon" + iItemID);
+		GHTool.ChangeSprite(itemCategorySprite, "itemBG" + itemModel.GetItemCategory(iItemID));
 	}
 
 	private void UpdateLanguage()

@@ -85,7 +85,7 @@ public class StageChunkModel
 				continue;
 			
 			// Rows need at least five fields; fewer throws IndexOutOfRangeException.
-			string[] elements = TeltaRel.ParseRow(rowString);
+			string[] elements = GHTool.ParseRow(rowString);
 			
 			//Element[0] - Chunk Name
 			//Element[1] - StageID

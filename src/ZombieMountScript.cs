@@ -4,7 +4,7 @@ using System.Collections;
 public class ZombieMountScript : GenericMountScript
 {
 	public AudioClip hitSound;
-	public AudioRepeatScript repeatAudioScript;
+	public RandomAudioRepeatScript repeatAudioScript;
 		
 	protected int ZombieAttack;
 		
