@@ -459,8 +459,8 @@ public class IAPModel : MonoBehaviour
 	{
 		GoogleIAB.consumeProduct(iProductIdentifier);
 		
-		MenuHandler.CreateAlertPanel(null, null, LocalizationModel.GetLocalizedString(Localize.PurchaseSuccessful_Title),
-			LocalizationModel.GetLocalizedString(Localize.PurchaseSuccessful_Description));
+		MenuHandler.CreateAlertPanel(null, null, LocalizationModel.GetLocalizedString(LocID.PurchaseSuccessful_Title),
+			LocalizationModel.GetLocalizedString(LocID.PurchaseSuccessful_Description));
 		
 		SoundManager.instance.PlaySound(SoundEnum.PurchaseSound);
 		GameModel.instance.playerModel.SyncPlayerModel();

@@ -374,7 +374,7 @@ public class LoadingModel : MonoBehaviour
 				"Existing Account Found",
 				"Would you like to login as "+GHConst.COLOR_LIGHT_BLUE+iLoginName+GHConst.COLOR_ALERT_PANEL_DESCRIPTION+"?");
 		
-		if (GameModel.instance.playerModel.optionLanguage != GameLanguage.ENGLISH)
+		if (GameModel.instance.playerModel.optionLanguage != Language.English)
 		{
 			FontModel.instance.SetDefaultMyraidFont(panelScript.title);
 			FontModel.instance.SetDefaultMyraidFont(panelScript.description);		
