@@ -81,7 +81,8 @@ public class PlayerInfo
 		// The character look is stored as a nested JSON string rather than a nested object,
 		// matching how GetPlayerInfoJSON writes it.
 		string characterLookInfoJSONString = WebModel.GetStringFromResponseData("characterLookInfoJSON", playerInfoDictionary);
-		characterLookInfo = new CharacterLookInfo(characterLookInfoJSONString);
+		if (characterLookInfoJSONString.Length > 0)
+			characterLookInfo = new CharacterLookInfo(characterLookInfoJSONString);
 		
 		facebookName = WebModel.GetStringFromResponseData("facebookName", playerInfoDictionary, false);
 		
