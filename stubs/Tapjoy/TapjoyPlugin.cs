@@ -17,4 +17,9 @@ public class TapjoyPlugin
 	{
 		Debug.Log("TapjoyPlugin.ShowDisplayAd: no ad available");
 	}
+
+	public static void ShowOffers()
+	{
+		Debug.Log("TapjoyPlugin.ShowOffers: no offers available");
+	}
 }

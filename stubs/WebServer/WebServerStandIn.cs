@@ -69,6 +69,7 @@ namespace WebServer
 			public List<Mount> Mounts = new List<Mount>();
 			public Dictionary<string, int> Eggs = new Dictionary<string, int> { ["white"] = 0, ["golden"] = 0, ["legendary"] = 0 };
 			public int[] Objectives = { 1, 2, 3 };
+			public int[] Places = new int[MaxRacePlayers];	// races finished 1st..4th
 			public Dictionary<Player, string> Friends = new Dictionary<Player, string>();
 			public List<(DateTime time, D message)> Inbox = new List<(DateTime, D)>();
 		}
@@ -243,10 +244,10 @@ namespace WebServer
 				case "/resources/server_vars":
 					return new D
 					{
-						["xpPerRace"] = XpPerRace, ["bonusCoinsPerPosition"] = BonusCoinsPerPosition, ["leaguePointsPerPosition"] = LeaguePointsPerPosition,
-						["diamonds_to_change_login_name"] = DiamondsToChangeLoginName, ["coinsToGetOnMount"] = CoinsToGetOnMount,
-						["fastHatchDiamondRatio"] = FastHatchDiamondRatio, ["regularEggHatchMinutes"] = RegularEggHatchMinutes, ["goldenEggHatchMinutes"] = GoldenEggHatchMinutes,
-						["friendsListAutoRefreshRate"] = FriendsListAutoRefreshRate, ["needToSyncBankItemAmounts"] = false, ["showTapjoyVideo"] = false, ["privacyURL"] = PrivacyUrl,
+						["xp_per_race"] = XpPerRace, ["bonus_coins_per_position"] = BonusCoinsPerPosition, ["league_points_per_position"] = LeaguePointsPerPosition,
+						["diamonds_to_change_login_name"] = DiamondsToChangeLoginName, ["coins_to_get_on_mount"] = CoinsToGetOnMount,
+						["fast_hatch_diamond_ratio"] = FastHatchDiamondRatio, ["regular_egg_hatch_minutes"] = RegularEggHatchMinutes, ["golden_egg_hatch_minutes"] = GoldenEggHatchMinutes,
+						["friends_list_auto_refresh_rate"] = FriendsListAutoRefreshRate, ["need_to_sync_bank_item_amounts"] = false, ["show_tapjoy_video"] = false, ["privacy_url"] = PrivacyUrl,
 					};
 				case "/resources/advertising_id_info":
 				{
@@ -519,6 +520,7 @@ namespace WebServer
 			p.Kills += Math.Max(0, Int(b, "kills"));
 			p.Deaths += Math.Max(0, Int(b, "deaths"));
 			p.GamesPlayed++;
+			p.Places[place - 1]++;
 			p.LastRaceDay = now.Date;
 			AddXp(p, XpPerRace);
 			server.Results.Add(new D { ["login_name"] = p.Login, ["place"] = place, ["coins"] = Int(b, "coins"), ["diamonds"] = Int(b, "diamonds"), ["disconnected"] = Str(b, "disconnected") });
@@ -757,6 +759,7 @@ namespace WebServer
 			{
 				["login_name"] = p.Login, ["display_name"] = p.Display, ["level"] = p.Level, ["points"] = p.Points, ["league_name"] = LeagueName(p.Points),
 				["games_played"] = p.GamesPlayed, ["kills_lifetime"] = p.Kills, ["deaths_lifetime"] = p.Deaths, ["online_status"] = Online(p, now),
+				["wins_lifetime"] = p.Places[0], ["second_places_lifetime"] = p.Places[1], ["third_places_lifetime"] = p.Places[2], ["fourth_places_lifetime"] = p.Places[3],
 				["current_customization"] = Look(p),
 			};
 		}
