@@ -29,7 +29,7 @@ namespace uLink
 		private static double lastPing;
 
 		// Server side: every client connection by player id (approved or waiting), what was instantiated
-		// (sent again to clients that connect later).
+		// (sent again to clients that connect later while the server's object lives).
 		private static TcpListener listener;
 		private static readonly Dictionary<int, Peer> peers = new Dictionary<int, Peer>();
 		private static readonly List<Spawn> spawns = new List<Spawn>();
@@ -132,7 +132,8 @@ namespace uLink
 			Engine.Post(() => Broadcast("uLink_OnPlayerConnected", who));
 			peer.Send(Wire.Frame(Msg.Accept, w => { w.Write(who.index); w.Write(peer.helloSent); w.Write(time); }));
 			foreach (Spawn s in spawns)
-				peer.Send(s.owner == who ? s.ownerFrame : s.othersFrame);
+				if (Find(s.viewID) != null)
+					peer.Send(s.owner == who ? s.ownerFrame : s.othersFrame);
 		}
 
 		internal static void Refuse(Peer peer, NetworkConnectionError reason)
@@ -221,6 +222,7 @@ namespace uLink
 				foreach (Peer p in peers.Values)
 					p.Close();
 				peers.Clear();
+				spawns.Clear();
 				listener.Stop();
 				listener = null;
 				return;
@@ -276,81 +278,34 @@ namespace uLink
 
 		private static void Handle(Peer peer, Msg type, BinaryReader r, double heard)
 		{
-			if (peer.closed)
+			bool fromServer = peer == host;
+			if (peer.closed || !fromServer && !isServer)
 				return;
-			if (peer == host)
-				HandleFromServer(type, r, heard);
-			else if (isServer)
-				HandleFromClient(peer, type, r);
-		}
-
-		private static void HandleFromClient(Peer peer, Msg type, BinaryReader r)
-		{
-			if (type == Msg.Hello && peer.loginData == null)
-			{
-				OnHello(peer, r.ReadDouble(), r.ReadString(), Wire.ReadValues(r));
-				return;
-			}
-			if (!peer.approved)
-				return;
-			if (type == Msg.Rpc)
-			{
-				int id = r.ReadInt32();
-				string name = r.ReadString();
-				RPCMode mode = (RPCMode)r.ReadByte();
-				r.ReadInt32();
-				double timestamp = r.ReadDouble();
-				Route(id, name, mode, peer.player, timestamp, Wire.ReadValues(r), peer);
-			}
-			else if (type == Msg.State)
-			{
-				int id = r.ReadInt32();
-				r.ReadInt32();
-				double timestamp = r.ReadDouble();
-				object[] values = Wire.ReadValues(r);
-				NetworkView view = Find(id);
-				if (view == null || view.owner != peer.player)
-					return;
-				Serialize(view, new BitStream(false, new List<object>(values)), new NetworkMessageInfo(peer.player, timestamp, view));
-				SendToClients(StateFrame(id, peer.player, timestamp, values), peer);
-			}
-			else if (type == Msg.Bye)
-				Drop(peer, false);
-		}
-
-		private static void HandleFromServer(Msg type, BinaryReader r, double heard)
-		{
 			switch (type)
 			{
+				case Msg.Hello:
+					if (peer.loginData == null)
+						OnHello(peer, r.ReadDouble(), r.ReadString(), Wire.ReadValues(r));
+					return;
 				case Msg.Accept:
 					self = r.ReadInt32();
-					double sent = r.ReadDouble();
-					ClockSample(sent, r.ReadDouble(), heard);
+					ClockSample(r.ReadDouble(), r.ReadDouble(), heard);
 					accepted = true;
 					Broadcast("uLink_OnConnectedToServer");
-					break;
+					return;
 				case Msg.Deny:
-					NetworkConnectionError reason = (NetworkConnectionError)r.ReadInt32();
 					EndClient();
-					Broadcast("uLink_OnFailedToConnect", reason);
-					break;
+					Broadcast("uLink_OnFailedToConnect", (NetworkConnectionError)r.ReadInt32());
+					return;
 				case Msg.Bye:
-					EndClient();
-					Broadcast("uLink_OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
-					break;
-				case Msg.Rpc:
-					int id = r.ReadInt32();
-					string name = r.ReadString();
-					r.ReadByte();
-					NetworkPlayer sender = new NetworkPlayer(r.ReadInt32());
-					double timestamp = r.ReadDouble();
-					object[] args = Wire.ReadValues(r);
-					NetworkView view = Find(id);
-					if (view == null)
-						Debug.LogError("uLink: RPC " + name + " for unknown view " + new NetworkViewID(id) + " dropped");
+					if (!fromServer)
+						Drop(peer, false);
 					else
-						Deliver(view, name, args, new NetworkMessageInfo(sender, timestamp, view));
-					break;
+					{
+						EndClient();
+						Broadcast("uLink_OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
+					}
+					return;
 				case Msg.Instantiate:
 					int viewID = r.ReadInt32();
 					NetworkPlayer owner = new NetworkPlayer(r.ReadInt32());
@@ -358,21 +313,41 @@ namespace uLink
 					object[] place = Wire.ReadValues(r);
 					double made = r.ReadDouble();
 					Make(prefab, viewID, owner, (Vector3)place[0], (Quaternion)place[1], Wire.ReadValues(r), made);
-					break;
+					return;
 				case Msg.Destroy:
 					NetworkView gone = Find(r.ReadInt32());
 					if (gone != null)
 						UnityEngine.Object.Destroy(gone.gameObject);
-					break;
-				case Msg.State:
-					NetworkView synced = Find(r.ReadInt32());
-					NetworkPlayer from = new NetworkPlayer(r.ReadInt32());
-					double stamp = r.ReadDouble();
-					object[] values = Wire.ReadValues(r);
-					if (synced != null)
-						Serialize(synced, new BitStream(false, new List<object>(values)), new NetworkMessageInfo(from, stamp, synced));
-					break;
+					return;
 			}
+			if (!fromServer && !peer.approved)
+				return;
+			// Rpc and State: view id, sender (the server takes its client's word for none), timestamp.
+			int id = r.ReadInt32();
+			NetworkPlayer sender = new NetworkPlayer(r.ReadInt32());
+			if (!fromServer)
+				sender = peer.player;
+			double timestamp = r.ReadDouble();
+			NetworkView view = Find(id);
+			if (type == Msg.Rpc)
+			{
+				string name = r.ReadString();
+				RPCMode mode = (RPCMode)r.ReadByte();
+				object[] args = Wire.ReadValues(r);
+				if (!fromServer)
+					Route(id, name, mode, sender, timestamp, args, peer);
+				else if (view == null)
+					Debug.LogError("uLink: RPC " + name + " for unknown view " + new NetworkViewID(id) + " dropped");
+				else
+					Deliver(view, name, args, new NetworkMessageInfo(sender, timestamp, view));
+				return;
+			}
+			object[] values = Wire.ReadValues(r);
+			if (view == null || !fromServer && view.owner != sender)
+				return;
+			Serialize(view, new BitStream(false, new List<object>(values)), new NetworkMessageInfo(sender, timestamp, view));
+			if (!fromServer)
+				SendToClients(StateFrame(id, sender, timestamp, values), peer);
 		}
 
 		// A connection closed or failed without a goodbye.
@@ -446,7 +421,7 @@ namespace uLink
 
 		private static byte[] RpcFrame(int id, string name, RPCMode mode, NetworkPlayer sender, double timestamp, object[] args)
 		{
-			return Wire.Frame(Msg.Rpc, w => { w.Write(id); w.Write(name); w.Write((byte)mode); w.Write(sender.index); w.Write(timestamp); Wire.WriteValues(w, args); });
+			return Wire.Frame(Msg.Rpc, w => { w.Write(id); w.Write(sender.index); w.Write(timestamp); w.Write(name); w.Write((byte)mode); Wire.WriteValues(w, args); });
 		}
 
 		// Calls the [RPC] methods of that name on the view's scripts, with the message info appended
@@ -468,15 +443,12 @@ namespace uLink
 				if (parameters.Length > args.Length)
 					call[args.Length] = info;
 				if (!fits)
+					Debug.LogError("uLink: RPC " + name + "(" + string.Join(", ", Array.ConvertAll(args, a => a == null ? "null" : a.GetType().Name)) + ") doesn't fit " + c.GetType().Name + "." + m + "; dropped");
+				else
 				{
-					List<string> sent = new List<string>();
-					foreach (object a in args)
-						sent.Add(a == null ? "null" : a.GetType().Name);
-					Debug.LogError("uLink: RPC " + name + "(" + string.Join(", ", sent) + ") doesn't fit " + c.GetType().Name + "." + m + "; dropped");
-					continue;
+					try { m.Invoke(c, call); }
+					catch (Exception e) { Engine.LogException(e); }
 				}
-				try { m.Invoke(c, call); }
-				catch (Exception e) { Engine.LogException(e); }
 			}
 			if (!received)
 				Debug.LogError("uLink: RPC " + name + " has no receiver on " + view.gameObject.name + " (" + view.viewID + "); dropped");
@@ -507,10 +479,7 @@ namespace uLink
 
 		private static bool IsRpc(MethodInfo m)
 		{
-			foreach (object a in m.GetCustomAttributes(true))
-				if (a is RPC || a.GetType().Name == "RPCAttributeAttribute")
-					return true;
-			return false;
+			return m.IsDefined(typeof(RPC), true);
 		}
 
 		// A value is taken as the type asked for if it is one; enums and ints stand for each other,
