@@ -39,7 +39,7 @@ public class LoadingModel : MonoBehaviour
 	public delegate void GameLoadedDelegate(bool iIsForcedStart);
 	public static GameLoadedDelegate gameLoadedDelegate;
 	
-	protected GameState gameState = GameState.Loading;
+	protected GameState gameState = GameState.FirstLaunch;
 	
 	protected DateTime lastResyncTime = DateTime.MaxValue;
 	protected float MIN_TO_RESYNC_EVERYTHING = 10.0f;

@@ -221,7 +221,7 @@ public class MainMenu : MenuView
 		ClientConnectionManager cm = ClientLogic.instance.clientConnectionManager;
 		LobbyState lobbyState = cm.lobbyState;
 
-		if (lobbyState == LobbyState.Idle)
+		if (lobbyState == LobbyState.Hidden)
 		{
 			SoundManager.instance.PlaySound(SoundEnum.GoSound);
 			if (playButtonPressedDelegate != null)
@@ -244,7 +244,7 @@ public class MainMenu : MenuView
 		ClientConnectionManager cm = ClientLogic.instance.clientConnectionManager;
 		LobbyState lobbyState = cm.lobbyState;
 
-		if (lobbyState == LobbyState.Idle)
+		if (lobbyState == LobbyState.Hidden)
 		{
 			SoundManager.instance.PlaySound(SoundEnum.GoSound);
 			if (playButtonPressedDelegate != null)
@@ -263,7 +263,7 @@ public class MainMenu : MenuView
 	}
 
 	/// <summary>
-	/// The first branch covers a fresh join from Idle. The else branch redirects a player who is
+	/// The first branch covers a fresh join from the main menu (Hidden). The else branch redirects a player who is
 	/// already in or waiting for a room, without replaying the sound or resetting the menu.
 	/// </summary>
 	public void PlayFriendMatchInvited(string iRoomID)
@@ -271,7 +271,7 @@ public class MainMenu : MenuView
 		ClientConnectionManager cm = ClientLogic.instance.clientConnectionManager;
 		LobbyState lobbyState = cm.lobbyState;
 
-		if (lobbyState == LobbyState.Idle)
+		if (lobbyState == LobbyState.Hidden)
 		{
 			SoundManager.instance.PlaySound(SoundEnum.GoSound);			
 			if (playButtonPressedDelegate != null)
@@ -353,7 +353,7 @@ public class MainMenu : MenuView
 			else
 			{
 				ClientConnectionManager cm = ClientLogic.instance.clientConnectionManager;
-				if (cm.lobbyState == LobbyState.Idle)
+				if (cm.lobbyState == LobbyState.Hidden)
 				{
 					this.PlayQuickMatch();
 				}
