@@ -56,6 +56,8 @@ public class StageLoader : MonoBehaviour
     while(Mathf.Abs(cameraMoves[0].position.x - cameraMoves[cameraMoves.Count-1].position.x) < iStageLength)
     {
       GameObject nextChunk = PickNextChunk();
+      // With no chunk left to pick the stage ends here instead of looping forever.
+      if(nextChunk == null) break;
       //once we've picked the chunk, set it up in the scene
       if(nextChunk != null)
       {

@@ -32,7 +32,7 @@ public static class Program
 
 	private static void BuildClientScene(string host, int port)
 	{
-		MainCamera();
+		MainCamera().AddComponent<CameraScript>();
 		GameObject game = new GameObject("GameModel");
 		foreach (Type t in new Type[] { typeof(WebModel), typeof(ServerVarsModel), typeof(SoundManager), typeof(FontModel),
 			typeof(AccountLoginModel), typeof(BackgroundUpdateManager), typeof(BundleHandler), typeof(ChatModel),

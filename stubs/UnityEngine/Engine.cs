@@ -314,10 +314,8 @@ namespace UnityEngine
 					Type t = f.FieldType;
 					if (t == typeof(string))
 						f.SetValue(c, string.Empty);
-					else if (t.IsArray)
-						f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-					else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-						f.SetValue(c, Activator.CreateInstance(t));
+					else if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+						f.SetValue(c, Parts(f, c.gameObject));
 					else if (t == typeof(GameObject))
 						f.SetValue(c, Placeholder(f.Name, c.gameObject));
 					else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
@@ -328,6 +326,27 @@ namespace UnityEngine
 			{
 				filling.Remove(c);
 			}
+		}
+
+		// A blank prefab's list of component parts holds blank parts, as many as any script here reads from one
+		// list (twelve bank packs); other lists come empty.
+		private const int BlankParts = 12;
+
+		private static IList Parts(FieldInfo f, GameObject owner)
+		{
+			Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+			int count = owner.placeholder && typeof(Component).IsAssignableFrom(element) && !element.IsAbstract ? BlankParts : 0;
+			IList parts = f.FieldType.IsArray ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(f.FieldType);
+			for (int i = 0; i < count; i++)
+			{
+				GameObject part = Placeholder(f.Name + i, owner);
+				Component c = element == typeof(Transform) ? part.transform : part.GetComponent(element);
+				if (f.FieldType.IsArray)
+					parts[i] = c;
+				else
+					parts.Add(c);
+			}
+			return parts;
 		}
 
 		private static Component PlaceholderComponent(string name, Type t, GameObject owner)

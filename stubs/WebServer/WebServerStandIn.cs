@@ -294,7 +294,8 @@ namespace WebServer
 				// No receipt can be verified here, so none is approved and nothing is credited.
 				return new D { ["verification_result"] = 0, ["product_id"] = Str(b, "product_id") ?? "", ["log"] = "receipt could not be verified" };
 			}
-			if (path.StartsWith("/resources/player/") && (me != null || server != null))
+			// A public profile: a race server without a lobby room asks for its racers' without a token.
+			if (path.StartsWith("/resources/player/"))
 			{
 				string[] parts = path.Split('/');
 				Player p = Find(parts[3]);
