@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
+using System.Text;
 using UnityEngine;
 using WebServer;
+using MiniJSON;
 
 // A client started as the program starts it, in a fresh working folder, against the web server stand-in on a free port.
 public class TestGame : IDisposable
@@ -24,6 +28,49 @@ public class TestGame : IDisposable
 	{
 		Program.StartClient(url, "127.0.0.1", racePort);
 		return Engine.RunUntil(() => LoadingModel.instance != null && LoadingModel.instance.GetGameState() == GameState.Normal, 30);
+	}
+
+	// A panel the code instantiated from one of its prefab fields without asking for its script: the blank
+	// placeholder is given the script that prefab carries, which then starts.
+	public static T Panel<T>(string prefabField) where T : Component
+	{
+		T panel = GameObject.Find(prefabField + "(Clone)").GetComponent<T>();
+		Engine.Step();
+		return panel;
+	}
+
+	// The player taps a field and types into the device keyboard it opens, then presses Done.
+	public static void Type(tk2dButton field, string text)
+	{
+		field.Press();
+		TouchScreenKeyboard keyboard = TouchScreenKeyboard.last;
+		keyboard.Submit(text);
+		Engine.RunUntil(() => !keyboard.active, 5);
+	}
+
+	// The guest signs up from the status bar's account button through the create-account panel.
+	public static void SignUp(string name, string password)
+	{
+		MenuHandler.instance.statusBar.accountButton.Press();
+		Panel<AccountFirstTimeShownPanelScript>("firstTimeSignupPanel").battleRunSignupButton.Press();
+		AccountCreatePanel create = Panel<AccountCreatePanel>("createAccountPanel");
+		Type(create.loginNameInputField.fieldButton, name);
+		Type(create.passwordInputField.fieldButton, password);
+		Type(create.retypePasswordInputField.fieldButton, password);
+		create.createButton.Press();
+	}
+
+	// What the web server stand-in holds for the player of that token, asked as WebModel asks.
+	public Dictionary<string, object> Get(string path, string token)
+	{
+		using (HttpClient http = new HttpClient())
+		{
+			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, url + path);
+			request.Headers.Add("X-HTTP-Method-Override", "GET");
+			request.Headers.Add("Authorization", "token " + token);
+			request.Content = new StringContent(string.Empty, Encoding.UTF8, "application/json");
+			return (Dictionary<string, object>)Json.Deserialize(http.Send(request).Content.ReadAsStringAsync().Result);
+		}
 	}
 
 	public void Dispose()

@@ -188,8 +188,11 @@ namespace UnityEngine
 	public enum TouchScreenKeyboardType { Default }
 
 	// The device keyboard: what is typed into it arrives through Submit (a user, or a test, typing and pressing Done).
+	// Typing shows while the keyboard is open, so the keyboard stays active until the app has read the typed text.
 	public sealed class TouchScreenKeyboard
 	{
+		private string typed;
+		private bool open, unread;
 		public static TouchScreenKeyboard last { get; private set; }
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return Open(text, keyboardType, true, false, false, false, string.Empty); }
@@ -201,16 +204,17 @@ namespace UnityEngine
 			return last;
 		}
 
-		public string text { get; set; }
-		public bool active { get; set; }
+		public string text { get { unread = false; return typed; } set { typed = value; } }
+		public bool active { get { return open || unread; } set { open = value; unread = unread && value; } }
 		public bool done { get; private set; }
 		public bool wasCanceled { get; private set; }
 
 		public void Submit(string typed)
 		{
-			text = typed;
+			this.typed = typed;
+			unread = true;
 			done = true;
-			active = false;
+			open = false;
 		}
 	}
 

@@ -1,0 +1,59 @@
+using UnityEngine;
+using Xunit;
+
+public class AccountTests
+{
+	static AccountAlertWarningScript Alert() { return Object.FindObjectOfType<AccountAlertWarningScript>(); }
+
+	// A guest signs up, logs out, then logs back in: a wrong password is refused with the account alert.
+	[Fact]
+	public void LogInWithNameAndPassword()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			PlayerModel player = GameModel.instance.playerModel;
+			TestGame.SignUp("Racer01", "secret1");
+			Assert.True(Engine.RunUntil(() => player.isRegistered && player.login_Name == "racer01", 10));
+
+			MenuHandler.instance.statusBar.accountButton.Press();
+			TestGame.Panel<AccountInfoScript>("accountInfoPanel").logoutButton.Press();
+			AccountLoginPanel login = TestGame.Panel<AccountLoginPanel>("loginPanel");
+			TestGame.Type(login.enterLoginNameButton, "Racer01");
+			TestGame.Type(login.enterPasswordButton, "wrong12");
+			login.loginAccountButton.Press();
+			Assert.True(Engine.RunUntil(() => Alert() != null && Alert().titleText.Text == "Login Failed", 10));
+			Assert.Equal(string.Empty, player.auth_Token);
+
+			TestGame.Type(login.enterPasswordButton, "secret1");
+			login.loginAccountButton.Press();
+			Assert.True(Engine.RunUntil(() => player.isRegistered && player.login_Name == "racer01", 10));
+		}
+	}
+
+	// A registered player changes the email; one that fails the panel's own check is refused before it is sent.
+	[Fact]
+	public void ChangeEmail()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			PlayerModel player = GameModel.instance.playerModel;
+			TestGame.SignUp("Racer02", "secret2");
+			Assert.True(Engine.RunUntil(() => player.isRegistered, 10));
+
+			MenuHandler.instance.statusBar.accountButton.Press();
+			TestGame.Panel<AccountInfoScript>("accountInfoPanel").editButton.Press();
+			AccountInfoEmailEdit edit = TestGame.Panel<AccountInfoEmailEdit>("editLoginEmailPanel");
+			TestGame.Type(edit.emailEditButton, "racer@example");
+			edit.confirmButton.Press();
+			Engine.Step();
+			Assert.Equal(LocalizationModel.GetLocalizedString(215), Alert().messageText.Text);
+
+			TestGame.Type(edit.emailEditButton, "racer@example.com");
+			edit.confirmButton.Press();
+			Assert.True(Engine.RunUntil(() => player.account_email == "racer@example.com", 10));
+			Assert.Equal("racer@example.com", game.Get("/resources/player", player.auth_Token)["email"]);
+		}
+	}
+}
