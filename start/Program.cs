@@ -44,7 +44,23 @@ public static class Program
 		}
 		game.GetComponent<BackgroundUpdateManager>().enableBackgroundUpdates = true;
 		game.AddComponent<GameModel>();
-		new GameObject("MenuHandler").AddComponent<MenuHandler>();
+		MenuHandler menu = new GameObject("MenuHandler").AddComponent<MenuHandler>();
+		// The prefabs the code instantiates without asking for their script carry it, as the scene's prefabs do.
+		AccountLoginModel accounts = game.GetComponent<AccountLoginModel>();
+		accounts.createAccountPanel.AddComponent<AccountCreatePanel>();
+		accounts.accountInfoPanel.AddComponent<AccountInfoScript>();
+		accounts.editPassWordPanel.AddComponent<AccountInfoPasswordEdit>();
+		accounts.editLoginEmailPanel.AddComponent<AccountInfoEmailEdit>();
+		accounts.loginPanel.AddComponent<AccountLoginPanel>();
+		accounts.facebookAccountInfoPanel.AddComponent<AccountFaceBookInfoScript>();
+		accounts.facebookNameChoicePanel.AddComponent<AccountFacebookNamePanel>();
+		accounts.firstTimeSignupPanel.AddComponent<AccountFirstTimeShownPanelScript>();
+		accounts.editUserNamePanel.AddComponent<AccountInfoUserNameEdit>();
+		menu.prefabBankPanel.AddComponent<BankPanelScript>();
+		menu.prefabObjectivePanel.AddComponent<ObjectivePanelScript>();
+		menu.prefabOptionPanel.AddComponent<OptionPanel>();
+		menu.prefabLeagueTutorial.AddComponent<LeagueTutorialScript>();
+		menu.prefabItemInfoTutorial.AddComponent<ItemInfoTutorialScript>();
 		GameObject client = new GameObject("ClientLogic");
 		client.AddComponent<uLinkNetworkView>().viewID = new uLink.NetworkViewID(SceneViewID);
 		ClientLogic clientLogic = client.AddComponent<ClientLogic>();

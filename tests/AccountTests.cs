@@ -17,8 +17,8 @@ public class AccountTests
 			Assert.True(Engine.RunUntil(() => player.isRegistered && player.login_Name == "racer01", 10));
 
 			MenuHandler.instance.statusBar.accountButton.Press();
-			TestGame.Panel<AccountInfoScript>("accountInfoPanel").logoutButton.Press();
-			AccountLoginPanel login = TestGame.Panel<AccountLoginPanel>("loginPanel");
+			TestGame.Panel<AccountInfoScript>().logoutButton.Press();
+			AccountLoginPanel login = TestGame.Panel<AccountLoginPanel>();
 			TestGame.Type(login.enterLoginNameButton, "Racer01");
 			TestGame.Type(login.enterPasswordButton, "wrong12");
 			login.loginAccountButton.Press();
@@ -43,8 +43,8 @@ public class AccountTests
 			Assert.True(Engine.RunUntil(() => player.isRegistered, 10));
 
 			MenuHandler.instance.statusBar.accountButton.Press();
-			TestGame.Panel<AccountInfoScript>("accountInfoPanel").editButton.Press();
-			AccountInfoEmailEdit edit = TestGame.Panel<AccountInfoEmailEdit>("editLoginEmailPanel");
+			TestGame.Panel<AccountInfoScript>().editButton.Press();
+			AccountInfoEmailEdit edit = TestGame.Panel<AccountInfoEmailEdit>();
 			TestGame.Type(edit.emailEditButton, "racer@example");
 			edit.confirmButton.Press();
 			Engine.Step();

@@ -20,18 +20,7 @@ public class BankAndFacebookTests
 			float diamonds = player.diamonds, coins = player.coins;
 
 			MenuHandler.instance.statusBar.bankButton.Press();
-			// The bank prefab carries its panel script and its twelve item buttons.
-			GameObject panel = GameObject.Find("prefabBankPanel(Clone)");
-			BankPanelScript bank = panel.GetComponent<BankPanelScript>();
-			bank.bankMenuItemScript = new BankMenuItemScript[12];
-			for (int i = 0; i < bank.bankMenuItemScript.Length; i++)
-			{
-				GameObject item = new GameObject("BankMenuItem" + i);
-				item.transform.parent = panel.transform;
-				bank.bankMenuItemScript[i] = item.AddComponent<BankMenuItemScript>();
-			}
-			Engine.Step();
-			bank.bankMenuItemScript[6].itemButton.Press();
+			TestGame.Panel<BankPanelScript>().bankMenuItemScript[6].itemButton.Press();
 
 			// The store's failure reaches IAPModel, which only logs it; the panel learns of it only by the busy
 			// spinner, shown for a fixed 4 seconds by PurchaseIAP, going away. No alert, nothing credited.
@@ -55,11 +44,9 @@ public class BankAndFacebookTests
 			PlayerModel player = GameModel.instance.playerModel;
 			string login = player.login_Name, token = player.auth_Token;
 
-			// A guest's account button opens the first-time sign-up panel, whose prefab carries its script.
+			// A guest's account button opens the first-time sign-up panel.
 			MenuHandler.instance.statusBar.accountButton.Press();
-			AccountFirstTimeShownPanelScript signUp = GameObject.Find("firstTimeSignupPanel(Clone)").GetComponent<AccountFirstTimeShownPanelScript>();
-			Engine.Step();
-			signUp.faceBookSignupButton.Press();
+			TestGame.Panel<AccountFirstTimeShownPanelScript>().faceBookSignupButton.Press();
 
 			AccountAlertWarningScript alert = UnityEngine.Object.FindObjectOfType<AccountAlertWarningScript>();
 			Assert.Equal(LocalizationModel.GetLocalizedString(224), alert.titleText.Text);

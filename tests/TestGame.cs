@@ -30,13 +30,11 @@ public class TestGame : IDisposable
 		return Engine.RunUntil(() => LoadingModel.instance != null && LoadingModel.instance.GetGameState() == GameState.Normal, 30);
 	}
 
-	// A panel the code instantiated from one of its prefab fields without asking for its script: the blank
-	// placeholder is given the script that prefab carries, which then starts.
-	public static T Panel<T>(string prefabField) where T : Component
+	// The panel just opened, once its script has started.
+	public static T Panel<T>() where T : Component
 	{
-		T panel = GameObject.Find(prefabField + "(Clone)").GetComponent<T>();
 		Engine.Step();
-		return panel;
+		return UnityEngine.Object.FindObjectOfType<T>();
 	}
 
 	// The player taps a field and types into the device keyboard it opens, then presses Done.
@@ -52,8 +50,8 @@ public class TestGame : IDisposable
 	public static void SignUp(string name, string password)
 	{
 		MenuHandler.instance.statusBar.accountButton.Press();
-		Panel<AccountFirstTimeShownPanelScript>("firstTimeSignupPanel").battleRunSignupButton.Press();
-		AccountCreatePanel create = Panel<AccountCreatePanel>("createAccountPanel");
+		Panel<AccountFirstTimeShownPanelScript>().battleRunSignupButton.Press();
+		AccountCreatePanel create = Panel<AccountCreatePanel>();
 		Type(create.loginNameInputField.fieldButton, name);
 		Type(create.passwordInputField.fieldButton, password);
 		Type(create.retypePasswordInputField.fieldButton, password);

@@ -298,8 +298,8 @@ namespace UnityEngine
 		}
 
 		// What a scene or prefab would hold comes as a blank placeholder: a null serialized GameObject or
-		// component field gets a new blank child of that type; strings, arrays and lists come empty, as the
-		// engine's serializer gives them.
+		// component field gets a new blank child of that type; strings come empty, as the engine's
+		// serializer gives them.
 		private static void FillSerializedFields(Component c)
 		{
 			if (filling == null)
@@ -317,7 +317,7 @@ namespace UnityEngine
 					else if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 						f.SetValue(c, Parts(f, c.gameObject));
 					else if (t == typeof(GameObject))
-						f.SetValue(c, Placeholder(f.Name, c.gameObject));
+						f.SetValue(c, Placeholder(f.Name, c.gameObject, false));
 					else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
 						f.SetValue(c, PlaceholderComponent(f.Name, t, c.gameObject));
 				}
@@ -377,9 +377,11 @@ namespace UnityEngine
 			return false;
 		}
 
-		internal static GameObject Placeholder(string name, GameObject parent)
+		// A GameObject field's placeholder is held like a prefab, outside the scene: its scripts run in the
+		// copies that Instantiate makes of it.
+		internal static GameObject Placeholder(string name, GameObject parent, bool scene = true)
 		{
-			GameObject go = new GameObject(name, parent == null || parent.inScene);
+			GameObject go = new GameObject(name, scene && (parent == null || parent.inScene));
 			go.placeholder = true;
 			if (parent != null)
 				go.transform.SetParentKeepLocal(parent.transform);
