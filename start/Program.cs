@@ -28,6 +28,7 @@ public static class Program
 		MainCamera();
 		new GameObject("LoadingModel").AddComponent<LoadingModel>();
 		Engine.scenes["clientScene"] = () => BuildClientScene(host, port);
+		LoadingModel.gameLoadedDelegate += forced => Debug.Log("Main menu shown for " + GameModel.instance.playerModel.login_Name);
 	}
 
 	private static void BuildClientScene(string host, int port)
