@@ -82,7 +82,7 @@ public class ItemScript : uLink.MonoBehaviour {
     
     public virtual void PlayCastingAnimation() {
         if (ownerCharacter != null) {
-            ownerCharacter.uLinkNetworkView().RPC("PlayCastAnimation", uLink.RPCMode.Server);
+            ownerCharacter.uLinkNetworkView().RPC("PlayCastAnimation", uLink.RPCMode.All);
         }
     }
 
