@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Speed boost item that asks the server for a speed modifier and has other peers play the fart
-/// effect.
+/// Speed boost item that gives its owner a speed modifier on every peer and has other peers play
+/// the fart effect.
 /// </summary>
 public class FartItemScript : ItemScript {
 	// ===========================================================
@@ -50,11 +50,11 @@ public class FartItemScript : ItemScript {
         }
         
         if (ownerCharacter != null) {
-            // Sent to the server, which applies the modifier; RPCMode.Others keeps the sender from
-            // replaying the effects.
+            // Sent to every peer, the owner that moves the runner included; RPCMode.Others keeps the
+            // sender from replaying the effects.
             ownerCharacter.uLinkNetworkView().RPC(
                 "AddSpeedModifierToPlayer", 
-                uLink.RPCMode.Server, 
+                uLink.RPCMode.All, 
                 ModifierType.Item, 
                 _boostAmount, 
                 _boostAcceleration, 

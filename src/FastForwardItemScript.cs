@@ -50,7 +50,7 @@ public class FastForwardItemScript : ItemScript {
         if (ownerCharacter != null) {
             ownerCharacter.uLinkNetworkView().RPC(
                 "AddSpeedModifierToPlayer", 
-                uLink.RPCMode.Server, 
+                uLink.RPCMode.All, 
                 ModifierType.Item, 
                 _boostAmount, 
                 _boostAcceleration, 

@@ -53,7 +53,7 @@ public class HoverBoardItemScript : ItemScript {
         if (ownerCharacter != null) {
             ownerCharacter.uLinkNetworkView().RPC(
                 "AddSpeedModifierToPlayer", 
-                uLink.RPCMode.Server, 
+                uLink.RPCMode.All, 
                 ModifierType.Item, 
                 _boostAmount, 
                 _boostAcceleration, 
