@@ -91,12 +91,11 @@ public class TankBulletWeaponScript : WeaponScript
         return;
       }
 
-      // Sent only to others, so the server itself never runs ExplodeAndDestroy here.
-      networkView.RPC( "ExplodeAndDestroy", RPCMode.Others, transform.position);
+      networkView.RPC( "ExplodeAndDestroy", RPCMode.All, transform.position);
     }
     else if( iCollider.gameObject.tag == "StageGround" )
     {
-      networkView.RPC( "ExplodeAndDestroy", RPCMode.Others, transform.position);
+      networkView.RPC( "ExplodeAndDestroy", RPCMode.All, transform.position);
     }
   }
 
