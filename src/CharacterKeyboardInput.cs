@@ -48,7 +48,7 @@ public class CharacterKeyboardInput : MonoBehaviour {
 		//suicide
 		if(Input.GetKeyDown(KeyCode.K)) {
 			// Respawns in place after one second via the hazard respawn RPC.
-			characterDirectorO.uLinkNetworkView().RPC("RespawnFromHazardOrWeapon", uLink.RPCMode.All, characterDirectorO.transform.position, 1f, HazardID.none );
+			characterDirectorO.uLinkNetworkView().RPC("RespawnFromHazardOrWeapon", uLink.RPCMode.All, characterDirectorO.transform.position, 1f, ReactionID.none );
 		}
 		
 	}
