@@ -1005,7 +1005,7 @@ public class ServerLogic : uLink.MonoBehaviour
 		if (deathCount > 50) deathCount = 50;
 
 		// Calculate final stat values
-		int gameCoinAmount = (int)((coinsBonus + positionBonus) * PlayerModel.GetCoinMultiplier(playerLevel));
+		int gameCoinAmount = coinsBonus + (int)(positionBonus * PlayerModel.GetCoinMultiplier(playerLevel));
 		string roomID = connectionManager.roomID;
 		bool isFriendlyRace = friendlyPlayerList.Count > 0;
 
