@@ -736,6 +736,7 @@ public class WebModel : MonoBehaviour
 		submitPostRaceScore[GHConst.field_kills] = iKills;
 		submitPostRaceScore[GHConst.field_deaths] = iDeaths;
 		submitPostRaceScore[GHConst.field_isDisconnected] = iIsDisconnected;
+		submitPostRaceScore[GHConst.field_race_id] = iRaceID;
 		string actionRequestURL = GameModel.GetLobbyURL() + GHConst.action_submit_post_race_score;
 		
 		OpenGHURL(
