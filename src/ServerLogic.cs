@@ -183,7 +183,7 @@ public class ServerLogic : uLink.MonoBehaviour
 			yield return new WaitForSeconds(autoEndRaceTime);
 		}
 
-		if (serverState == ServerState.isRacing || isRaceForceEnded)
+		if (serverState == ServerState.isRacing)
 		{
 			List<GameObject> unfinishedPlayers = new List<GameObject>();
 			foreach (GameObject player in characterList)
