@@ -307,9 +307,10 @@ public class CharacterStateOPS : uLink.MonoBehaviour
 
 			if (characterDirectorO != null  && !characterDirectorO.isBotFlag) {
 				Camera.mainCamera.gameObject.GetComponent<CameraScript>().TeleportCamera();
-				ClientLogic.instance.SetOwnerCharacterFinishingPosition(position, gameObject);
 			}
 		}
+		if (characterDirectorO != null && !characterDirectorO.isBotFlag)
+			ClientLogic.instance.SetOwnerCharacterFinishingPosition(position, gameObject);
 
 		MoveToPodium (position);
 	}
