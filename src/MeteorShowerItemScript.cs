@@ -77,6 +77,7 @@ public class MeteorShowerItemScript : ItemScript
 			}
 		}
 		
+		ServerLogic.instance.UseCameraItem(itemID, false, ownerCharacter.uLinkNetworkView().owner);
 		// kill me
 		DestroyItem(10);
 	}
