@@ -148,6 +148,29 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void ATankShellThatHitsTheGroundExplodesOnTheServerHitsWhoIsInTheBlastAndIsRemoved()
+	{
+		StartServerScene();
+		GameObject owner = Racer("Owner");
+		GameObject rival = Racer("Rival");
+		TankBulletWeaponScript prefab = WeaponPrefab<TankBulletWeaponScript>(WeaponID.TankBullet);
+		prefab.explosionTrigger = new GameObject("Blast");
+		prefab.explosionTrigger.transform.parent = prefab.transform;
+
+		TankBulletWeaponScript shell = (TankBulletWeaponScript)WeaponHandler.CreateWeapon(WeaponID.TankBullet, 0, owner);
+		Engine.Step();
+		GameObject ground = new GameObject("Ground");
+		ground.tag = "StageGround";
+		shell.SendMessage("OnTriggerEnter", ground.AddComponent<BoxCollider>());
+		Assert.True(shell.explosionTrigger.activeSelf);
+		shell.SendMessage("OnTriggerStay", rival.collider);
+
+		Assert.Equal(new[] { 2f }, rival.GetComponent<HitProbe>().respawnTimes);
+		GameObject shellGO = shell.gameObject;
+		Assert.True(Engine.RunUntil(() => shellGO == null, 2f));
+	}
+
+	[Fact]
 	public void YarnTiesARivalUpInsteadOfKnockingThemOut()
 	{
 		StartServerScene();
