@@ -183,7 +183,7 @@ public class ServerLogic : uLink.MonoBehaviour
 			yield return new WaitForSeconds(autoEndRaceTime);
 		}
 
-		if (serverState == ServerState.isRacing || isRaceForceEnded)
+		if (serverState == ServerState.isRacing)
 		{
 			List<GameObject> unfinishedPlayers = new List<GameObject>();
 			foreach (GameObject player in characterList)
@@ -1005,7 +1005,7 @@ public class ServerLogic : uLink.MonoBehaviour
 		if (deathCount > 50) deathCount = 50;
 
 		// Calculate final stat values
-		int gameCoinAmount = (int)((coinsBonus + positionBonus) * PlayerModel.GetCoinMultiplier(playerLevel));
+		int gameCoinAmount = coinsBonus + (int)(positionBonus * PlayerModel.GetCoinMultiplier(playerLevel));
 		string roomID = connectionManager.roomID;
 		bool isFriendlyRace = friendlyPlayerList.Count > 0;
 
