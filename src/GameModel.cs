@@ -290,7 +290,7 @@ public class GameModel : MonoBehaviour
 				Debug.Log("Loading Model: start syncing player model:" + LoadingModel.instance.GetTimeSinceStartUp());
 			}
 			
-			playerModel.SyncPlayerModel(true, "GameModel- start");
+			LoadingModel.instance.ResyncEverything();
 			
 		}
 		else {

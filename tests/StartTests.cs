@@ -32,4 +32,22 @@ public class StartTests
 			Assert.Equal(player.auth_Token, new PlayerSaveFile((Dictionary<string, object>)files[save.lastLoginName]).auth_Token);
 		}
 	}
+
+	// A returning player's start logs in with the saved token and reaches the main menu.
+	[Fact]
+	public void ReturningPlayerReachesTheMainMenuWithTheSavedAccount()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			string login = GameModel.instance.playerModel.login_Name;
+			Application.Quit();
+			Engine.Step();
+			Engine.Reset();
+
+			Assert.True(game.StartClient());
+			Assert.False(GameModel.instance.isNewGame);
+			Assert.Equal(login, GameModel.instance.playerModel.login_Name);
+		}
+	}
 }
