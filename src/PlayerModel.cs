@@ -1335,8 +1335,8 @@ public class PlayerModel
     }
     
     /// <summary>
-    /// Clears every account field locally and with the Facebook session, then shows the locked
-    /// login panel so the player has to log in again.
+    /// Clears every account field locally and with the Facebook session, saves the account without
+    /// its token, then shows the locked login panel so the player has to log in again.
     /// </summary>
     public void LogoutUser()
     {
@@ -1346,6 +1346,7 @@ public class PlayerModel
         isLoginThroughFaceBook = false;
         SetAuthToken(string.Empty);
         SetAccountEmail(string.Empty);
+        GameModel.instance.SaveGame(true);
         SetLoginName(string.Empty);
         facebookID = string.Empty;
         facebookName = string.Empty;

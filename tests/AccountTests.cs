@@ -56,4 +56,26 @@ public class AccountTests
 			Assert.Equal("racer@example.com", game.Get("/resources/player", player.auth_Token)["email"]);
 		}
 	}
+
+	// A player who logs out is asked to log in again at the next start.
+	[Fact]
+	public void LogOutHoldsAtTheNextStart()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			PlayerModel player = GameModel.instance.playerModel;
+			TestGame.SignUp("Racer03", "secret3");
+			Assert.True(Engine.RunUntil(() => player.isRegistered && LoadingModel.instance.GetGameState() == GameState.Normal, 10));
+			MenuHandler.instance.statusBar.accountButton.Press();
+			TestGame.Panel<AccountInfoScript>().logoutButton.Press();
+			Application.Quit();
+			Engine.Step();
+			Engine.Reset();
+
+			Assert.True(game.StartClient());
+			Assert.Equal(string.Empty, GameModel.instance.playerModel.auth_Token);
+			Assert.NotNull(TestGame.Panel<AccountLoginPanel>());
+		}
+	}
 }
