@@ -1314,8 +1314,8 @@ public class CustomizationModel
     }
 
     /// <summary>
-    /// Only a level-up can unlock anything. An item unlocks when it was locked at the previous
-    /// level and is not locked at the new one, so each item unlocks exactly on its threshold level.
+    /// Only a level-up can unlock anything. Every item still Locked that nothing locks any more
+    /// unlocks, so a jump of several levels unlocks every threshold it passes.
     /// </summary>
     private void PlayerLevelUpdateHandler(float iCurrentAmount, float iAmountToBeAdded, bool iHasLevelUp, int iNewLevel, int iTotalXPRequired, int iDiamondsToLevel)
     {
@@ -1329,10 +1329,8 @@ public class CustomizationModel
 
         for (int i = 0; i < allCustomizationIDs.Count; i++)
         {
-            // Comparing iNewLevel - 1 and iNewLevel assumes a level-up raises the level by one. A
-            // jump of several levels only catches thresholds at the final level.
-            if (GetCustomizationInfo(allCustomizationIDs[i]).IsLockedByLevel(iNewLevel - 1) && 
-                !GetCustomizationInfo(allCustomizationIDs[i]).IsLockedByLevel(iNewLevel))
+            if (GetCustomizationState(allCustomizationIDs[i]) == CustomizationState.Locked && 
+                !GetCustomizationInfo(allCustomizationIDs[i]).IsLocked())
             {
                 UnlockCustomization(allCustomizationIDs[i]);
             }
