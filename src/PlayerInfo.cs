@@ -77,6 +77,7 @@ public class PlayerInfo
 		secondPlaces = WebModel.GetIntFromResponseData("secondPlaces", playerInfoDictionary);
 		thirdPlaces = WebModel.GetIntFromResponseData("thirdPlaces", playerInfoDictionary);
 		fourthPlaces = WebModel.GetIntFromResponseData("fourthPlaces", playerInfoDictionary);
+		leagueID = (LeagueID)WebModel.GetIntFromResponseData("leagueID", playerInfoDictionary);
 		
 		// The character look is stored as a nested JSON string rather than a nested object,
 		// matching how GetPlayerInfoJSON writes it.
@@ -183,6 +184,7 @@ public class PlayerInfo
 		playerInfoDictionary["secondPlaces"] = secondPlaces;
 		playerInfoDictionary["thirdPlaces"] = thirdPlaces;
 		playerInfoDictionary["fourthPlaces"] = fourthPlaces;
+		playerInfoDictionary["leagueID"] = (int)leagueID;
 		
 		// When there is no character look, the key is left out, so the restoring constructor
 		// receives no look string for it.

@@ -87,6 +87,7 @@ public class ClientModelsTests : IDisposable
 		Assert.Equal("racer01", game.playerModel.login_Name);
 		Assert.Equal("token01", game.playerModel.auth_Token);
 		Assert.Equal("Friendly", AllPlayerInfoModel.instance.GetPlayerDisplayName("friend01"));
+		Assert.Equal(LeagueID.Silver1, AllPlayerInfoModel.instance.GetCachedPlayerInfo("friend01").leagueID);
 		Assert.Equal(1, AdsModel.instance.EvtaZoAdsDoneCount(EvtaZoAdsType.LikeFacebook));
 	}
 
