@@ -22,6 +22,7 @@ public class AccountFaceBookInfoScript : AccountsPanelScript
 
 	protected override void Start()
 	{
+		base.Start();
 		UpdateLanguage();
 		
 		this.userNameButton.ButtonPressedEvent += this.UserNameEditButtonPressedHandler;

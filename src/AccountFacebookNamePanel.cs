@@ -41,6 +41,7 @@ public class AccountFacebookNamePanel : AccountsPanelScript
 
 	protected override void Start()
 	{
+		base.Start();
 		UpdateLanguage();
 		
 		this.useDefaultScreenNameButton.ButtonPressedEvent += this.UseDefaultScreenNameButtonHandler;

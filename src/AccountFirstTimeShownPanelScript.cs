@@ -22,6 +22,7 @@ public class AccountFirstTimeShownPanelScript : AccountsPanelScript{
 
 	protected override void Start()
 	{
+		base.Start();
 		UpdateLanguage();
         // Relabels the panel whenever the language changes; OnDestroy removes this handler so a
         // destroyed panel is not called.

@@ -40,8 +40,9 @@ public class AccountInfoEmailEdit : AccountsPanelScript
 
 	public Color normalColor = new Color(0.53f, 0.53f, 0.53f, 1f);
 
-	private void Start()
+	protected override void Start()
 	{
+		base.Start();
 		UpdateLanguage();
         PlayerModel.languageChangedDelegate += this.UpdateLanguage;
 		

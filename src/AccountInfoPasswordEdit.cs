@@ -49,8 +49,9 @@ public class AccountInfoPasswordEdit : AccountsPanelScript
 	public Color normalColor = new Color(0.53f, 0.53f, 0.53f, 1f);
 	// Use this for initialization
 	
-	private void Start()
+	protected override void Start()
 	{
+		base.Start();
 		UpdateLanguage();
         PlayerModel.languageChangedDelegate += this.UpdateLanguage;
 		

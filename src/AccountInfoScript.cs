@@ -31,6 +31,7 @@ public class AccountInfoScript : AccountsPanelScript
 
 	protected override void Start()
 	{
+		base.Start();
 		// Texts and fonts are set once here and then again on every language change; OnDestroy
 		// removes the same handler so a destroyed panel is not called back.
 		UpdateLanguage();
