@@ -437,8 +437,8 @@ public class LoadingModel : MonoBehaviour
 				description += " (" + iNewVersion + ")";
 			updatePanelScript = MenuHandler.CreateAlertPanel(UpdateGameYesButtonHandler,
 					UpdateGameYesButtonHandler,
-					description,
-					LocalizationModel.GetLocalizedString(169));
+					LocalizationModel.GetLocalizedString(169),
+					description);
 			updatePanelScript.pressButtonDestroyPanel = false;
 			updatePanelScript.smallCloseButtonNeedToDestroyPanel = false;		
 			Transform panelTrans = updatePanelScript.transform;			
