@@ -42,11 +42,11 @@ public class ChatContainerScript : MonoBehaviour
         if (iIsOutGoing)
         {
             // The colour codes are written in square-bracket tags.
-            playerName.Text = TIME_COLOR + "[" + hourStr + ":" + minStr + "] " + GHConst.COLOR_OTHER_NAME + iName + ": " + TEXT_COLOR + iText;
+            playerName.Text = TIME_COLOR + "[" + hourStr + ":" + minStr + "] " + GHConst.COLOR_MY_NAME + iName + ": " + TEXT_COLOR + iText;
         }
         else
         {
-            playerName.Text = TIME_COLOR + "[" + hourStr + ":" + minStr + "] " + GHConst.COLOR_MY_NAME + iName + ": " + TEXT_COLOR + iText;
+            playerName.Text = TIME_COLOR + "[" + hourStr + ":" + minStr + "] " + GHConst.COLOR_OTHER_NAME + iName + ": " + TEXT_COLOR + iText;
         }
     }
 }
