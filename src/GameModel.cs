@@ -638,8 +638,7 @@ public class GameModel : MonoBehaviour
 			
 			string chapterIDString = columns[0].Trim();
 			int cID = -1;
-			int.TryParse(chapterIDString, out cID);
-			if( cID == -1 ){
+			if( !int.TryParse(chapterIDString, out cID) ){
 				Debug.LogWarning( chapterIDString + " is messed up!");
 				continue;
 			}
