@@ -84,6 +84,10 @@ public class TutorialModel : MonoBehaviour
 			textLoading14_1[i] = GHTool.ReplaceStringInString(textLoading14_1[i], "<amount>", ServerVarsModel.bonusCoinsPerPosition[2] + string.Empty);
 			textLoading15_1[i] = GHTool.ReplaceStringInString(textLoading15_1[i], "<amount>", ServerVarsModel.bonusCoinsPerPosition[3] + string.Empty);
 		}
+		allTips.Add(textLoading12_1);
+		allTips.Add(textLoading13_1);
+		allTips.Add(textLoading14_1);
+		allTips.Add(textLoading15_1);
 			
 		allTips.Add(LocalizationModel.GetLocalizedStrings(LocID.LoadingText16));
 		allTips.Add(LocalizationModel.GetLocalizedStrings(LocID.LoadingText18));

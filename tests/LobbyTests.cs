@@ -27,4 +27,22 @@ public class LobbyTests
 			Assert.True(room.ContainsKey("race_id"));
 		}
 	}
+
+	// The tips a player reads in order in the lobby include the bonus coins for each place.
+	[Fact]
+	public void LobbyTipsTellTheBonusCoinsPerPlace()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			PlayerModel player = GameModel.instance.playerModel;
+			player.lastReadLobbyHint = 0;
+			List<string> tips = new List<string>();
+			while (tips.Count == player.lastReadLobbyHint)
+			{
+				tips.Add(TutorialModel.instance.GetNextTip());
+			}
+			Assert.Contains("Finish 1st to earn " + ServerVarsModel.bonusCoinsPerPosition[0] + " bonus coins.", tips);
+		}
+	}
 }
