@@ -760,7 +760,7 @@ public class PlayerModel
         }
         // Unlike the keyed reads above, these four are read unconditionally, so a missing field
         // falls back to whatever WebModel returns for it.
-        login_Name = WebModel.GetStringFromResponseData(GHConst.field_login_name, iResult);
+        login_Name = WebModel.GetStringFromResponseData(GHConst.field_login_name, iResult).ToLower();
         nameChangeCount = WebModel.GetIntFromResponseData(GHConst.field_name_change_count, iResult);
         iapCount = WebModel.GetIntFromResponseData(GHConst.field_iap_count, iResult);
         numOfGamesPlayed = WebModel.GetIntFromResponseData(GHConst.field_games_played, iResult);
