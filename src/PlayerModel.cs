@@ -760,7 +760,7 @@ public class PlayerModel
         }
         // Unlike the keyed reads above, these four are read unconditionally, so a missing field
         // falls back to whatever WebModel returns for it.
-        login_Name = WebModel.GetStringFromResponseData(GHConst.field_login_name, iResult);
+        login_Name = WebModel.GetStringFromResponseData(GHConst.field_login_name, iResult).ToLower();
         nameChangeCount = WebModel.GetIntFromResponseData(GHConst.field_name_change_count, iResult);
         iapCount = WebModel.GetIntFromResponseData(GHConst.field_iap_count, iResult);
         numOfGamesPlayed = WebModel.GetIntFromResponseData(GHConst.field_games_played, iResult);
@@ -1335,8 +1335,8 @@ public class PlayerModel
     }
     
     /// <summary>
-    /// Clears every account field locally and with the Facebook session, then shows the locked
-    /// login panel so the player has to log in again.
+    /// Clears every account field locally and with the Facebook session, saves the account without
+    /// its token, then shows the locked login panel so the player has to log in again.
     /// </summary>
     public void LogoutUser()
     {
@@ -1346,6 +1346,7 @@ public class PlayerModel
         isLoginThroughFaceBook = false;
         SetAuthToken(string.Empty);
         SetAccountEmail(string.Empty);
+        GameModel.instance.SaveGame(true);
         SetLoginName(string.Empty);
         facebookID = string.Empty;
         facebookName = string.Empty;
