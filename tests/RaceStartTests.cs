@@ -25,6 +25,7 @@ public class RaceStartTests
 					server.OutputDataReceived += (s, e) => { lock (serverLog) serverLog.Add(e.Data); };
 					server.BeginOutputReadLine();
 					Assert.True(game.StartClient(port));
+					Assert.True(Engine.RunUntil(() => Logged(serverLog, "NoError") != null, 30));
 
 					// A new player's first Play shows the tutorial, whose last tap starts the quick match.
 					MenuHandler.instance.mainMenu.playButton.Press();
