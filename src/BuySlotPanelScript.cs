@@ -15,6 +15,7 @@ public class BuySlotPanelScript : PanelScript
 	
 	protected override void OnDestroy()
 	{
+        base.OnDestroy();
         PlayerModel.languageChangedDelegate -= UpdateLanguage;
 	}
 	

@@ -24,11 +24,9 @@ public class ItemInfoPanelScript : PanelScript
 		PlayerModel.languageChangedDelegate += UpdateLanguage;
 	}
 
-	/// <summary>
-	/// Does not call base.OnDestroy, so any cleanup in PanelScript is skipped for this panel.
-	/// </summary>
 	protected override void OnDestroy()
 	{
+		base.OnDestroy();
 		PlayerModel.languageChangedDelegate -= UpdateLanguage;
 	}
 

@@ -37,7 +37,7 @@ public class LeagueUpPanelScript : PanelScript
 
     protected override void OnDestroy()
     {
-        // base.OnDestroy is not called here, unlike the info panel.
+        base.OnDestroy();
         PlayerModel.languageChangedDelegate -= UpdateLanguage;
     }
 

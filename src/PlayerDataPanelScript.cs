@@ -110,6 +110,7 @@ public class PlayerDataPanelScript: PanelScript
 
     public void OnDestroy()
     {
+        base.OnDestroy();
         AllPlayerInfoModel.instance.UnregisterToOnlineStatusListener(loginName, OnlineStatusChangedHandler);
         PlayerModel.languageChangedDelegate -= UpdateLanguage;
         ChatModel.chatHistoryModifiedDelegate -= ChatHistoryModifiedHandler;

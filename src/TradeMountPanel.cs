@@ -60,6 +60,7 @@ public class TradeMountPanel : PanelScript
 
 	protected override void OnDestroy()
 	{
+		base.OnDestroy();
 		PlayerModel.languageChangedDelegate -= UpdateLanguage;
 	}
 
