@@ -34,7 +34,9 @@ public class RaceStartTests
 					Assert.True(Engine.RunUntil(() => tutorial.line3GO.activeSelf, 5));
 					tutorial.nextLineButton.Press();
 
-					Assert.True(Engine.RunUntil(() => ClientLogic.instance.currentStage != null, 30));
+					bool ok = Engine.RunUntil(() => ClientLogic.instance.currentStage != null, 30);
+					if (!ok) lock (serverLog) foreach (string l in serverLog) Console.WriteLine("SRV " + l);
+					Assert.True(ok);
 					Assert.Equal(LobbyState.ConnectedToGame, ClientLogic.instance.clientConnectionManager.lobbyState);
 					string stage = null;
 					Assert.True(Engine.RunUntil(() => (stage = Logged(serverLog, "Error: ")) != null && Logged(serverLog, "finished generating level") != null, 10));
