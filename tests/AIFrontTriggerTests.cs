@@ -1,13 +1,17 @@
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
 // A bot's front trigger: it runs ahead of the bot, a hazard it meets makes the bot jump, and it
 // goes when the bot goes. The bot runs in a server process here, so its jump RPC is delivered
 // locally (with no ClientLogic, CharacterDirectorO.Start logs a null reference after its set-up).
-public class AIFrontTriggerTests
+public class AIFrontTriggerTests : System.IDisposable
 {
+	// The server this test started goes with it, so the next test starts from no connection.
+	public void Dispose()
+	{
+		uLink.Network.Disconnect();
+	}
+
 	public class JumpProbe : MonoBehaviour
 	{
 		public int jumps;
@@ -20,14 +24,7 @@ public class AIFrontTriggerTests
 	public void TheFrontTriggerRunsAheadMakesTheBotJumpAHazardAndGoesWithTheBot()
 	{
 		Engine.Reset();
-		if (!uLink.Network.isServer)
-		{
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
-			Assert.Equal(uLink.NetworkConnectionError.NoError, uLink.Network.InitializeServer(4, port));
-		}
+		Assert.Equal(uLink.NetworkConnectionError.NoError, uLink.Network.InitializeServer(4, WebServer.WebServerStandIn.FreePort()));
 		GameObject prefab = new GameObject("Bot");
 		prefab.SetActive(false);
 		prefab.AddComponent<CharacterController>();

@@ -1,13 +1,17 @@
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
 // The race server's side of a weapon: made by WeaponHandler for an owner, it hits racers on the
 // server, which counts kills and deaths and tells the victim to respawn.
-public class WeaponTests
+public class WeaponTests : System.IDisposable
 {
+	// The server this test started goes with it, so the next test starts from no connection.
+	public void Dispose()
+	{
+		uLink.Network.Disconnect();
+	}
+
 	// Stands beside a racer's scripts and notes the RPCs a weapon sends it.
 	public class HitProbe : MonoBehaviour
 	{
@@ -33,14 +37,7 @@ public class WeaponTests
 	private void StartServerScene()
 	{
 		Engine.Reset();
-		if (!uLink.Network.isServer)
-		{
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
-			Assert.Equal(uLink.NetworkConnectionError.NoError, uLink.Network.InitializeServer(4, port));
-		}
+		Assert.Equal(uLink.NetworkConnectionError.NoError, uLink.Network.InitializeServer(4, WebServer.WebServerStandIn.FreePort()));
 		GameObject server = new GameObject("Server");
 		server.SetActive(false);
 		serverLogic = server.AddComponent<ServerLogic>();
