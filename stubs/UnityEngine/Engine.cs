@@ -246,7 +246,7 @@ namespace UnityEngine
 			catch (Exception e) { LogException(e); return null; }
 		}
 
-		internal static bool SendMessage(GameObject go, string name, object[] args, bool children)
+		internal static bool SendMessage(GameObject go, string name, object[] args)
 		{
 			bool received = false;
 			foreach (Component c in go.components.ToArray())
@@ -257,9 +257,6 @@ namespace UnityEngine
 					Call(c, name, args);
 				}
 			}
-			if (children)
-				foreach (Transform child in go.transform.children.ToArray())
-					received |= SendMessage(child.gameObject, name, args, true);
 			return received;
 		}
 

@@ -210,17 +210,10 @@ namespace UnityEngine
 				Collect(child.gameObject, found);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
 		public void SendMessage(string methodName, object value)
 		{
-			if (!Engine.SendMessage(this, methodName, value == null ? new object[0] : new object[] { value }, false) && value != null)
-				Engine.SendMessage(this, methodName, new object[0], false);
-		}
-
-		public void BroadcastMessage(string methodName, object value)
-		{
-			Engine.SendMessage(this, methodName, value == null ? new object[0] : new object[] { value }, true);
+			if (!Engine.SendMessage(this, methodName, value == null ? new object[0] : new object[] { value }) && value != null)
+				Engine.SendMessage(this, methodName, new object[0]);
 		}
 
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -235,12 +228,6 @@ namespace UnityEngine
 				if (!go.destroyed && go.activeInHierarchy && go.name == name)
 					return go;
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
@@ -268,9 +255,7 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return go.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
 
 		public Camera camera { get { return go.GetComponent<Camera>(); } }
 		public Collider collider { get { return go.GetComponent<Collider>(); } }
@@ -327,13 +312,6 @@ namespace UnityEngine
 					c.Stop();
 		}
 
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Engine.routines.ToArray())
-				if (c.owner == this)
-					c.Stop();
-		}
-
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -353,11 +331,6 @@ namespace UnityEngine
 					Engine.invokes.Remove(inv);
 				}
 			}
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
 		}
 
 		public static void print(object message) { Debug.Log(message); }
@@ -402,14 +375,6 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
-		public Transform Find(string name)
-		{
-			foreach (Transform child in children)
-				if (child.name == name)
-					return child;
-			return null;
-		}
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
