@@ -58,8 +58,28 @@ public static class Program
 		accounts.firstTimeSignupPanel.AddComponent<AccountFirstTimeShownPanelScript>();
 		accounts.editUserNamePanel.AddComponent<AccountInfoUserNameEdit>();
 		menu.prefabBankPanel.AddComponent<BankPanelScript>();
-		menu.prefabObjectivePanel.AddComponent<ObjectivePanelScript>();
-		menu.prefabOptionPanel.AddComponent<OptionPanel>();
+		ObjectivePanelScript objectives = menu.prefabObjectivePanel.AddComponent<ObjectivePanelScript>();
+		menu.prefabObjectivePanel.AddComponent<DailyObjectiveContainerScript>();
+		// The prefab's containerA..C are empty: the panel sets them to the containers it makes.
+		foreach (ObjectiveContainerScript blank in new ObjectiveContainerScript[] { objectives.containerA, objectives.containerB, objectives.containerC })
+			UnityEngine.Object.Destroy(blank.gameObject);
+		OptionPanel options = menu.prefabOptionPanel.AddComponent<OptionPanel>();
+		// Each flag carries its language, in the order of Language.
+		tk2dButton[] flags = { options.flagUSAButton, options.flagHongKongButton, options.flagChinaButton, options.flagJapanButton,
+			options.flagKoreaButton, options.flagDenmarkButton, options.flagDutchButton, options.flagFranceButton, options.flagGermanyButton,
+			options.flagItalyButton, options.flagNorwayButton, options.flagRussiaButton, options.flagSpainButton, options.flagSwedenButton,
+			options.flagTurkeyButton, options.flagPortugalButton };
+		for (int i = 0; i < flags.Length; i++)
+			flags[i].gameObject.AddComponent<EnumLanguage>().language = (Language)i;
+		menu.prefabExitPanel.AddComponent<ExitPanelScript>();
+		// An egg pack's button sits on the pack object, which the panel names after its pack id.
+		BuyEggPanelScript eggShop = game.GetComponent<MountModel>().buyEggPanelPrefab.AddComponent<BuyEggPanelScript>();
+		BuyEggPanelButtonScript eggPack = eggShop.eggPackGO.AddComponent<BuyEggPanelButtonScript>();
+		eggPack.button = eggPack.gameObject.AddComponent<tk2dButton>();
+		// The player search bar sits in the league and friends panel.
+		LeagueAndFriendsModel league = menu.mainMenu.leagueAndFriendsModel;
+		league.playerSearchContainer = new GameObject("playerSearchContainer", typeof(PlayerSearchBarScript));
+		league.playerSearchContainer.transform.parent = league.transform;
 		menu.prefabLeagueTutorial.AddComponent<LeagueTutorialScript>();
 		menu.prefabItemInfoTutorial.AddComponent<ItemInfoTutorialScript>();
 		GameObject client = new GameObject("ClientLogic");

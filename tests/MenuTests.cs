@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using MiniJSON;
+using UnityEngine;
+using Xunit;
+
+// The menu's panels as the start builds their prefabs: options, quit, egg shop, player search, objectives.
+public class MenuTests
+{
+	// A post to the web server stand-in, as another device or a race server sends it.
+	private static Dictionary<string, object> Post(TestGame game, string path, string token, string json)
+	{
+		using (HttpClient http = new HttpClient())
+		{
+			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, game.url + path);
+			if (token != null)
+				request.Headers.Add("Authorization", "token " + token);
+			request.Content = new StringContent(json, Encoding.UTF8, "application/json");
+			return (Dictionary<string, object>)Json.Deserialize(http.Send(request).Content.ReadAsStringAsync().Result);
+		}
+	}
+
+	// A race server reports the player's first place with the coins won.
+	private static void WinARace(TestGame game, int coins)
+	{
+		string server = (string)Post(game, "/actions/register_unity_server", null, "{\"public_ip\":\"127.0.0.1\",\"udp_port\":7100}")["auth_token"];
+		Post(game, "/resources/race_result", server, "{\"login_name\":\"" + GameModel.instance.playerModel.login_Name + "\",\"place\":1,\"coins\":" + coins + "}");
+	}
+
+	[Fact]
+	public void AFlagTapChangesTheTexts()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			MenuHandler.instance.statusBar.optionButton.Press();
+			TestGame.Panel<OptionPanel>().flagSpainButton.Press();
+
+			MenuHandler.instance.statusBar.optionButton.Press();
+			Assert.Equal("Opciones", TestGame.Panel<OptionPanel>().panelTitle.Text);
+		}
+	}
+
+	// Escape in the main menu opens the exit panel.
+	[Fact]
+	public void YesOnTheExitPanelQuits()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			ClientLogic.instance.ToggleExitPanel();
+			TestGame.Panel<ExitPanelScript>().yesButton.Press();
+			Assert.True(Engine.RunUntil(() => Engine.hasQuit, 1));
+		}
+	}
+
+	[Fact]
+	public void AnEggPackIsBought()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			PlayerModel player = GameModel.instance.playerModel;
+			WinARace(game, 2000);
+			player.SyncPlayerModel();
+			Assert.True(Engine.RunUntil(() => player.coins >= MountModel.GetEggPackCost(EggPack.White), 5));
+			float coins = player.coins;
+
+			// As the mount tab's hatch button (shown from level 5) does.
+			MountModel.instance.ShowHatchEggPanel();
+			TestGame.Panel<HatchEggPanelScript>().buyButton1.Press();
+			UnityEngine.Object.FindObjectsOfType<BuyEggPanelButtonScript>().Single(pack => pack.name == EggPack.White).GetButton().Press();
+
+			Assert.True(Engine.RunUntil(() => MountModel.instance.GetEggCount("white") == 1, 10));
+			Assert.Equal(coins - MountModel.GetEggPackCost(EggPack.White), player.coins);
+		}
+	}
+
+	[Fact]
+	public void ASearchFindsAPlayerByName()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			string login = (string)Post(game, "/resources/player", null, "{\"device_id\":\"other\"}")["login_name"];
+
+			TestGame.Type(UnityEngine.Object.FindObjectOfType<PlayerSearchBarScript>().inputField.fieldButton, login);
+
+			// The keyboard's Done opens the player's profile.
+			PlayerDataPanelScript panel = null;
+			string display = (string)game.Get("/resources/player/" + login, null)["display_name"];
+			Assert.True(Engine.RunUntil(() => (panel = UnityEngine.Object.FindObjectOfType<PlayerDataPanelScript>()) != null && panel.playerName.Text == display, 10));
+		}
+	}
+
+	// The objective panel shows the three objectives and the daily objective, which is collected once a race is played.
+	[Fact]
+	public void TheDailyObjectiveIsCollected()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			List<string> exceptions = new List<string>();
+			Action<string, string> record = (type, message) => { if (type == "Exception") exceptions.Add(message); };
+			Engine.logged += record;
+			PlayerModel player = GameModel.instance.playerModel;
+			ObjectiveModel objectives = GameModel.instance.objectiveModel;
+			float coins = player.coins;
+			// A race is played: the race server reports it and the client counts it for the objectives.
+			WinARace(game, 0);
+			player.AddToCurrentDailyObjective(1);
+
+			MenuHandler.instance.statusBar.objectiveButton.Press();
+			ObjectivePanelScript panel = TestGame.Panel<ObjectivePanelScript>();
+			Assert.True(Engine.RunUntil(() => panel.containerC != null && panel.containerC.gameObject.activeSelf, 2));
+			Assert.Equal(new[] { objectives.objectiveA, objectives.objectiveB, objectives.objectiveC }.Select(id => objectives.GetObjectiveInfo(id).GetTitle()),
+				new[] { panel.containerA, panel.containerB, panel.containerC }.Select(container => container.title.Text));
+			panel.GetComponent<DailyObjectiveContainerScript>().collectButton.Press();
+
+			Assert.True(Engine.RunUntil(() => player.coins == coins + 500, 10));
+			Assert.Equal(2, player.currentDailyObjective);
+			Engine.logged -= record;
+			Assert.Empty(exceptions);
+		}
+	}
+}
