@@ -16,7 +16,10 @@ public static class Program
 		if (args.Length > 0 && args[0] == "server")
 			StartServer(web, int.Parse(Option(options, "port", "7100")), options.ContainsKey("lobby"));
 		else
+		{
 			StartClient(web, Option(options, "host", "127.0.0.1"), int.Parse(Option(options, "port", "7100")));
+			ConsoleInput.Start();
+		}
 		Engine.RunUntilQuit();
 		return 0;
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine services (engine not rebuilt): Application, Time, Debug, Resources (files under Resources/), WWW (real HTTP), Input and Physics that report nothing, device info.
+// Stand-in for Unity's engine services (engine not rebuilt): Application, Time, Debug, Resources (files under Resources/), WWW (real HTTP), Input (the keys the console presses), Physics that reports nothing, device info.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -176,13 +176,33 @@ namespace UnityEngine
 
 	public enum KeyCode { None = 0, Escape = 27, Space = 32, C = 99, K = 107, Q = 113, W = 119, X = 120 }
 
-	// No input device: nothing is pressed.
+	// The keys the console presses (ConsoleInput), by their lower-case names ("escape", "x", "5"): down the frame
+	// a key is pressed, up the frame it is let go.
 	public sealed class Input
 	{
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyDown(string name) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
+		private static readonly Dictionary<string, int> downFrames = new Dictionary<string, int>();
+		private static readonly Dictionary<string, int> upFrames = new Dictionary<string, int>();
+
+		public static bool GetKey(KeyCode key) { return Time.frameCount >= Frame(downFrames, Name(key)) && Time.frameCount < Frame(upFrames, Name(key)); }
+		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(Name(key)); }
+		public static bool GetKeyDown(string name) { return Frame(downFrames, name) == Time.frameCount; }
+		public static bool GetKeyUp(KeyCode key) { return Frame(upFrames, Name(key)) == Time.frameCount; }
+
+		internal static void Press(string name, int upFrame)
+		{
+			downFrames[name] = Time.frameCount;
+			upFrames[name] = upFrame;
+		}
+
+		internal static void Release(string name) { upFrames[name] = Time.frameCount; }
+
+		private static string Name(KeyCode key) { return key.ToString().ToLowerInvariant(); }
+
+		private static int Frame(Dictionary<string, int> frames, string name)
+		{
+			int frame;
+			return frames.TryGetValue(name, out frame) ? frame : -1;
+		}
 	}
 
 	public enum TouchScreenKeyboardType { Default }
