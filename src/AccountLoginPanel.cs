@@ -59,6 +59,10 @@ public class AccountLoginPanel : AccountsPanelScript
         base.Start();
 
         UpdateLanguage();
+        if (defaultLoginNameLabel != null)
+        {
+            loginNameLabel.Text = defaultLoginNameLabel;
+        }
         // Unsubscribed again in OnDestroy so a destroyed panel is not called back on a language
         // change.
         PlayerModel.languageChangedDelegate += UpdateLanguage;

@@ -114,7 +114,7 @@ public class AllPlayerInfoModel : MonoBehaviour
 	{
 		string loginName = iSenderID.ToString();
 		PlayerInfo cachedPlayerInfo = GetCachedPlayerInfo(loginName);
-		string friendState = cachedPlayerInfo != null ? cachedPlayerInfo.friendState : string.Empty;
+		string friendState = cachedPlayerInfo != null ? cachedPlayerInfo.friendState : "str";
 		string facebookName = WebModel.GetStringFromResponseData(GHConst.field_facebook_name, iResult, false);
 		PlayerInfo playerInfo = new PlayerInfo(loginName,
 			WebModel.GetStringFromResponseData(GHConst.field_display_name, iResult),

@@ -529,7 +529,10 @@ public class LoadingModel : MonoBehaviour
 			GameModel.instance.UnloadUnusedAssetSoon(1.0f);
 		}
 		SetGameState(GameState.Normal);
-		
+		if (GameModel.instance.isNewGame)
+		{
+			GameModel.instance.SaveGame(true);
+		}
 		
 		gameObject.SetActive(false);
 		ShowLoadingPanel(false);

@@ -640,7 +640,7 @@ public class LobbyRoom : MonoBehaviour
 	{
 		FontModel fontModel = FontModel.instance;
 		fontModel.SetLobbyTipsFont(tipsText);
-		tipsText.Text = TutorialModel.instance.GetNextTip();
+		tipsText.Text = TutorialModel.instance.GetCurrentTip();
 		fontModel.SetLobbyLoadingTextFont(infoText);
 		
 		// Only later messages use the new string. The text already on screen keeps the old

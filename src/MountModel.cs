@@ -497,8 +497,8 @@ public class MountModel : MonoBehaviour
 	private void BuySlotSuccessfulHandler(Dictionary<string, object> iResult, object iSenderID)
 	{
 		LoadingModel.instance.StopBusySpin();
-		// After an auto-hatch, the alert, sync and currency update below are skipped. The hatch
-		// result triggers its own sync. The remembered egg type falls back to white.
+		// After an auto-hatch, the alert and sync below are skipped. The hatch result triggers its
+		// own sync. The remembered egg type falls back to white.
 		if(needToAutoHatchEgg)
 		{
 			HatchEgg(eggTypeToAutoHatch);
@@ -510,12 +510,11 @@ public class MountModel : MonoBehaviour
 			Debug.Log("GH: BuySlotSuccessfulHandler:"+Json.Serialize(iResult));
 			PanelScript alert = MenuHandler.CreateAlertPanel(193, 194);
 			SyncMountModel();
-			
-			int currentCoins = WebModel.GetIntFromResponseData(GHConst.field_coins, iResult);
-			int currentDiamonds = WebModel.GetIntFromResponseData(GHConst.field_diamonds, iResult);
-            GameModel.instance.playerModel.UpdateCoinsByServer(currentCoins);
-			GameModel.instance.playerModel.UpdateDiamondsByServer(currentDiamonds);
 		}
+		int currentCoins = WebModel.GetIntFromResponseData(GHConst.field_coins, iResult);
+		int currentDiamonds = WebModel.GetIntFromResponseData(GHConst.field_diamonds, iResult);
+		GameModel.instance.playerModel.UpdateCoinsByServer(currentCoins);
+		GameModel.instance.playerModel.UpdateDiamondsByServer(currentDiamonds);
 		if(buySlotPanel != null)	Destroy(buySlotPanel.gameObject);
 	}
 	

@@ -11,6 +11,7 @@ public class TutorialModel : MonoBehaviour
 
 
 	List<string[]> allTips = new List<string[]>();
+	int tipIndex = 0;
 
 	void Awake()
 	{
@@ -36,7 +37,6 @@ public class TutorialModel : MonoBehaviour
 	/// </summary>
 	public string GetNextTip()
 	{
-		int tipIndex = 0;
 		if (GameModel.instance.playerModel.lastReadLobbyHint < allTips.Count)
 		{
 			tipIndex = GameModel.instance.playerModel.lastReadLobbyHint ;
@@ -46,7 +46,14 @@ public class TutorialModel : MonoBehaviour
 		{
 			tipIndex = UnityEngine.Random.Range(0, allTips.Count);
 		}
+		return GetCurrentTip();
+	}
 
+	/// <summary>
+	/// The tip GetNextTip last gave, in the current language.
+	/// </summary>
+	public string GetCurrentTip()
+	{
 		string[] thisTip = allTips[tipIndex];
 
 		// Indexed by the numeric value of the Language enum, so tip arrays must follow that enum's
