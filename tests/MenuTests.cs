@@ -1,33 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using MiniJSON;
 using UnityEngine;
 using Xunit;
 
 // The menu's panels as the start builds their prefabs: options, quit, egg shop, player search, objectives.
 public class MenuTests
 {
-	// A post to the web server stand-in, as another device or a race server sends it.
-	private static Dictionary<string, object> Post(TestGame game, string path, string token, string json)
-	{
-		using (HttpClient http = new HttpClient())
-		{
-			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, game.url + path);
-			if (token != null)
-				request.Headers.Add("Authorization", "token " + token);
-			request.Content = new StringContent(json, Encoding.UTF8, "application/json");
-			return (Dictionary<string, object>)Json.Deserialize(http.Send(request).Content.ReadAsStringAsync().Result);
-		}
-	}
-
 	// A race server reports the player's first place with the coins won.
 	private static void WinARace(TestGame game, int coins)
 	{
-		string server = (string)Post(game, "/actions/register_unity_server", null, "{\"public_ip\":\"127.0.0.1\",\"udp_port\":7100}")["auth_token"];
-		Post(game, "/resources/race_result", server, "{\"login_name\":\"" + GameModel.instance.playerModel.login_Name + "\",\"place\":1,\"coins\":" + coins + "}");
+		string server = (string)game.Post("/actions/register_unity_server", null, new Dictionary<string, object> { { "public_ip", "127.0.0.1" }, { "udp_port", 7100 } })["auth_token"];
+		game.Post("/resources/race_result", server, new Dictionary<string, object> { { "login_name", GameModel.instance.playerModel.login_Name }, { "place", 1 }, { "coins", coins } });
 	}
 
 	[Fact]
@@ -85,7 +69,7 @@ public class MenuTests
 		using (TestGame game = new TestGame())
 		{
 			Assert.True(game.StartClient());
-			string login = (string)Post(game, "/resources/player", null, "{\"device_id\":\"other\"}")["login_name"];
+			string login = (string)game.Post("/resources/player", null, new Dictionary<string, object> { { "device_id", "other" } })["login_name"];
 
 			TestGame.Type(UnityEngine.Object.FindObjectOfType<PlayerSearchBarScript>().inputField.fieldButton, login);
 
