@@ -8,12 +8,13 @@ namespace WebServer
 	static class Program
 	{
 		/// <summary>
-		/// dotnet run --project stubs/WebServer -- --port N [--data path/to/Resources/Documents]
+		/// dotnet run --project stubs/WebServer -- --port N [--data path/to/Resources/Documents] [--latest-version X.Y.Z]
+		/// Each line typed into the console is a WebServerStandIn.Command.
 		/// </summary>
 		public static void Main(string[] args)
 		{
 			int port = 0;
-			string dataDir = null;
+			string dataDir = null, latestVersion = null;
 			for (int i = 0; i + 1 < args.Length; i++)
 			{
 				if (args[i] == "--port")
@@ -24,15 +25,23 @@ namespace WebServer
 				{
 					dataDir = args[++i];
 				}
+				else if (args[i] == "--latest-version")
+				{
+					latestVersion = args[++i];
+				}
 			}
 			if (port <= 0)
 			{
 				port = WebServerStandIn.FreePort();
 			}
 
-			WebServerStandIn server = new WebServerStandIn(dataDir ?? FindDataDir());
+			WebServerStandIn server = new WebServerStandIn(dataDir ?? FindDataDir()) { LatestVersion = latestVersion };
 			server.Start(port);
 			Console.WriteLine("WebServer listening on http://127.0.0.1:" + port + "/");
+			for (string line; (line = Console.ReadLine()) != null;)
+			{
+				Console.WriteLine(server.Command(line));
+			}
 			Thread.Sleep(Timeout.Infinite);
 		}
 

@@ -30,7 +30,10 @@ namespace WebServer
 		static readonly int[] LeaguePointsPerPosition = { 10, 6, 2, -4 };
 		const int DiamondsToChangeLoginName = 50, CoinsToGetOnMount = 20, FastHatchDiamondRatio = 5, MaxDailyDiamonds = 3;
 		const double RegularEggHatchMinutes = 720, GoldenEggHatchMinutes = 240, FriendsListAutoRefreshRate = 30;
-		const string PrivacyUrl = "";
+		const string PrivacyPath = "/privacy", PrivacyPage = "<html><body><h1>Privacy</h1><p>This server keeps accounts, profiles and messages in memory only, for as long as it runs, and shares them with no one.</p></body></html>";
+		// LeagueIconInfo.txt and the league code hold no season reward, so a season pays the league's number times this.
+		const int SeasonDiamondsPerLeague = 10;
+		const string SeasonRewardType = "season";
 		// Daily objectives 1..3 as PlayerModel.CreateDailyObjectives names them: coins, diamonds, eggs.
 		static readonly int[][] DailyRewards = { null, new[] { 500, 0, 0 }, new[] { 0, 10, 0 }, new[] { 0, 0, 1 } };
 		const string DailyEggType = "golden";
@@ -72,6 +75,7 @@ namespace WebServer
 			public int[] Places = new int[MaxRacePlayers];	// races finished 1st..4th
 			public Dictionary<Player, string> Friends = new Dictionary<Player, string>();
 			public List<(DateTime time, D message)> Inbox = new List<(DateTime, D)>();
+			public List<D> Rewards = new List<D>();		// reward messages not read yet
 		}
 
 		readonly object gate = new object();
@@ -84,10 +88,12 @@ namespace WebServer
 		readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
 		readonly Dictionary<string, Player> tokens = new Dictionary<string, Player>();
 		readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
-		int guestCount = 100000, roomCount = 1000;
+		int guestCount = 100000, roomCount = 1000, season = 1;
 		HttpListener listener;
 
 		public int Port { get; private set; }
+		// --latest-version: requests from an older client are answered need_update.
+		public string LatestVersion;
 
 		public WebServerStandIn(string dataDir)
 		{
@@ -171,6 +177,15 @@ namespace WebServer
 					response.Close();
 					return;
 				}
+				if (path == PrivacyPath)
+				{
+					byte[] page = Encoding.UTF8.GetBytes(PrivacyPage);
+					response.ContentType = "text/html";
+					response.ContentLength64 = page.Length;
+					await response.OutputStream.WriteAsync(page, 0, page.Length);
+					response.Close();
+					return;
+				}
 				// The client's WWW always POSTs; the real verb travels in this header.
 				string verb = (request.Headers["X-HTTP-Method-Override"] ?? request.HttpMethod).ToUpperInvariant();
 				string auth = request.Headers["Authorization"];
@@ -181,7 +196,7 @@ namespace WebServer
 					try { body = JsonNode.Parse(await reader.ReadToEndAsync()) as JsonObject; }
 					catch (JsonException) { }	// a body of one zero byte means "no data"
 				}
-				D answer = path == "/longpoll/resources/message" ? await LongPoll(token) : null;
+				D answer = Older(request.Headers["Accept"]) ? NeedUpdate() : path == "/longpoll/resources/message" ? await LongPoll(token) : null;
 				if (answer == null)
 				{
 					lock (gate) answer = Route(verb, path, body ?? new JsonObject(), token, request.QueryString["since"]);
@@ -224,6 +239,61 @@ namespace WebServer
 		}
 		#endregion
 
+		/// <summary>
+		/// True when LatestVersion is set and the version in the Accept header (WebModel: "...-vX.Y.Z+json") is below it.
+		/// </summary>
+		bool Older(string accept)
+		{
+			Match version = Regex.Match(accept ?? "", @"-v([\d.]+)\+json");
+			return LatestVersion != null && version.Success && ParseVersion(version.Groups[1].Value) < ParseVersion(LatestVersion);
+		}
+
+		D NeedUpdate()
+		{
+			D answer = Error("need_update", "Version " + LatestVersion + " is out: update the game.");
+			answer["latest_version"] = LatestVersion;
+			return answer;
+		}
+
+		static Version ParseVersion(string v) => Version.Parse(v.Contains('.') ? v : v + ".0");
+
+		/// <summary>
+		/// One line typed into the console: "system_message TITLE|BODY" and "shut_down_game" go to every
+		/// player; "end_season" gives each player the reward of their league (claimed with
+		/// /actions/read_reward_message) and resets the points. Answers what was done.
+		/// </summary>
+		public string Command(string line)
+		{
+			string[] words = line.Trim().Split(' ', 2);
+			DateTime now = DateTime.UtcNow;
+			lock (gate)
+			{
+				switch (words[0])
+				{
+					case "system_message":
+					{
+						string[] text = (words.Length > 1 ? words[1] : "").Split('|', 2);
+						foreach (Player p in players.Values) Send(p, "system_message", new D { ["message_title"] = text[0].Trim(), ["message_body"] = text.Length > 1 ? text[1].Trim() : "" }, now);
+						return "system_message sent to " + players.Count + " players.";
+					}
+					case "shut_down_game":
+						foreach (Player p in players.Values) Send(p, "shut_down_game", new D(), now);
+						return "shut_down_game sent to " + players.Count + " players.";
+					case "end_season":
+						foreach (Player p in players.Values)
+						{
+							D reward = new D { ["reward_type"] = SeasonRewardType, ["season"] = season, ["points"] = p.Points, ["league_name"] = LeagueName(p.Points), ["diamonds"] = League(p.Points) * SeasonDiamondsPerLeague };
+							p.Rewards.Add(reward);
+							p.Points = 0;
+							Send(p, "reward_message", reward, now);
+						}
+						return "Season " + season++ + " ended for " + players.Count + " players.";
+					default:
+						return "Lines: system_message TITLE|BODY, shut_down_game, end_season.";
+				}
+			}
+		}
+
 		#region Routes
 		D Route(string verb, string path, JsonObject b, string token, string since)
 		{
@@ -247,7 +317,7 @@ namespace WebServer
 						["xp_per_race"] = XpPerRace, ["bonus_coins_per_position"] = BonusCoinsPerPosition, ["league_points_per_position"] = LeaguePointsPerPosition,
 						["diamonds_to_change_login_name"] = DiamondsToChangeLoginName, ["coins_to_get_on_mount"] = CoinsToGetOnMount,
 						["fast_hatch_diamond_ratio"] = FastHatchDiamondRatio, ["regular_egg_hatch_minutes"] = RegularEggHatchMinutes, ["golden_egg_hatch_minutes"] = GoldenEggHatchMinutes,
-						["friends_list_auto_refresh_rate"] = FriendsListAutoRefreshRate, ["need_to_sync_bank_item_amounts"] = false, ["show_tapjoy_video"] = false, ["privacy_url"] = PrivacyUrl,
+						["friends_list_auto_refresh_rate"] = FriendsListAutoRefreshRate, ["need_to_sync_bank_item_amounts"] = false, ["show_tapjoy_video"] = false, ["privacy_url"] = "http://127.0.0.1:" + Port + PrivacyPath,
 					};
 				case "/resources/advertising_id_info":
 				{
@@ -418,11 +488,17 @@ namespace WebServer
 					if (me.DailyDiamonds + count > MaxDailyDiamonds) return Error("400", "No daily diamonds left today.");
 					me.DailyDiamonds += count;
 					me.Diamonds += count;
-					return new D { ["diamonds"] = me.Diamonds, ["daily_diamond_count"] = me.DailyDiamonds };
+					return new D { ["diamonds"] = me.Diamonds, ["daily_diamond_count"] = MaxDailyDiamonds - me.DailyDiamonds };
 				}
 				case "/actions/read_reward_message":
-					// No season ends on this server, so no reward message is ever waiting.
-					return Error("404", "No unread reward of this type.");
+				{
+					// Reading the reward message claims its diamonds, once.
+					D reward = me.Rewards.FirstOrDefault(r => (string)r["reward_type"] == Str(b, "type"));
+					if (reward == null) return Error("404", "No unread reward of this type.");
+					me.Rewards.Remove(reward);
+					me.Diamonds += (int)reward["diamonds"];
+					return new D { ["reward_type"] = reward["reward_type"], ["diamonds"] = me.Diamonds };
+				}
 				case "/resources/league":
 					return new D
 					{
@@ -450,6 +526,8 @@ namespace WebServer
 					DateTime from = Epoch.AddSeconds(sinceSeconds);
 					List<object> unread = me.Inbox.Where(m => m.time >= from).Select(m => (object)m.message).ToList();
 					me.Inbox.RemoveAll(m => m.time >= from);
+					// A reward message stays unread until /actions/read_reward_message takes it.
+					unread.AddRange(me.Rewards.Where(r => !unread.Any(m => ((D)m)["payload"] == r)).Select(r => (object)new D { ["type"] = "reward_message", ["payload"] = r }));
 					// An empty object means nothing is unread (BackgroundUpdateManager.UnreadMessageReceivedHandler).
 					return unread.Count == 0 ? new D() : new D { ["messages"] = unread };
 				}
@@ -778,7 +856,7 @@ namespace WebServer
 			profile["points_to_next_league"] = league >= enums["LeagueID"].Values.Max() ? 0 : league * PointsPerLeague - p.Points;
 			profile["name_change_count"] = p.NameChanges;
 			profile["iap_count"] = 0;	// no receipt is ever verified, so no purchase is counted
-			profile["daily_diamond_count"] = p.DailyDiamonds;
+			profile["daily_diamond_count"] = MaxDailyDiamonds - p.DailyDiamonds;	// daily diamonds left today
 			profile["first_play_of_day"] = p.LastRaceDay != now.Date;
 			profile["daily_objective"] = p.DailyObjective;
 			profile["objectives"] = p.Objectives.Cast<object>().ToList();
