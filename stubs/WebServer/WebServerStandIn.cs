@@ -88,7 +88,8 @@ namespace WebServer
 		readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
 		readonly Dictionary<string, Player> tokens = new Dictionary<string, Player>();
 		readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
-		int guestCount = 100000, roomCount = 1000, season = 1;
+		int guestCount = 100000, roomCount = 1000;
+		int season = 1;
 		HttpListener listener;
 
 		public int Port { get; private set; }
