@@ -37,9 +37,9 @@ public class WebPushTests
 		}
 	}
 
-	// A season end shows the reward panel; its Claim credits the league's diamonds, and only once.
+	// A season end gives the league's diamonds, once, and shows the reward panel until it is claimed.
 	[Fact]
-	public void SeasonEndRewardIsClaimedOnce()
+	public void SeasonEndRewardIsGivenOnceAndClaimed()
 	{
 		using (TestGame game = new TestGame())
 		{
@@ -50,16 +50,18 @@ public class WebPushTests
 			Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResetPointPanelScript>() != null, 10));
 			ResetPointPanelScript panel = TestGame.Panel<ResetPointPanelScript>();
 			Assert.Equal("Claim 10", panel.yesButtonText.Text);
-
-			// The Claim's read answer goes to no handler: the client sees the diamonds at its next sync.
-			panel.yesButton.Press();
-			Assert.True(Engine.RunUntil(() => Convert.ToSingle(game.Get("/resources/player", player.auth_Token)["diamonds"]) == diamonds + 10, 10));
-			player.SyncPlayerModel();
+			// The panel syncs the player as it opens.
 			Assert.True(Engine.RunUntil(() => player.diamonds == diamonds + 10, 10));
+
+			panel.yesButton.Press();
+			Engine.Run(30);
 			// Back in the foreground the client asks for unread messages: the claimed reward is not among them.
 			BackgroundUpdateManager.instance.GetUnreadNotifications();
 			Engine.Run(60);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<ResetPointPanelScript>());
+			player.SyncPlayerModel();
+			Engine.Run(30);
+			Assert.Equal(diamonds + 10, player.diamonds);
 		}
 	}
 

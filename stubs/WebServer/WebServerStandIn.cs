@@ -260,8 +260,8 @@ namespace WebServer
 
 		/// <summary>
 		/// One line typed into the console: "system_message TITLE|BODY" and "shut_down_game" go to every
-		/// player; "end_season" gives each player the reward of their league (claimed with
-		/// /actions/read_reward_message) and resets the points. Answers what was done.
+		/// player; "end_season" gives each player the reward of their league, whose message stays unread
+		/// until /actions/read_reward_message, and resets the points. Answers what was done.
 		/// </summary>
 		public string Command(string line)
 		{
@@ -285,6 +285,7 @@ namespace WebServer
 						{
 							D reward = new D { ["reward_type"] = SeasonRewardType, ["season"] = season, ["points"] = p.Points, ["league_name"] = LeagueName(p.Points), ["diamonds"] = League(p.Points) * SeasonDiamondsPerLeague };
 							p.Rewards.Add(reward);
+							p.Diamonds += (int)reward["diamonds"];
 							p.Points = 0;
 							Send(p, "reward_message", reward, now);
 						}
@@ -493,11 +494,10 @@ namespace WebServer
 				}
 				case "/actions/read_reward_message":
 				{
-					// Reading the reward message claims its diamonds, once.
+					// The reward was given at the season's end; reading its message marks it read.
 					D reward = me.Rewards.FirstOrDefault(r => (string)r["reward_type"] == Str(b, "type"));
 					if (reward == null) return Error("404", "No unread reward of this type.");
 					me.Rewards.Remove(reward);
-					me.Diamonds += (int)reward["diamonds"];
 					return new D { ["reward_type"] = reward["reward_type"], ["diamonds"] = me.Diamonds };
 				}
 				case "/resources/league":
