@@ -27,6 +27,7 @@ public static class Program
 		GameModel.lobbyURL = webURL;
 		MainCamera();
 		new GameObject("LoadingModel").AddComponent<LoadingModel>();
+		BuildRacePrefabs(null);
 		Engine.scenes["clientScene"] = () => BuildClientScene(host, port);
 		LoadingModel.gameLoadedDelegate += forced => Debug.Log("Main menu shown for " + GameModel.instance.playerModel.login_Name);
 	}
@@ -78,12 +79,56 @@ public static class Program
 		GameObject server = new GameObject("ServerLogic");
 		server.AddComponent<uLinkNetworkView>().viewID = new uLink.NetworkViewID(SceneViewID);
 		ServerLogic serverLogic = server.AddComponent<ServerLogic>();
+		BuildRacePrefabs(serverLogic);
 		server.AddComponent<WeaponHandler>();
 		serverLogic.connectionManager.useLobby = useLobby;
 		serverLogic.connectionManager.currentDedicatedPort = port;
 		GameObject game = new GameObject("GameModel");
 		game.AddComponent<WebModel>();
 		game.AddComponent<GameModel>();
+	}
+
+	// The race's prefabs carry their scripts, as the game's prefabs do. The server holds the six racers in
+	// ServerLogic; a client finds each by the name the server sends.
+	private static void BuildRacePrefabs(ServerLogic serverLogic)
+	{
+		string[] names = { "serverCharacterPrefab", "ownerCharacterPrefab", "proxyCharacterPrefab",
+			"serverAICharacterPrefab", "ownerAICharacterPrefab", "proxyAICharacterPrefab" };
+		GameObject[] racers = new GameObject[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			racers[i] = Racer(names[i]);
+			uLink.NetworkInstantiator.AddPrefab(racers[i]);
+		}
+		if (serverLogic == null)
+			return;
+		serverLogic.serverCharacterPrefab = racers[0];
+		serverLogic.ownerCharacterPrefab = racers[1];
+		serverLogic.proxyCharacterPrefab = racers[2];
+		serverLogic.serverAICharacterPrefab = racers[3];
+		serverLogic.ownerAICharacterPrefab = racers[4];
+		serverLogic.proxyAICharacterPrefab = racers[5];
+	}
+
+	// By the scripts' suffixes: OPS on every copy, S on the server's, OP on the owner's and the proxy's, O on the
+	// owner's; a bot's owner copy is driven by the AI. A script's field of a racer script points at its own.
+	private static GameObject Racer(string name)
+	{
+		GameObject racer = (GameObject)Resources.Load(name);
+		racer.tag = "Player";
+		racer.AddComponent<CharacterStateOPS>();
+		if (name.StartsWith("server"))
+		{
+			racer.AddComponent<CharacterRPCEaterS>();
+			return racer;
+		}
+		racer.AddComponent<CharacterSpriteAnimationHelperLWF>();
+		racer.AddComponent<CharacterAnimationOP>();
+		if (name.StartsWith("owner"))
+			racer.AddComponent<CharacterDirectorO>();
+		if (name == "ownerAICharacterPrefab")
+			racer.AddComponent<CharacterInputAIScript>();
+		return racer;
 	}
 
 	private static GameObject MainCamera()

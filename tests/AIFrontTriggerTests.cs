@@ -28,14 +28,9 @@ public class AIFrontTriggerTests : System.IDisposable
 		GameObject prefab = new GameObject("Bot");
 		prefab.SetActive(false);
 		prefab.AddComponent<CharacterController>();
-		CharacterDirectorO director = prefab.AddComponent<CharacterDirectorO>();
-		CharacterInputAIScript ai = prefab.AddComponent<CharacterInputAIScript>();
+		prefab.AddComponent<CharacterDirectorO>();
+		prefab.AddComponent<CharacterInputAIScript>();
 		prefab.AddComponent<JumpProbe>();
-		// Wired to the bot's own scripts, as the prefab is (the stand-in gives blank children).
-		Object.Destroy(director.characterStateOPS.gameObject);
-		Object.Destroy(ai.characterDirectorO.gameObject);
-		director.characterStateOPS = prefab.GetComponent<CharacterStateOPS>();
-		ai.characterDirectorO = director;
 		Engine.Step();
 		GameObject bot = uLink.Network.Instantiate(prefab, prefab, new Vector3(10f, 2f, 0f), Quaternion.identity, 0);
 		bot.SetActive(true);

@@ -41,6 +41,16 @@ public class RaceStartTests
 					string stage = null;
 					Assert.True(Engine.RunUntil(() => (stage = Logged(serverLog, "Error: ")) != null && Logged(serverLog, "finished generating level") != null, 10));
 					Assert.Equal(stage + "Base(Clone)", ClientLogic.instance.currentStage.name);
+
+					// The owner's racer registers and runs once the countdown ends; the three bots run with their AI.
+					Assert.True(Engine.RunUntil(() => ClientLogic.instance.ownerCharacter != null, 10));
+					GameObject owner = ClientLogic.instance.ownerCharacter;
+					float start = owner.transform.position.x;
+					Assert.True(Engine.RunUntil(() => owner.transform.position.x > start + 1f, 15));
+					Assert.Equal(CharacterState.racing, owner.GetComponent<CharacterStateOPS>().characterState);
+					Assert.Null(owner.GetComponent<CharacterInputAIScript>());
+					Assert.Equal(3, ClientLogic.instance.proxyCharacterList.FindAll(bot => bot.GetComponent<CharacterInputAIScript>() != null
+						&& bot.GetComponent<CharacterStateOPS>().characterState == CharacterState.racing).Count);
 				}
 				finally
 				{

@@ -352,6 +352,10 @@ namespace UnityEngine
 			foreach (Component outer in filling)
 				if (t.IsInstanceOfType(outer))
 					return outer;
+			// A prefab wires a script's field to the script its own object carries.
+			Component own = owner.FindComponent(t);
+			if (own is MonoBehaviour)
+				return own;
 			// A scene singleton is one object that every reference points at.
 			if (IsSingleton(t))
 			{
@@ -473,6 +477,7 @@ namespace UnityEngine
 		{
 			GameObject copy = new GameObject(original.name, true);
 			copy.placeholder = original.placeholder;
+			copy.composed = original.composed;
 			copy.assetPath = original.assetPath;
 			copy.tag = original.tag;
 			copy.layer = original.layer;

@@ -90,6 +90,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool inScene;
 		internal bool placeholder;
+		internal bool composed;
 		internal bool persistent;
 		internal string assetPath;
 		private bool activeFlag = true;
@@ -139,7 +140,12 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType, true); }
+		// A blank prefab given a script is composed: it carries what it was given and adds nothing on request.
+		public Component AddComponent(Type componentType)
+		{
+			composed |= placeholder && !inScene;
+			return Engine.AddComponent(this, componentType, true);
+		}
 
 		internal Component FindComponent(Type type)
 		{
@@ -153,7 +159,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = FindComponent(type);
-			if (c == null && placeholder && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			if (c == null && placeholder && !composed && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
 				c = AddComponent(type);
 			return c;
 		}
