@@ -2,6 +2,7 @@
 // scenes hold, with the game's own classes, and runs the engine stand-in's frame loop.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public static class Program
@@ -100,6 +101,7 @@ public static class Program
 			racers[i] = Racer(names[i]);
 			uLink.NetworkInstantiator.AddPrefab(racers[i]);
 		}
+		BuildItemPrefabs();
 		if (serverLogic == null)
 			return;
 		serverLogic.serverCharacterPrefab = racers[0];
@@ -129,6 +131,58 @@ public static class Program
 		if (name == "ownerAICharacterPrefab")
 			racer.AddComponent<CharacterInputAIScript>();
 		return racer;
+	}
+
+	// Items, weapons and mounts by one rule from the prefab's name: the id's own script where the game has one,
+	// else the generic one, with the id set; the old-style fireball is made of its three parts.
+	private static void BuildItemPrefabs()
+	{
+		ItemModel items = new ItemModel();
+		items.InitializeItemModel();
+		string[] copies = { "Proxy", "Server" };
+		foreach (string copy in copies)
+		{
+			foreach (ItemID id in Enum.GetValues(typeof(ItemID)))
+			{
+				ItemScript item = (ItemScript)Script("PrefabsItems/Item" + id + copy, id + "ItemScript", typeof(ItemScript));
+				item.itemID = id;
+				item.itemCategory = items.GetItemCategory(id);
+			}
+			foreach (WeaponID id in Enum.GetValues(typeof(WeaponID)))
+			{
+				if (id != WeaponID.Fireball)
+					((WeaponScript)Script("PrefabsWeapons/Weapon" + id + copy, id + "WeaponScript", typeof(WeaponScript))).weaponID = id;
+			}
+			foreach (MountID id in Enum.GetValues(typeof(MountID)))
+				((GenericMountScript)Script("PrefabsMount/Mount" + id + copy, id + "MountScript", typeof(GenericMountScript))).mountID = id;
+		}
+		GameObject fireball = (GameObject)Resources.Load("PrefabsWeapons/WeaponFireballServer");
+		fireball.AddComponent<FireballWeaponStateOPS>();
+		fireball.AddComponent<FireballWeaponDirectorS>();
+		fireball = (GameObject)Resources.Load("PrefabsWeapons/WeaponFireballProxy");
+		fireball.AddComponent<FireballWeaponStateOPS>();
+		fireball.AddComponent<FireballWeaponAnimationOP>().weaponID = WeaponID.Fireball;
+		foreach (MountID id in Enum.GetValues(typeof(MountID)))
+			((GameObject)Resources.Load("PrefabsMountAnimationSprites/" + id + "AnimatedSprite")).AddComponent<MountScriptLWF>().mountID = id;
+	}
+
+	// The per-level tables a prefab holds: one level each, at its plainest working value.
+	private static readonly Dictionary<string, float> levelTables = new Dictionary<string, float>
+	{
+		{ "NumberOfWeapons", 1f }, { "BoostAmount", 1f }, { "BoostAcceleration", 1f }, { "BoostTime", 1f }, { "TrailTime", 1f },
+		{ "SlowAmount", -1f }, { "SlowAcceleration", 1f }, { "SlowTime", 1f }, { "duration", 1f },
+	};
+
+	private static Component Script(string prefab, string name, Type fallback)
+	{
+		Component script = ((GameObject)Resources.Load(prefab)).AddComponent(Type.GetType(name) ?? fallback);
+		foreach (FieldInfo f in script.GetType().GetFields())
+		{
+			float value;
+			if (f.FieldType.IsArray && levelTables.TryGetValue(f.Name, out value) && ((Array)f.GetValue(script)).Length == 0)
+				f.SetValue(script, f.FieldType == typeof(int[]) ? (object)new int[] { (int)value } : new float[] { value });
+		}
+		return script;
 	}
 
 	private static GameObject MainCamera()

@@ -160,7 +160,7 @@ namespace UnityEngine
 		{
 			Component c = FindComponent(type);
 			if (c == null && placeholder && !composed && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-				c = AddComponent(type);
+				c = Engine.AddComponent(this, type, true);
 			return c;
 		}
 
