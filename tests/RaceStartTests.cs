@@ -14,16 +14,11 @@ public class RaceStartTests
 		using (TestGame game = new TestGame())
 		{
 			int port = WebServer.WebServerStandIn.FreePort();
-			File.WriteAllText("config.txt", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "config.txt")).Replace("http://127.0.0.1:8080", game.url));
-			ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Game.dll") + " server --web " + game.url + " --port " + port);
-			info.RedirectStandardOutput = true;
 			List<string> serverLog = new List<string>();
-			using (Process server = Process.Start(info))
+			using (Process server = StartServer(game, " --port " + port, serverLog))
 			{
 				try
 				{
-					server.OutputDataReceived += (s, e) => { lock (serverLog) serverLog.Add(e.Data); };
-					server.BeginOutputReadLine();
 					Assert.True(game.StartClient(port));
 					Assert.True(Engine.RunUntil(() => Logged(serverLog, "NoError") != null, 30));
 
@@ -58,6 +53,69 @@ public class RaceStartTests
 				}
 			}
 		}
+	}
+
+	// A host invites a friend to a friendly match, the friend joins the room through the web server as its
+	// client would, the host taps Go, and the host's client connects to the race server the lobby names.
+	[Fact]
+	public void AFriendlyMatchGoesThroughTheLobbyToALobbyServer()
+	{
+		using (TestGame game = new TestGame())
+		{
+			List<string> serverLog = new List<string>();
+			using (Process server = StartServer(game, " --lobby", serverLog))
+			{
+				try
+				{
+					Assert.True(game.StartClient());
+					ClientConnectionManager connection = ClientLogic.instance.clientConnectionManager;
+					connection.useLobby = true;
+					PlayerModel host = GameModel.instance.playerModel;
+					Dictionary<string, object> friend = game.Post("/resources/player", null, new Dictionary<string, object> { ["device_id"] = "friend" });
+					string friendName = (string)friend["login_name"], friendToken = (string)friend["auth_token"];
+					game.Post("/actions/friend_request", friendToken, new Dictionary<string, object> { ["login_name"] = host.login_Name });
+					game.Post("/actions/friend_request", host.auth_Token, new Dictionary<string, object> { ["login_name"] = friendName });
+					Assert.True(Engine.RunUntil(() => Logged(serverLog, "racePassword received") != null, 30));
+
+					LeagueAndFriendsModel.instance.OpenPlayerInfoDialog(friendName);
+					PlayerDataPanelScript panel = UnityEngine.Object.FindObjectOfType<PlayerDataPanelScript>();
+					Assert.True(Engine.RunUntil(() => panel.playerName.Text != "Loading..." && panel.inviteGameButton.gameObject.activeSelf, 10));
+					panel.inviteGameButton.Press();
+					string race = null;
+					Assert.True(Engine.RunUntil(() => (race = Invite(game.Get("/resources/unread_notifications", friendToken))) != null, 10));
+					game.Post("/actions/join_race/" + race, friendToken, new Dictionary<string, object>());
+
+					MenuHandler.instance.mainMenu.playButton.Press();
+					Assert.True(Engine.RunUntil(() => connection.lobbyState == LobbyState.ConnectedToGame, 30));
+					Assert.True(connection.isFriendlyMatch);
+				}
+				finally
+				{
+					server.Kill();
+				}
+			}
+		}
+	}
+
+	// The dedicated server as the README starts it, with config.txt pointing at the test's web server.
+	private static Process StartServer(TestGame game, string options, List<string> log)
+	{
+		File.WriteAllText("config.txt", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "config.txt")).Replace("http://127.0.0.1:8080", game.url));
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Game.dll") + " server --web " + game.url + options);
+		info.RedirectStandardOutput = true;
+		Process server = Process.Start(info);
+		server.OutputDataReceived += (s, e) => { lock (log) log.Add(e.Data); };
+		server.BeginOutputReadLine();
+		return server;
+	}
+
+	// The race of the game invite among a player's unread notifications.
+	private static string Invite(Dictionary<string, object> unread)
+	{
+		foreach (Dictionary<string, object> message in (List<object>)unread.GetValueOrDefault("messages", new List<object>()))
+			if ((string)message["type"] == "game_invite")
+				return (string)((Dictionary<string, object>)message["payload"])["race_id"];
+		return null;
 	}
 
 	private static string Logged(List<string> log, string start)

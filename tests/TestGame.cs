@@ -61,12 +61,23 @@ public class TestGame : IDisposable
 	// What the web server stand-in holds for the player of that token, asked as WebModel asks.
 	public Dictionary<string, object> Get(string path, string token)
 	{
+		return Send("GET", path, token, null);
+	}
+
+	// What another device or a race server asks of the web server stand-in, sent as WebModel sends it.
+	public Dictionary<string, object> Post(string path, string token, Dictionary<string, object> body)
+	{
+		return Send("POST", path, token, body);
+	}
+
+	private Dictionary<string, object> Send(string verb, string path, string token, Dictionary<string, object> body)
+	{
 		using (HttpClient http = new HttpClient())
 		{
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, url + path);
-			request.Headers.Add("X-HTTP-Method-Override", "GET");
+			request.Headers.Add("X-HTTP-Method-Override", verb);
 			request.Headers.Add("Authorization", "token " + token);
-			request.Content = new StringContent(string.Empty, Encoding.UTF8, "application/json");
+			request.Content = new StringContent(body == null ? string.Empty : Json.Serialize(body), Encoding.UTF8, "application/json");
 			return (Dictionary<string, object>)Json.Deserialize(http.Send(request).Content.ReadAsStringAsync().Result);
 		}
 	}

@@ -495,6 +495,7 @@ namespace UnityEngine
 					continue;
 				Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
 				cc.go = copy;
+				cc.onRequest = c.onRequest;
 				copy.components.Add(cc);
 				if (c is Behaviour)
 					((Behaviour)cc).enabledFlag = ((Behaviour)c).enabledFlag;

@@ -141,9 +141,14 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		// A blank prefab given a script is composed: it carries what it was given and adds nothing on request.
+		// A component a blank added on request stood for one its prefab would carry: the code's own add of that
+		// type shows the prefab carries none, so the new one takes its place at once.
 		public Component AddComponent(Type componentType)
 		{
 			composed |= placeholder && !inScene;
+			foreach (Component c in components.ToArray())
+				if (c.onRequest && c.GetType() == componentType)
+					Engine.DestroyNow(c);
 			return Engine.AddComponent(this, componentType, true);
 		}
 
@@ -160,7 +165,10 @@ namespace UnityEngine
 		{
 			Component c = FindComponent(type);
 			if (c == null && placeholder && !composed && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			{
 				c = Engine.AddComponent(this, type, true);
+				c.onRequest = true;
+			}
 			return c;
 		}
 
@@ -249,6 +257,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject go;
+		internal bool onRequest;
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go == null ? null : go.transform; } }
