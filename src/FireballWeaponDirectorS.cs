@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Records which players the fireball has touched and removes the fireball on every peer after
+/// Respawns each rival the fireball touches, once, and removes the fireball on every peer after
 /// duration seconds.
 /// </summary>
 public class FireballWeaponDirectorS : WeaponDirectorS {
@@ -30,6 +30,7 @@ public class FireballWeaponDirectorS : WeaponDirectorS {
                 if(iCollider.gameObject.uLinkNetworkView().viewID == ownerCharacterNetworkViewID)
                     return;
                 playersHit.Add(iCollider.gameObject.uLinkNetworkView().viewID);
+                base.OnTriggerEnter(iCollider);
             }
         }
     }

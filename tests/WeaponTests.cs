@@ -168,6 +168,26 @@ public class WeaponTests : System.IDisposable
 	}
 
 	[Fact]
+	public void AFireballThatTouchesARivalRespawnsIt()
+	{
+		StartServerScene();
+		GameObject owner = Racer("Owner");
+		GameObject rival = Racer("Rival");
+		GameObject prefab = (GameObject)Resources.Load("PrefabsWeapons/WeaponFireballServer");
+		prefab.AddComponent<FireballWeaponStateOPS>();
+		prefab.AddComponent<FireballWeaponDirectorS>();
+
+		WeaponHandler.CreateWeapon(WeaponID.Fireball, 0, owner);
+		Engine.Step();
+		FireballWeaponDirectorS fireball = Object.FindObjectOfType<FireballWeaponDirectorS>();
+		fireball.SendMessage("OnTriggerEnter", owner.collider);
+		fireball.SendMessage("OnTriggerEnter", rival.collider);
+
+		Assert.Empty(owner.GetComponent<HitProbe>().respawnTimes);
+		Assert.Equal(new[] { fireball.respawnTime }, rival.GetComponent<HitProbe>().respawnTimes);
+	}
+
+	[Fact]
 	public void YarnTiesARivalUpInsteadOfKnockingThemOut()
 	{
 		StartServerScene();
