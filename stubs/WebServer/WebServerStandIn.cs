@@ -84,7 +84,7 @@ namespace WebServer
 		readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
 		readonly Dictionary<string, Player> tokens = new Dictionary<string, Player>();
 		readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
-		int guestCount = 100000;
+		int guestCount = 100000, roomCount = 1000;
 		HttpListener listener;
 
 		public int Port { get; private set; }
@@ -280,7 +280,8 @@ namespace WebServer
 					string ip = Str(b, "public_ip");
 					int port = Int(b, "udp_port");
 					foreach (Room old in rooms.Values.Where(r => r.Ip == ip && r.Port == port).ToList()) rooms.Remove(old.Id);
-					Room room = new Room { Id = RandomHex(12), Password = RandomHex(8), Token = RandomHex(16), Ip = ip, Port = port };
+					// The bots' looks and names are read from the id's characters, up to 15 of them (CustomizationModel).
+					Room room = new Room { Id = RandomHex(8) + (++roomCount), Password = RandomHex(8), Token = RandomHex(16), Ip = ip, Port = port };
 					rooms[room.Id] = room;
 					return new D { ["race_id"] = room.Id, ["race_password"] = room.Password, ["auth_token"] = room.Token };
 				}
