@@ -73,13 +73,16 @@ public class RaceStartTests
 					PlayerModel host = GameModel.instance.playerModel;
 					Dictionary<string, object> friend = game.Post("/resources/player", null, new Dictionary<string, object> { ["device_id"] = "friend" });
 					string friendName = (string)friend["login_name"], friendToken = (string)friend["auth_token"];
-					game.Post("/actions/friend_request", friendToken, new Dictionary<string, object> { ["login_name"] = host.login_Name });
-					game.Post("/actions/friend_request", host.auth_Token, new Dictionary<string, object> { ["login_name"] = friendName });
 					Assert.True(Engine.RunUntil(() => Logged(serverLog, "racePassword received") != null, 30));
 
+					// The host opens the friend's profile and asks them to be friends; they accept as their client would.
 					LeagueAndFriendsModel.instance.OpenPlayerInfoDialog(friendName);
 					PlayerDataPanelScript panel = UnityEngine.Object.FindObjectOfType<PlayerDataPanelScript>();
-					Assert.True(Engine.RunUntil(() => panel.playerName.Text != "Loading..." && panel.inviteGameButton.gameObject.activeSelf, 10));
+					Assert.True(Engine.RunUntil(() => panel.playerName.Text != "Loading...", 10));
+					game.Post("/actions/friend_request", host.auth_Token, new Dictionary<string, object> { ["login_name"] = friendName });
+					game.Post("/actions/modify_friend_request", friendToken, new Dictionary<string, object> { ["login_name"] = host.login_Name, ["action"] = "acc" });
+					Assert.True(Engine.RunUntil(() => AllPlayerInfoModel.instance.GetCachedPlayerInfo(friendName).friendState == "acc"
+						&& panel.inviteGameButton.gameObject.activeInHierarchy, 20));
 					panel.inviteGameButton.Press();
 					string race = null;
 					Assert.True(Engine.RunUntil(() => (race = Invite(game.Get("/resources/unread_notifications", friendToken))) != null, 10));
