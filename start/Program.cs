@@ -2,6 +2,7 @@
 // scenes hold, with the game's own classes, and runs the engine stand-in's frame loop.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public static class Program
@@ -30,6 +31,7 @@ public static class Program
 		GameModel.lobbyURL = webURL;
 		MainCamera();
 		new GameObject("LoadingModel").AddComponent<LoadingModel>();
+		BuildRacePrefabs(null);
 		Engine.scenes["clientScene"] = () => BuildClientScene(host, port);
 		LoadingModel.gameLoadedDelegate += forced => Debug.Log("Main menu shown for " + GameModel.instance.playerModel.login_Name);
 	}
@@ -101,12 +103,109 @@ public static class Program
 		GameObject server = new GameObject("ServerLogic");
 		server.AddComponent<uLinkNetworkView>().viewID = new uLink.NetworkViewID(SceneViewID);
 		ServerLogic serverLogic = server.AddComponent<ServerLogic>();
+		BuildRacePrefabs(serverLogic);
 		server.AddComponent<WeaponHandler>();
 		serverLogic.connectionManager.useLobby = useLobby;
 		serverLogic.connectionManager.currentDedicatedPort = port;
 		GameObject game = new GameObject("GameModel");
 		game.AddComponent<WebModel>();
 		game.AddComponent<GameModel>();
+	}
+
+	// The race's prefabs carry their scripts, as the game's prefabs do. The server holds the six racers in
+	// ServerLogic; a client finds each by the name the server sends.
+	private static void BuildRacePrefabs(ServerLogic serverLogic)
+	{
+		string[] names = { "serverCharacterPrefab", "ownerCharacterPrefab", "proxyCharacterPrefab",
+			"serverAICharacterPrefab", "ownerAICharacterPrefab", "proxyAICharacterPrefab" };
+		GameObject[] racers = new GameObject[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			racers[i] = Racer(names[i]);
+			uLink.NetworkInstantiator.AddPrefab(racers[i]);
+		}
+		BuildItemPrefabs();
+		if (serverLogic == null)
+			return;
+		serverLogic.serverCharacterPrefab = racers[0];
+		serverLogic.ownerCharacterPrefab = racers[1];
+		serverLogic.proxyCharacterPrefab = racers[2];
+		serverLogic.serverAICharacterPrefab = racers[3];
+		serverLogic.ownerAICharacterPrefab = racers[4];
+		serverLogic.proxyAICharacterPrefab = racers[5];
+	}
+
+	// By the scripts' suffixes: OPS on every copy, S on the server's, OP on the owner's and the proxy's, O on the
+	// owner's; a bot's owner copy is driven by the AI. A script's field of a racer script points at its own.
+	private static GameObject Racer(string name)
+	{
+		GameObject racer = (GameObject)Resources.Load(name);
+		racer.tag = "Player";
+		racer.AddComponent<CharacterStateOPS>();
+		if (name.StartsWith("server"))
+		{
+			racer.AddComponent<CharacterRPCEaterS>();
+			return racer;
+		}
+		racer.AddComponent<CharacterSpriteAnimationHelperLWF>();
+		racer.AddComponent<CharacterAnimationOP>();
+		if (name.StartsWith("owner"))
+			racer.AddComponent<CharacterDirectorO>();
+		if (name == "ownerAICharacterPrefab")
+			racer.AddComponent<CharacterInputAIScript>();
+		return racer;
+	}
+
+	// Items, weapons and mounts by one rule from the prefab's name: the id's own script where the game has one,
+	// else the generic one, with the id set; the old-style fireball is made of its three parts.
+	private static void BuildItemPrefabs()
+	{
+		ItemModel items = new ItemModel();
+		items.InitializeItemModel();
+		string[] copies = { "Proxy", "Server" };
+		foreach (string copy in copies)
+		{
+			foreach (ItemID id in Enum.GetValues(typeof(ItemID)))
+			{
+				ItemScript item = (ItemScript)Script("PrefabsItems/Item" + id + copy, id + "ItemScript", typeof(ItemScript));
+				item.itemID = id;
+				item.itemCategory = items.GetItemCategory(id);
+			}
+			foreach (WeaponID id in Enum.GetValues(typeof(WeaponID)))
+			{
+				if (id != WeaponID.Fireball)
+					((WeaponScript)Script("PrefabsWeapons/Weapon" + id + copy, id + "WeaponScript", typeof(WeaponScript))).weaponID = id;
+			}
+			foreach (MountID id in Enum.GetValues(typeof(MountID)))
+				((GenericMountScript)Script("PrefabsMount/Mount" + id + copy, id + "MountScript", typeof(GenericMountScript))).mountID = id;
+		}
+		GameObject fireball = (GameObject)Resources.Load("PrefabsWeapons/WeaponFireballServer");
+		fireball.AddComponent<FireballWeaponStateOPS>();
+		fireball.AddComponent<FireballWeaponDirectorS>();
+		fireball = (GameObject)Resources.Load("PrefabsWeapons/WeaponFireballProxy");
+		fireball.AddComponent<FireballWeaponStateOPS>();
+		fireball.AddComponent<FireballWeaponAnimationOP>().weaponID = WeaponID.Fireball;
+		foreach (MountID id in Enum.GetValues(typeof(MountID)))
+			((GameObject)Resources.Load("PrefabsMountAnimationSprites/" + id + "AnimatedSprite")).AddComponent<MountScriptLWF>().mountID = id;
+	}
+
+	// The per-level tables a prefab holds: one level each, at its plainest working value.
+	private static readonly Dictionary<string, float> levelTables = new Dictionary<string, float>
+	{
+		{ "NumberOfWeapons", 1f }, { "BoostAmount", 1f }, { "BoostAcceleration", 1f }, { "BoostTime", 1f }, { "TrailTime", 1f },
+		{ "SlowAmount", -1f }, { "SlowAcceleration", 1f }, { "SlowTime", 1f }, { "duration", 1f },
+	};
+
+	private static Component Script(string prefab, string name, Type fallback)
+	{
+		Component script = ((GameObject)Resources.Load(prefab)).AddComponent(Type.GetType(name) ?? fallback);
+		foreach (FieldInfo f in script.GetType().GetFields())
+		{
+			float value;
+			if (f.FieldType.IsArray && levelTables.TryGetValue(f.Name, out value) && ((Array)f.GetValue(script)).Length == 0)
+				f.SetValue(script, f.FieldType == typeof(int[]) ? (object)new int[] { (int)value } : new float[] { value });
+		}
+		return script;
 	}
 
 	private static GameObject MainCamera()

@@ -14,16 +14,11 @@ public class RaceStartTests
 		using (TestGame game = new TestGame())
 		{
 			int port = WebServer.WebServerStandIn.FreePort();
-			File.WriteAllText("config.txt", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "config.txt")).Replace("http://127.0.0.1:8080", game.url));
-			ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Game.dll") + " server --web " + game.url + " --port " + port);
-			info.RedirectStandardOutput = true;
 			List<string> serverLog = new List<string>();
-			using (Process server = Process.Start(info))
+			using (Process server = StartServer(game, " --port " + port, serverLog))
 			{
 				try
 				{
-					server.OutputDataReceived += (s, e) => { lock (serverLog) serverLog.Add(e.Data); };
-					server.BeginOutputReadLine();
 					Assert.True(game.StartClient(port));
 					Assert.True(Engine.RunUntil(() => Logged(serverLog, "NoError") != null, 30));
 
@@ -41,6 +36,16 @@ public class RaceStartTests
 					string stage = null;
 					Assert.True(Engine.RunUntil(() => (stage = Logged(serverLog, "Error: ")) != null && Logged(serverLog, "finished generating level") != null, 10));
 					Assert.Equal(stage + "Base(Clone)", ClientLogic.instance.currentStage.name);
+
+					// The owner's racer registers and runs once the countdown ends; the three bots run with their AI.
+					Assert.True(Engine.RunUntil(() => ClientLogic.instance.ownerCharacter != null, 10));
+					GameObject owner = ClientLogic.instance.ownerCharacter;
+					float start = owner.transform.position.x;
+					Assert.True(Engine.RunUntil(() => owner.transform.position.x > start + 1f, 15));
+					Assert.Equal(CharacterState.racing, owner.GetComponent<CharacterStateOPS>().characterState);
+					Assert.Null(owner.GetComponent<CharacterInputAIScript>());
+					Assert.Equal(3, ClientLogic.instance.proxyCharacterList.FindAll(bot => bot.GetComponent<CharacterInputAIScript>() != null
+						&& bot.GetComponent<CharacterStateOPS>().characterState == CharacterState.racing).Count);
 				}
 				finally
 				{
@@ -48,6 +53,72 @@ public class RaceStartTests
 				}
 			}
 		}
+	}
+
+	// A host invites a friend to a friendly match, the friend joins the room through the web server as its
+	// client would, the host taps Go, and the host's client connects to the race server the lobby names.
+	[Fact]
+	public void AFriendlyMatchGoesThroughTheLobbyToALobbyServer()
+	{
+		using (TestGame game = new TestGame())
+		{
+			List<string> serverLog = new List<string>();
+			using (Process server = StartServer(game, " --lobby", serverLog))
+			{
+				try
+				{
+					Assert.True(game.StartClient());
+					ClientConnectionManager connection = ClientLogic.instance.clientConnectionManager;
+					connection.useLobby = true;
+					PlayerModel host = GameModel.instance.playerModel;
+					Dictionary<string, object> friend = game.Post("/resources/player", null, new Dictionary<string, object> { ["device_id"] = "friend" });
+					string friendName = (string)friend["login_name"], friendToken = (string)friend["auth_token"];
+					Assert.True(Engine.RunUntil(() => Logged(serverLog, "racePassword received") != null, 30));
+
+					// The host opens the friend's profile and asks them to be friends; they accept as their client would.
+					LeagueAndFriendsModel.instance.OpenPlayerInfoDialog(friendName);
+					PlayerDataPanelScript panel = UnityEngine.Object.FindObjectOfType<PlayerDataPanelScript>();
+					Assert.True(Engine.RunUntil(() => panel.playerName.Text != "Loading...", 10));
+					game.Post("/actions/friend_request", host.auth_Token, new Dictionary<string, object> { ["login_name"] = friendName });
+					game.Post("/actions/modify_friend_request", friendToken, new Dictionary<string, object> { ["login_name"] = host.login_Name, ["action"] = "acc" });
+					Assert.True(Engine.RunUntil(() => AllPlayerInfoModel.instance.GetCachedPlayerInfo(friendName).friendState == "acc"
+						&& panel.inviteGameButton.gameObject.activeInHierarchy, 20));
+					panel.inviteGameButton.Press();
+					string race = null;
+					Assert.True(Engine.RunUntil(() => (race = Invite(game.Get("/resources/unread_notifications", friendToken))) != null, 10));
+					game.Post("/actions/join_race/" + race, friendToken, new Dictionary<string, object>());
+
+					MenuHandler.instance.mainMenu.playButton.Press();
+					Assert.True(Engine.RunUntil(() => connection.lobbyState == LobbyState.ConnectedToGame, 30));
+					Assert.True(connection.isFriendlyMatch);
+				}
+				finally
+				{
+					server.Kill();
+				}
+			}
+		}
+	}
+
+	// The dedicated server as the README starts it, with config.txt pointing at the test's web server.
+	private static Process StartServer(TestGame game, string options, List<string> log)
+	{
+		File.WriteAllText("config.txt", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "config.txt")).Replace("http://127.0.0.1:8080", game.url));
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Game.dll") + " server --web " + game.url + options);
+		info.RedirectStandardOutput = true;
+		Process server = Process.Start(info);
+		server.OutputDataReceived += (s, e) => { lock (log) log.Add(e.Data); };
+		server.BeginOutputReadLine();
+		return server;
+	}
+
+	// The race of the game invite among a player's unread notifications.
+	private static string Invite(Dictionary<string, object> unread)
+	{
+		foreach (Dictionary<string, object> message in (List<object>)unread.GetValueOrDefault("messages", new List<object>()))
+			if ((string)message["type"] == "game_invite")
+				return (string)((Dictionary<string, object>)message["payload"])["race_id"];
+		return null;
 	}
 
 	private static string Logged(List<string> log, string start)

@@ -90,6 +90,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool inScene;
 		internal bool placeholder;
+		internal bool composed;
 		internal bool persistent;
 		internal string assetPath;
 		private bool activeFlag = true;
@@ -139,7 +140,17 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType, true); }
+		// A blank prefab given a script is composed: it carries what it was given and adds nothing on request.
+		// A component a blank added on request stood for one its prefab would carry: the code's own add of that
+		// type shows the prefab carries none, so the new one takes its place at once.
+		public Component AddComponent(Type componentType)
+		{
+			composed |= placeholder && !inScene;
+			foreach (Component c in components.ToArray())
+				if (c.onRequest && c.GetType() == componentType)
+					Engine.DestroyNow(c);
+			return Engine.AddComponent(this, componentType, true);
+		}
 
 		internal Component FindComponent(Type type)
 		{
@@ -153,8 +164,11 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = FindComponent(type);
-			if (c == null && placeholder && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-				c = AddComponent(type);
+			if (c == null && placeholder && !composed && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			{
+				c = Engine.AddComponent(this, type, true);
+				c.onRequest = true;
+			}
 			return c;
 		}
 
@@ -243,6 +257,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject go;
+		internal bool onRequest;
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go == null ? null : go.transform; } }

@@ -352,7 +352,8 @@ namespace WebServer
 					string ip = Str(b, "public_ip");
 					int port = Int(b, "udp_port");
 					foreach (Room old in rooms.Values.Where(r => r.Ip == ip && r.Port == port).ToList()) rooms.Remove(old.Id);
-					Room room = new Room { Id = (++roomCount).ToString(), Password = RandomHex(8), Token = RandomHex(16), Ip = ip, Port = port };
+					// The bots' looks and names are read from the id's characters, up to 15 of them (CustomizationModel).
+					Room room = new Room { Id = RandomHex(8) + (++roomCount), Password = RandomHex(8), Token = RandomHex(16), Ip = ip, Port = port };
 					rooms[room.Id] = room;
 					return new D { ["race_id"] = room.Id, ["race_password"] = room.Password, ["auth_token"] = room.Token };
 				}
