@@ -18,7 +18,7 @@ public static class Program
 			StartServer(web, int.Parse(Option(options, "port", "7100")), options.ContainsKey("lobby"));
 		else
 		{
-			StartClient(web, Option(options, "host", "127.0.0.1"), int.Parse(Option(options, "port", "7100")));
+			StartClient(web, Option(options, "host", "127.0.0.1"), int.Parse(Option(options, "port", "7100")), options.ContainsKey("lobby"));
 			ConsoleInput.Start();
 		}
 		Engine.RunUntilQuit();
@@ -26,17 +26,17 @@ public static class Program
 	}
 
 	// The loading scene holds the LoadingModel and a camera; LoadingModel then loads "clientScene".
-	public static void StartClient(string webURL, string host, int port)
+	public static void StartClient(string webURL, string host, int port, bool useLobby = false)
 	{
 		GameModel.lobbyURL = webURL;
 		MainCamera();
 		new GameObject("LoadingModel").AddComponent<LoadingModel>();
 		BuildRacePrefabs(null);
-		Engine.scenes["clientScene"] = () => BuildClientScene(host, port);
+		Engine.scenes["clientScene"] = () => BuildClientScene(host, port, useLobby);
 		LoadingModel.gameLoadedDelegate += forced => Debug.Log("Main menu shown for " + GameModel.instance.playerModel.login_Name);
 	}
 
-	private static void BuildClientScene(string host, int port)
+	private static void BuildClientScene(string host, int port, bool useLobby)
 	{
 		MainCamera().AddComponent<CameraScript>();
 		GameObject game = new GameObject("GameModel");
@@ -92,6 +92,7 @@ public static class Program
 		ClientLogic clientLogic = client.AddComponent<ClientLogic>();
 		clientLogic.clientConnectionManager.testHost = host;
 		clientLogic.clientConnectionManager.testPort = port;
+		clientLogic.clientConnectionManager.useLobby = useLobby;
 	}
 
 	// The dedicated server's scene: ServerLogic (before GameModel, which tells server from client by it),

@@ -67,9 +67,8 @@ public class RaceStartTests
 			{
 				try
 				{
-					Assert.True(game.StartClient());
+					Assert.True(game.StartClient(7100, true));
 					ClientConnectionManager connection = ClientLogic.instance.clientConnectionManager;
-					connection.useLobby = true;
 					PlayerModel host = GameModel.instance.playerModel;
 					Dictionary<string, object> friend = game.Post("/resources/player", null, new Dictionary<string, object> { ["device_id"] = "friend" });
 					string friendName = (string)friend["login_name"], friendToken = (string)friend["auth_token"];

@@ -24,9 +24,9 @@ public class TestGame : IDisposable
 
 	public string url { get { return "http://127.0.0.1:" + web.Port; } }
 
-	public bool StartClient(int racePort = 7100)
+	public bool StartClient(int racePort = 7100, bool lobby = false)
 	{
-		Program.StartClient(url, "127.0.0.1", racePort);
+		Program.StartClient(url, "127.0.0.1", racePort, lobby);
 		return Engine.RunUntil(() => LoadingModel.instance != null && LoadingModel.instance.GetGameState() == GameState.Normal, 30);
 	}
 
