@@ -179,6 +179,9 @@ public static class Program
 			}
 			foreach (MountID id in Enum.GetValues(typeof(MountID)))
 				((GenericMountScript)Script("PrefabsMount/Mount" + id + copy, id + "MountScript", typeof(GenericMountScript))).mountID = id;
+			// The two LWF weapons' animation sprites name their flag files.
+			((GameObject)Resources.Load("PrefabsWeapons/WeaponBGE" + copy)).GetComponent<BGEWeaponScript>().LWFScript.animationFlagsPath = "LWFSprites/Weapons/BGE/BGELWF_flags";
+			((GameObject)Resources.Load("PrefabsWeapons/WeaponMissileSalvo" + copy)).GetComponent<MissileSalvoWeaponScript>().lwfScript.animationFlagsPath = "LWFSprites/Weapons/MissileSalvo/MissileSalvoLWF_flags";
 		}
 		GameObject fireball = (GameObject)Resources.Load("PrefabsWeapons/WeaponFireballServer");
 		fireball.AddComponent<FireballWeaponStateOPS>();
