@@ -7,22 +7,6 @@ using Xunit;
 // Menu jobs that ended wrong from the start, run as a player runs them.
 public class SlipTests
 {
-	// A new player's first run is saved once it has loaded: after a run that ends without a quit, the next start logs in with its token.
-	[Fact]
-	public void AFirstRunIsSavedAndTheNextStartLogsInWithItsToken()
-	{
-		using (TestGame game = new TestGame())
-		{
-			Assert.True(game.StartClient());
-			string token = GameModel.instance.playerModel.auth_Token;
-			Engine.Reset();
-
-			Assert.True(game.StartClient());
-			Assert.False(GameModel.instance.isNewGame);
-			Assert.Equal(token, GameModel.instance.playerModel.auth_Token);
-		}
-	}
-
 	// A new install on a device whose registered account the server knows asks "login as ...?"; Yes opens the login panel with that name.
 	[Fact]
 	public void LoggingInToTheAccountFoundForThisDeviceShowsItsName()

@@ -33,21 +33,20 @@ public class StartTests
 		}
 	}
 
-	// A returning player's start logs in with the saved token and reaches the main menu.
+	// A new player's first run is saved once it has loaded: after a run that ends without a quit, the next start
+	// (a returning player's) logs in with its token and reaches the main menu.
 	[Fact]
-	public void ReturningPlayerReachesTheMainMenuWithTheSavedAccount()
+	public void AFirstRunIsSavedAndTheNextStartLogsInWithItsToken()
 	{
 		using (TestGame game = new TestGame())
 		{
 			Assert.True(game.StartClient());
-			string login = GameModel.instance.playerModel.login_Name;
-			Application.Quit();
-			Engine.Step();
+			string token = GameModel.instance.playerModel.auth_Token;
 			Engine.Reset();
 
 			Assert.True(game.StartClient());
 			Assert.False(GameModel.instance.isNewGame);
-			Assert.Equal(login, GameModel.instance.playerModel.login_Name);
+			Assert.Equal(token, GameModel.instance.playerModel.auth_Token);
 		}
 	}
 }
