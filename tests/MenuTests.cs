@@ -7,13 +7,6 @@ using Xunit;
 // The menu's panels as the start builds their prefabs: options, quit, egg shop, player search, objectives.
 public class MenuTests
 {
-	// A race server reports the player's first place with the coins won.
-	private static void WinARace(TestGame game, int coins)
-	{
-		string server = (string)game.Post("/actions/register_unity_server", null, new Dictionary<string, object> { { "public_ip", "127.0.0.1" }, { "udp_port", 7100 } })["auth_token"];
-		game.Post("/resources/race_result", server, new Dictionary<string, object> { { "login_name", GameModel.instance.playerModel.login_Name }, { "place", 1 }, { "coins", coins } });
-	}
-
 	[Fact]
 	public void AFlagTapChangesTheTexts()
 	{
@@ -48,7 +41,7 @@ public class MenuTests
 		{
 			Assert.True(game.StartClient());
 			PlayerModel player = GameModel.instance.playerModel;
-			WinARace(game, 2000);
+			game.WinARace(player.login_Name, 2000);
 			player.SyncPlayerModel();
 			Assert.True(Engine.RunUntil(() => player.coins >= MountModel.GetEggPackCost(EggPack.White), 5));
 			float coins = player.coins;
@@ -94,7 +87,7 @@ public class MenuTests
 			ObjectiveModel objectives = GameModel.instance.objectiveModel;
 			float coins = player.coins;
 			// A race is played: the race server reports it and the client counts it for the objectives.
-			WinARace(game, 0);
+			game.WinARace(player.login_Name, 0);
 			player.AddToCurrentDailyObjective(1);
 
 			MenuHandler.instance.statusBar.objectiveButton.Press();

@@ -50,8 +50,7 @@ public class SlipTests
 			// This device's guest, at level 5 with a white egg waiting and its one nest taken by another.
 			Dictionary<string, object> guest = game.Post("/resources/player", null, new Dictionary<string, object> { ["device_id"] = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty) });
 			string token = (string)guest["auth_token"];
-			string race = (string)game.Post("/actions/register_unity_server", null, new Dictionary<string, object> { ["public_ip"] = "127.0.0.1", ["udp_port"] = 1 })["auth_token"];
-			game.Post("/resources/race_result", race, new Dictionary<string, object> { ["login_name"] = guest["login_name"], ["place"] = 1, ["coins"] = 3200, ["diamonds"] = 60 });
+			game.WinARace(guest["login_name"], 3200, 60);
 			for (int level = 1; level < 5; level++)
 			{
 				game.Post("/actions/player/purchase_level", token, null);

@@ -70,6 +70,13 @@ public class TestGame : IDisposable
 		return Send("POST", path, token, body);
 	}
 
+	// A race server reports the player's first place with the coins and diamonds won.
+	public void WinARace(object login, int coins, int diamonds = 0)
+	{
+		string server = (string)Post("/actions/register_unity_server", null, new Dictionary<string, object> { ["public_ip"] = "127.0.0.1", ["udp_port"] = 7100 })["auth_token"];
+		Post("/resources/race_result", server, new Dictionary<string, object> { ["login_name"] = login, ["place"] = 1, ["coins"] = coins, ["diamonds"] = diamonds });
+	}
+
 	private Dictionary<string, object> Send(string verb, string path, string token, Dictionary<string, object> body)
 	{
 		using (HttpClient http = new HttpClient())
