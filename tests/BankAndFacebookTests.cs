@@ -20,7 +20,11 @@ public class BankAndFacebookTests
 			float diamonds = player.diamonds, coins = player.coins;
 
 			MenuHandler.instance.statusBar.bankButton.Press();
-			TestGame.Panel<BankPanelScript>().bankMenuItemScript[6].itemButton.Press();
+			BankMenuItemScript pack = TestGame.Panel<BankPanelScript>().bankMenuItemScript[6];
+			// The store gives no product details, so the pack shows the game's own amount and price.
+			Assert.Equal("x" + IAPModel.GetDefaultIAPAmount(IAPItem.Diamonds1), pack.rewardAmount.Text);
+			Assert.Equal(IAPModel.GetDefaultFormattedPrice(IAPItem.Diamonds1), pack.costText.Text);
+			pack.itemButton.Press();
 
 			// The store's failure reaches IAPModel, which only logs it; the panel learns of it only by the busy
 			// spinner, shown for a fixed 4 seconds by PurchaseIAP, going away. No alert, nothing credited.

@@ -20,20 +20,19 @@ public static class GoogleIAB
 		GoogleIABManager.raiseBillingSupported();
 	}
 
+	// The stand-in has no product details to give, so it answers with the user's owned purchases only and the
+	// game keeps its own default products.
 	public static void queryInventory(string[] skus)
 	{
 		List<GooglePurchase> purchases = new List<GooglePurchase>();
-		List<GoogleSkuInfo> skuInfos = new List<GoogleSkuInfo>();
 		foreach (string sku in skus)
 		{
-			string name = sku.Substring(sku.LastIndexOf('.') + 1);
-			skuInfos.Add(new GoogleSkuInfo { productId = sku, title = name, description = sku, price = "n/a" });
 			if (ownedPurchases.ContainsKey(sku))
 			{
 				purchases.Add(ownedPurchases[sku]);
 			}
 		}
-		GoogleIABManager.raiseQueryInventorySucceeded(purchases, skuInfos);
+		GoogleIABManager.raiseQueryInventorySucceeded(purchases, new List<GoogleSkuInfo>());
 	}
 
 	// The stand-in never checks signatures itself (it signs nothing), so there is nothing to switch.
