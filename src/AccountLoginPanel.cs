@@ -416,9 +416,8 @@ public class AccountLoginPanel : AccountsPanelScript
 		fontModel.SetDefaultMyraidFont(usernameLabel);
 		usernameLabel.Text = LocalizationModel.GetLocalizedString(FH.TRANSLATION.USER_NAME) + ": ";
 		fontModel.SetDefaultMyraidFont(loginNameLabel);
-        // Overwrites the title set above with the tap prompt; the order of these two lines decides
-        // what the title shows.
-        titleText.Text = LocalizationModel.GetLocalizedString(FH.TRANSLATION.TAP_WHERE_REQUIRED);
+        // Shows the tap prompt in the login name label.
+        loginNameLabel.Text = LocalizationModel.GetLocalizedString(FH.TRANSLATION.TAP_WHERE_REQUIRED);
 		fontModel.SetDefaultMyraidFont(passwordLabel);
 		passwordLabel.Text = LocalizationModel.GetLocalizedString(FH.TRANSLATION.PASSWORD) + ": ";
 		fontModel.SetDefaultMyraidFont(loginPasswordLabel);

@@ -19,6 +19,9 @@ public class AccountTests
 			MenuHandler.instance.statusBar.accountButton.Press();
 			TestGame.Panel<AccountInfoScript>().logoutButton.Press();
 			AccountLoginPanel login = TestGame.Panel<AccountLoginPanel>();
+			// The title says what the panel is; the tap prompt stands in the empty name field.
+			Assert.Equal(LocalizationModel.GetLocalizedString(FH.TRANSLATION.LOGIN_TITLE), login.titleText.Text);
+			Assert.Equal(LocalizationModel.GetLocalizedString(FH.TRANSLATION.TAP_WHERE_REQUIRED), login.loginNameLabel.Text);
 			TestGame.Type(login.enterLoginNameButton, "Racer01");
 			TestGame.Type(login.enterPasswordButton, "wrong12");
 			login.loginAccountButton.Press();
