@@ -78,6 +78,8 @@ public class AttributePanel : MonoBehaviour
 	private void OnDestroy()
 	{
 		PlayerModel.languageChangedDelegate -= UpdateLanguage;
+		PlayerModel.playerModelSyncedDelegate -= PlayerModelSyncedHandler;
+		PlayerModel.updateXPDelegate -= UpdateXPHandler;
 	}
 
 	public void ShowAttributePanel()
