@@ -134,6 +134,14 @@ public class BlueShellWeaponScript : WeaponScript
 		else
 			charList = ClientLogic.instance.proxyCharacterList;
 
+		// drop a held target that finished the race already
+		if (targetCharacter != null)
+		{
+			CharacterStateOPS	targetState = targetCharacter.GetComponent<CharacterStateOPS>();
+			if (targetState != null && targetState.characterState == CharacterState.finishedRace)
+				targetCharacter = null;
+		}
+
 		foreach (GameObject	charObj in charList)
 		{
 			if (charObj == ownerCharacter)
