@@ -218,6 +218,7 @@ public class BundleHandler : MonoBehaviour
 	/// </summary>
     public IEnumerator LoadStageFromBundle(StageID iStageID)
     {
+        cancelButtonPressed = false;
         stageLoadingBundles[iStageID] = true;
         int bundleVersion = (int)stageBundleVersionMap[iStageID];
         string bundleURL = GHConst.BUNDLE_SERVER_URL + GHConst.BUNDLE_STAGES + GHConst.BUNDLE_PLATFORM + bundleVersion + "/" + (string)stageBundleURLMap[iStageID];
@@ -235,6 +236,7 @@ public class BundleHandler : MonoBehaviour
                 if (cancelButtonPressed == true)
                 {
                     www.Dispose();
+                    stageLoadingBundles.Remove(iStageID);
                     yield break;
                 }
                 yield return new WaitForSeconds(0.3f);
