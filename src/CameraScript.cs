@@ -243,7 +243,7 @@ public class CameraScript : MonoBehaviour
 		{
 			// Each place further back adds offsetForPosition. Position 1 gets basicOffsetX and
 			// position 4 gets basicOffsetX + 3 steps.
-			targetOffsetX = basicOffsetX + (currentPosition * offsetForPosition);
+			targetOffsetX = basicOffsetX + ((currentPosition - 1) * offsetForPosition);
 			//zoom compensate for displaying horsies at 16:9
 			targetOffsetX = targetOffsetX * targetZoom / originalZoom;
 			
