@@ -49,7 +49,7 @@ public class CharacterAccessorySpriteHelper : MonoBehaviour
 	{
 		isSettingLocalPositionAnimation = true;
 		Vector3 moveDir = initialLocalPosition - transform.localPosition;
-		setLocalPositionAnimationSpeed = moveDir.magnitude/time;
+		setLocalPositionAnimationSpeed = time == 0f ? float.PositiveInfinity : moveDir.magnitude/time;
 	}
 	
 	/// <summary>
