@@ -54,16 +54,16 @@ public class CharacterAnimationOPProxy : CharacterAnimationOP {
 		float posChangeThreshHoldY = 0.07f;
 
 		// A minimum step of 0.07 keeps small gaps from shrinking forever, but it is clamped to the
-		// gap so it never overshoots a positive gap.
-		if(xPos < posChangeThreshHoldX) {
-			xPos = posChangeThreshHoldX;
-			if(xPos > posDif.x) {
+		// gap so it never overshoots the gap in either direction.
+		if(Mathf.Abs(xPos) < posChangeThreshHoldX) {
+			xPos = Mathf.Sign(posDif.x) * posChangeThreshHoldX;
+			if(Mathf.Abs(xPos) > Mathf.Abs(posDif.x)) {
 				xPos = posDif.x;
 			}
 		}
-		if(yPos < posChangeThreshHoldY) {
-			yPos = posChangeThreshHoldY;
-			if(yPos > posDif.y) {
+		if(Mathf.Abs(yPos) < posChangeThreshHoldY) {
+			yPos = Mathf.Sign(posDif.y) * posChangeThreshHoldY;
+			if(Mathf.Abs(yPos) > Mathf.Abs(posDif.y)) {
 				yPos = posDif.y;
 			}
 		}
@@ -164,6 +164,8 @@ public class CharacterAnimationOPProxy : CharacterAnimationOP {
 		}
 
 		characterSpriteAnimationHelper.transform.localPosition = Vector3.zero;
+		lastLocalPositionWhileInterpolating = characterSpriteAnimationHelper.transform.localPosition;
+		lastWorldPositionWhileInterpolating = characterSpriteAnimationHelper.transform.position;
 	
 		if(trailScript != null) {
 			trailScript.EnablePS();
