@@ -51,9 +51,11 @@ public class CharacterInputAIScript : MonoBehaviour {
 		theTransform = transform;
 		
 		// create front trigger
-		aIFrontTriggerScript = (Instantiate(frontTriggerPrefab) as GameObject).GetComponent<AIFrontTriggerScript>();
+		if(frontTriggerPrefab != null) {
+			aIFrontTriggerScript = (Instantiate(frontTriggerPrefab) as GameObject).GetComponent<AIFrontTriggerScript>();
 
-		aIFrontTriggerScript.SetCharacerInputAIScript(this);
+			aIFrontTriggerScript.SetCharacerInputAIScript(this);
+		}
 	}
 	
 	private void Start () {
