@@ -29,6 +29,7 @@ public class CharacterLookInfo
         headAccessoryID = iHeadAccessoryID;
         faceAccessoryId = iFaceAccessoryId;
         trailID = iTrailID;
+        balloonAccessoryID = iBalloonAccessoryID;
 
         // Builds a fresh MountInfo from the id; the overload below shares the MountInfo it is
         // given.
@@ -48,6 +49,7 @@ public class CharacterLookInfo
 		headAccessoryID = iHeadAccessoryID;
 		faceAccessoryId = iFaceAccessoryId;
 		trailID = iTrailID;
+		balloonAccessoryID = iBalloonAccessoryID;
 		
 		mountInfo = iMountInfo;
 	}
@@ -67,6 +69,7 @@ public class CharacterLookInfo
 		headAccessoryID = iCharacterLookInfo.headAccessoryID;
 		faceAccessoryId = iCharacterLookInfo.faceAccessoryId;
 		trailID = iCharacterLookInfo.trailID;
+		balloonAccessoryID = iCharacterLookInfo.balloonAccessoryID;
 		
 		// The copy shares the same MountInfo reference, so SetCustomization on a mount changes
 		// both looks.
