@@ -531,8 +531,8 @@ public class CharacterSpriteAnimationHelperLWF : CharacterSpriteAnimationHelper
 
 	public override bool IsLoaded ()
 	{
-		// Loaded means every layer, including clothes and both accessories, exists and has
-		// initialized. A character without any one of these layers never reports as loaded.
+		// Loaded means the body and head exist and have initialized, and any clothes or
+		// accessory layer that exists has initialized too.
 		if(lwfSprite == null)
 		{
 			return false;
@@ -542,20 +542,12 @@ public class CharacterSpriteAnimationHelperLWF : CharacterSpriteAnimationHelper
 			return false;
 		}
 
-		if(lwfSpriteClothes == null)
-		{
-			return false;
-		}
-		if(lwfSpriteClothes.IsInitialized() == false)
+		if(lwfSpriteClothes != null && lwfSpriteClothes.IsInitialized() == false)
 		{
 			return false;
 		}
 		
-		if(lwfSpriteFaceAccessory == null)
-		{
-			return false;
-		}
-		if(lwfSpriteFaceAccessory.IsInitialized() == false)
+		if(lwfSpriteFaceAccessory != null && lwfSpriteFaceAccessory.IsInitialized() == false)
 		{
 			return false;
 		}
@@ -569,11 +561,7 @@ public class CharacterSpriteAnimationHelperLWF : CharacterSpriteAnimationHelper
 			return false;
 		}
 
-		if(lwfSpriteHeadAccessory == null)
-		{
-			return false;
-		}
-		if(lwfSpriteHeadAccessory.IsInitialized() == false)
+		if(lwfSpriteHeadAccessory != null && lwfSpriteHeadAccessory.IsInitialized() == false)
 		{
 			return false;
 		}
