@@ -585,11 +585,11 @@ public class CharacterStateOPS : uLink.MonoBehaviour
 	public void DoJump(Vector2 pos, uLink.NetworkMessageInfo info)
 	{
 		// The owner and remote branches apply the same jump rules; only remote copies also re-sync
-		// position from the sender. If canDoubleJump is false, every jump is ignored, not only the
-		// second one.
+		// position from the sender. If canDoubleJump is false, only the second, airborne jump is
+		// ignored.
 		if(this.uLinkNetworkView().isOwner)
 		{
-			if(!canDoubleJump) return;
+			if(!canDoubleJump && !characterController.isGrounded) return;
 			
 			if(characterController.isGrounded)
 			{
@@ -606,7 +606,7 @@ public class CharacterStateOPS : uLink.MonoBehaviour
 		}
 		else
 		{	
-			if(!canDoubleJump) return;
+			if(!canDoubleJump && !characterController.isGrounded) return;
 			
 			if(characterController.isGrounded)
 			{
