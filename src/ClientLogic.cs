@@ -202,9 +202,10 @@ public class ClientLogic : uLink.MonoBehaviour
     
     public void HandleULinkDisconnectedFromServer(string iErrorMSG, NetworkDisconnection reason)
     {
+        bool wasSafeDisconnect=isSafeDisconnect;
         GoToMainMenu(iErrorMSG);
         // A full resync runs only when the connection dropped without this client asking to leave.
-        if(reason == NetworkDisconnection.LostConnection && !isSafeDisconnect)
+        if(reason == NetworkDisconnection.LostConnection && !wasSafeDisconnect)
         {
             UnityEngine.Debug.Log("Lost connection to ulink server unexpectedly. Resyncing...");
             LoadingModel.instance.ResyncEverything();
