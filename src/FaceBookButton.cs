@@ -24,8 +24,8 @@ public class FaceBookButton : MonoBehaviour
 	//event handler for button pressed
 	public void FacebookPressedHandler(tk2dButton iButton)
 	{
-		// With no valid session it only logs in and returns; linking needs a second tap.
-		if(!FaceBookModel.instance.IsFacebookSessionValid())
+		// With no valid session or no loaded user ID and token it only logs in and returns; linking needs a second tap.
+		if(!FaceBookModel.instance.IsFacebookSessionValid() || FaceBookModel.instance._userId == null || FaceBookModel.instance.facebook_accessToken == null)
 		{
 			FaceBookModel.instance.Login(true);
 			return;
