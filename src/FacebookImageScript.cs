@@ -27,7 +27,10 @@ public class FacebookImageScript : MonoBehaviour
 		bool showDefault = true;
 		if (iTexture2D != null && imageObject != null)
 		{
-			defaultImage.SetActive(false);
+			if (defaultImage != null)
+			{
+				defaultImage.SetActive(false);
+			}
 			imageObject.SetActive(true);
 			imageObject.renderer.material.mainTexture = iTexture2D;
 			imageObject.renderer.material.shader = shaderToUse;
