@@ -203,8 +203,9 @@ public class FacebookPanelScript : PanelScript
             return;
         } 
         
-        // Added per send and removed only in DialogCompleted, so a dialog that never completes
-        // with a URL leaves the handler attached and a second send adds it again.
+        // Added per send and removed in DialogCompleted; any handler left by an earlier dialog
+        // that never completed with a URL is removed first so it is attached only once.
+        Prime31.FacebookManager.dialogCompletedWithUrlEvent -= DialogCompleted;
         Prime31.FacebookManager.dialogCompletedWithUrlEvent += DialogCompleted;
         
         FaceBookModel.instance.ShowAppRequestDialog(friendIds, "Let's Battle!", "Come play Battle Run with me!");         
