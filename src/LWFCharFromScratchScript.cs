@@ -105,7 +105,7 @@ public class LWFCharFromScratchScript : MonoBehaviour {
 		// Any existing helper is replaced so the prefabs are loaded by a new one.
 		if(character.GetComponent<CharacterSpriteAnimationHelperLWF>() != null)
 		{
-			Destroy(character.GetComponent<CharacterSpriteAnimationHelperLWF>());
+			DestroyImmediate(character.GetComponent<CharacterSpriteAnimationHelperLWF>());
 		}
 		CharacterSpriteAnimationHelperLWF characterSpriteAnimationHelper = 
 			(CharacterSpriteAnimationHelperLWF)character.AddComponent(

@@ -16,6 +16,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.QueueDestroy(obj); }
 		public static void DestroyObject(Object obj) { Engine.QueueDestroy(obj); }
+		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
