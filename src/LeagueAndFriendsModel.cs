@@ -101,6 +101,7 @@ public class LeagueAndFriendsModel : MonoBehaviour
 	private void OnDestroy()
 	{
 		PlayerModel.languageChangedDelegate -= UpdateLanguage;
+		PlayerModel.playerModelSyncedDelegate -= PlayerModelSyncedHandler;
 	}
 
 	public void UpdateFriendsListEnum()
@@ -818,15 +819,15 @@ public class LeagueAndFriendsModel : MonoBehaviour
 				}
 				if (GetPlayerInfoValue(friendsInfo[j]) < GetPlayerInfoValue(playerInfo)) // start of list at 0
 				{
-					newIndex = j;
+					newIndex = (j > oldIndex) ? j - 1 : j;
 					break;
 				}
 			}
 
 			if (needToGoToEnd == false)
 			{
-				// Removing first shifts later indices down one, so a newIndex past oldIndex lands
-				// one slot later than the scan found.
+				// Removing first shifts later indices down one, so a newIndex past oldIndex was
+				// already taken one slot earlier than the scan found.
 				friendsInfo.RemoveAt(oldIndex);
 				friendsInfo.Insert(newIndex, playerInfo);
 				ChangeFriendItemPosition(oldIndex, newIndex);
