@@ -55,6 +55,8 @@ public class LoadingModel : MonoBehaviour
 	
 	public bool isShowingDownloadNewGamePanel = false;
 	
+	private bool pendingDownloadNewGamePanel = false;
+	
 	protected bool gameLoadedOnce = false;
 	
 	protected float waitTime = 0.2f;
@@ -412,6 +414,10 @@ public class LoadingModel : MonoBehaviour
 		{
 			PromptDownloadNewGamePanel();
 		}
+		else
+		{
+			pendingDownloadNewGamePanel = true;
+		}
 	}
 	
 	protected void PromptDownloadNewGamePanel()
@@ -636,8 +642,9 @@ public class LoadingModel : MonoBehaviour
 		}
 		loadedPlayerModel = true;		
 		lastResyncTime = ServerVarsModel.instance.GetCurrentServerTime();
-		if (isShowingDownloadNewGamePanel)
+		if (pendingDownloadNewGamePanel)
 		{
+			pendingDownloadNewGamePanel = false;
 			PromptDownloadNewGamePanel();
 		}
 	}
