@@ -64,7 +64,7 @@ public class LobbyPlayerIcon : MonoBehaviour
         // carries two helpers.
         if (character.GetComponent<CharacterSpriteAnimationHelperLWF>() != null)
         {
-            Destroy(character.GetComponent<CharacterSpriteAnimationHelperLWF>());
+            DestroyImmediate(character.GetComponent<CharacterSpriteAnimationHelperLWF>());
         }
         CharacterSpriteAnimationHelper spriteAnimationHelper = (CharacterSpriteAnimationHelper)(character.AddComponent(typeof(CharacterSpriteAnimationHelperLWF)));
         animationBodySpritePrefab = spriteAnimationHelper.LoadCharacterBodySpritePrefab (BaseCharacterID.Dust);
