@@ -385,8 +385,8 @@ public class MainMenu : MenuView
 		this.ShowMainMenu();
 		if (GameModel.IsIPad())
 		{
-			// Camera.allCameras order is not fixed, so this sets whichever camera comes first.
-			Camera.allCameras[0].orthographicSize = 10;
+			// Sets the camera tagged as the main camera.
+			Camera.main.orthographicSize = 10;
 		}
 		BundleHandler.instance.DownloadAllStageBundles();
 	}
