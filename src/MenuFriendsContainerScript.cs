@@ -87,9 +87,9 @@ public class MenuFriendsContainerScript : MonoBehaviour
 
 		if (this.hasBeenInitializedBefore)
 		{
-			// Unregisters before registering again, so the row holds one listener for this login
-			// name, not two.
-			AllPlayerInfoModel.instance.UnregisterToOnlineStatusListener(iLoginName,
+			// Unregisters the previous login name before registering again, so the row holds one
+			// listener, not two.
+			AllPlayerInfoModel.instance.UnregisterToOnlineStatusListener(this.loginName,
 				this.OnlineStatusChangedHandler);
 		}
 
