@@ -68,7 +68,7 @@ public class MountInfo : CustomizationInfo
 			}
 			
 			// A value that fails to parse, or a null value, leaves DateTime.MinValue.
-			if (iSaveDictionary.ContainsKey("hatchEndTime"))
+			if (iSaveDictionary.ContainsKey("hatchEndTime") && iSaveDictionary["hatchEndTime"] != null)
 			{
 				DateTime dateTime;
 				DateTime.TryParse(iSaveDictionary["hatchEndTime"].ToString(), out dateTime);
