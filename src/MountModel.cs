@@ -832,7 +832,7 @@ public class MountModel : MonoBehaviour
 		//Sync to rest of UI
 		LoadSyncedData();
 		//close details panel
-		if(mountInfoPanel != null)	mountInfoPanel.ShowLoading(true);
+		if(mountInfoPanel != null)	mountInfoPanel.ShowLoading(false);
 	}
 	public MountInfo GetDefaultMountInfo()
 	{

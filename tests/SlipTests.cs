@@ -63,6 +63,8 @@ public class SlipTests
 			PlayerModel player = GameModel.instance.playerModel;
 			MenuHandler.instance.mainMenu.customizationPanel.tabMount.Press();
 			Assert.True(Engine.RunUntil(() => MountModel.instance.GetEggCount("white") == 1, 10));
+			// Once synced, the mount tab shows the selected mount's details.
+			MenuHandler.instance.mainMenu.customizationPanel.tabMount.Press();
 			MountModel.instance.hatchButton.Press();
 			TestGame.Panel<HatchEggPanelScript>().selectButton1.Press();
 			BuySlotPanelScript nest = null;
@@ -70,6 +72,8 @@ public class SlipTests
 			Engine.Step();
 			nest.noButton.Press();
 			Assert.True(Engine.RunUntil(() => MountModel.instance.GetEggCount("white") == 0, 10));
+			// The sync after hatching leaves the details shown, not the loading text.
+			Assert.True(MountModel.instance.mountInfoPanel.detailsGO.activeSelf);
 			Dictionary<string, object> profile = game.Get("/resources/player", token);
 			Assert.Equal(Convert.ToSingle(profile["coins"]), player.coins);
 			Assert.Equal(Convert.ToSingle(profile["diamonds"]), player.diamonds);
