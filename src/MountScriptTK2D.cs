@@ -64,6 +64,7 @@ public class MountScriptTK2D : MountScript
         {
             mountAnimationSprite.DefaultClipId = endJumpClipID;
             mountAnimationSprite.Play();
+            mountAnimationSprite.animationCompleteDelegate -= SetToRunningAfterLanding;
             mountAnimationSprite.animationCompleteDelegate += SetToRunningAfterLanding;
         }
     }
@@ -82,8 +83,12 @@ public class MountScriptTK2D : MountScript
     /// </summary>
     public void SetToRunningAfterLanding(tk2dAnimatedSprite sprite, int clip)
     {
+        mountAnimationSprite.animationCompleteDelegate -= SetToRunningAfterLanding;
+        if (clip != endJumpClipID)
+        {
+            return;
+        }
         mountAnimationSprite.DefaultClipId = runClipID;
         mountAnimationSprite.Play();
-        mountAnimationSprite.animationCompleteDelegate -= SetToRunningAfterLanding;
     }
 }
