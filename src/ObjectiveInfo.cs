@@ -70,9 +70,11 @@ public class ObjectiveInfo
 			completeObjectiveDelegate(objectiveID);
 		}
 		
-		// The state is set to Completed even if it was Collected, which would move it back from
-		// Collected.
-		UpdateObjectiveState(ObjectiveState.Completed);
+		// The state is set to Completed unless it was already Collected, so it never moves back
+		// from Collected.
+		if (objectiveState != ObjectiveState.Collected) {
+			UpdateObjectiveState(ObjectiveState.Completed);
+		}
 	}
 	
 	public void CollectObjective()
