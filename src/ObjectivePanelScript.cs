@@ -375,6 +375,7 @@ public class ObjectivePanelScript : MonoBehaviour
 		closeButton.ButtonPressedEvent -= CloseButtonHandler;
 
 		PlayerModel.languageChangedDelegate -= UpdateLanguage;
+		ObjectiveModel.failedObjectiveDelegate -= StartCollection;
 	}
 	
 	void UpdateLanguage()
