@@ -178,13 +178,17 @@ public class PlayerDataPanelScript: PanelScript
         this.friendsButton.gameObject.SetActive(false);
         this.statusLabel.gameObject.SetActive(false);
 
-        // The position is saved before the character is moved away. Calling this again while the
-        // character is still parked would save the off-screen position instead.
-        this.characterPosition = character.transform.localPosition;
+        // The position is saved before the character is moved away. While the character is still
+        // parked, the earlier saved position is kept.
+        Vector3 parkedPosition = new Vector3(2000000f, 0f, 0f);
+        if (character.transform.localPosition != parkedPosition)
+        {
+            this.characterPosition = character.transform.localPosition;
+        }
         // Parks the character far off screen while it loads, so the previous player's look is
         // never seen under the new name. InitializeCharacter or InitializeMenuCharacter moves it
         // back to characterPosition.
-        character.transform.localPosition = new Vector3(2000000f, 0f, 0f);
+        character.transform.localPosition = parkedPosition;
         AllPlayerInfoModel.instance.LoadPlayerInfo(iLoginName, DoneLoadingPlayerInfoHandler, iForceToLoadFromServer);
     }
     
