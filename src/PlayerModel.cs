@@ -266,7 +266,7 @@ public class PlayerModel
         GetAllPlayerLevelInfo().TryGetValue(level, out tLevelInfo);
         if (tLevelInfo != null)
         {
-            tAcceleration = 13 + ((float)0.5 + tLevelInfo.accelerationLevel);
+            tAcceleration = 13 + ((float)0.5 * tLevelInfo.accelerationLevel);
         }
         else
         {
