@@ -122,7 +122,7 @@ public class PlayerModelServer
 		
 		int i;
 		mountParameters[playerLoginName] = new int[5];
-		for(i = 0; i < 5; ++i)
+		for(i = 0; i < 5 && theMountParameterList != null && i < theMountParameterList.Count; ++i)
 		{
 			int mountStat = int.Parse(theMountParameterList[i]+"");			
 			
