@@ -152,6 +152,11 @@ public class PositionIndicatorScript : MonoBehaviour
                 continue;
             }
 
+            if (PlayerAvatar[i] == null)
+            {
+                continue;
+            }
+
             var playerPos = Players[i].transform.position;
 
             playerPositions[i] = playerAvatarPositions[i] = PlayerAvatar[i].transform.localPosition;
