@@ -27,6 +27,10 @@ public class SaveLoad
         {
             temp = string.Empty;
         }
+        else
+        {
+            temp = Application.persistentDataPath + "/";
+        }
 		
 		return temp;
 	}
