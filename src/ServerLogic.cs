@@ -298,6 +298,12 @@ public class ServerLogic : uLink.MonoBehaviour
 	[RPC]
 	public void AddTestPlayer(string iLoginName, string iDisplayName, string iLeagueName, int iPlayerLevel, string iCLI)
 	{
+		// test players are only accepted when the room is not managed by the lobby
+		if (connectionManager.useLobby)
+		{
+			return;
+		}
+
 		CharacterLookInfo cli = new CharacterLookInfo(iCLI);
 		PlayerModelServer.instance.AddTestPlayer(iLoginName, iDisplayName, iLeagueName, iPlayerLevel, cli);
 	}
