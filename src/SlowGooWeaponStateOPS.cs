@@ -16,9 +16,11 @@ public class SlowGooWeaponStateOPS : WeaponStateOPS
     int mask = 1 << 10; //stage ground only
     Ray ray = new Ray(startRay, Vector3.down);
     RaycastHit hit;
-    // The hit result is not checked, so with no ground below the goo is moved to the default hit
-    // point.
-    Physics.Raycast(ray, out hit, 50.0f, mask);
+    // With no ground below, the goo keeps its spawn position and rotation.
+    if(!Physics.Raycast(ray, out hit, 50.0f, mask))
+    {
+      return;
+    }
 
     startRay = hit.point;
     // Moves one unit toward the camera so the goo draws in front of the ground.
