@@ -38,6 +38,7 @@ public class SmallNotificationModel : MonoBehaviour {
     private void Awake() {
         // The last instance to wake replaces any earlier one.
         sharedInstance = this;
+        this.theTransform = this.transform;
     }
 
 	private void Start () {
