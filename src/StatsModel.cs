@@ -26,6 +26,7 @@ public class StatsModel : MonoBehaviour {
 	
 	private string GAMES_PLAYED = "GAMES_PLAYED";
 	private string FLURRY_EVENT_START_RACE = "START_RACE";
+	private string FLURRY_EVENT_END_RACE = "END_RACE";
 
 	private void Awake()
 	{
@@ -51,7 +52,7 @@ public class StatsModel : MonoBehaviour {
 
 		public void LogFlurryEndRace()
 		{
-		LogFlurryEvent(FLURRY_EVENT_START_RACE, true);
+		LogFlurryEvent(FLURRY_EVENT_END_RACE, false);
 		}
 		
 
