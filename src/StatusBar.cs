@@ -86,8 +86,8 @@ public class StatusBar : MonoBehaviour
 		homeButtonScript.viewCamera = ui_camera;
 		attributePanelLevelButton.viewCamera = ui_camera;
 		
-		// Static delegates keep a reference to this instance. Nothing here unsubscribes, so a
-		// destroyed status bar would still receive model updates.
+		// Static delegates keep a reference to this instance. They are removed in OnDestroy so a
+		// destroyed status bar no longer receives model updates.
 		PlayerModel.updateCoinDelegate += UpdateCoinHandler;
 		PlayerModel.updateDiamondDelegate += UpdateDiamondHandler;
 		PlayerModel.updatePointDelegate += UpdatePointHandler;
@@ -105,6 +105,17 @@ public class StatusBar : MonoBehaviour
 		optionButton.ButtonPressedEvent += OptionButtonHandler;
 		levelButton.ButtonPressedEvent += LevelButtonHandler;
 		attributePanelLevelButton.ButtonPressedEvent += LevelButtonHandler;
+	}
+	
+	protected void OnDestroy()
+	{
+		PlayerModel.updateCoinDelegate -= UpdateCoinHandler;
+		PlayerModel.updateDiamondDelegate -= UpdateDiamondHandler;
+		PlayerModel.updatePointDelegate -= UpdatePointHandler;
+		PlayerModel.updateXPDelegate -= UpdateXPHandler;
+		PlayerModel.playerModelSyncedDelegate -= PlayerModelSyncedHandler;
+		
+		ObjectiveInfo.completeObjectiveDelegate -= ObjectiveCompleteHandler;
 	}
 	
 	public void StartObjectiveAnimation()
