@@ -30,6 +30,7 @@ public class TradeMountPanel : PanelScript
 
 	int selectedMountCustomizationID = 406;
 	string selectedMountUniqueID = string.Empty;
+	bool refetchWhenExpired = false;
 
 	/// <summary>
 	/// Subtracted from the remaining time, so the offer counts as expired ten seconds before the
@@ -85,9 +86,16 @@ public class TradeMountPanel : PanelScript
 		TimeSpan timeLeft = featuredMountSaleEndTime - ServerVarsModel.instance.GetCurrentServerTime() - TIME_SPAM_BUFFER;
 		if (timeLeft.TotalSeconds < 0)
 		{
-			// This sets syncState to Syncing, so the coroutine stops calling here until a reply
-			// arrives.
-			LoadFeaturedMountFromServer();
+			if (refetchWhenExpired)
+			{
+				// This sets syncState to Syncing, so the coroutine stops calling here until a reply
+				// arrives.
+				LoadFeaturedMountFromServer();
+			}
+			else
+			{
+				timeLabel.Text = GHConst.COLOR_LIGHT_BLUE + LocalizationModel.GetLocalizedString(LocID.Timeleft_Label) + " " + GHConst.COLOR_DARK_BLUE + GHTool.ShowTimeSpan(TimeSpan.FromSeconds(0));
+			}
 		}
 		else
 		{
@@ -180,6 +188,7 @@ public class TradeMountPanel : PanelScript
 		tradeMountSpriteSmall.SetSprite(MountModel.instance.GetMountMenuSpriteName(featuredMountCustomizationID));
 
 		costLabel.Text = featuredMountCost + string.Empty;
+		refetchWhenExpired = (featuredMountSaleEndTime - ServerVarsModel.instance.GetCurrentServerTime() - TIME_SPAM_BUFFER).TotalSeconds >= 0;
 		UpdateTimeLeft();
 		UpdateDescription();
 	}
