@@ -109,7 +109,7 @@ public class WebParser
 		
 		if(iResponseDataTable.ContainsKey(iVarName))
 		{
-			string m_num = (long)iResponseDataTable[iVarName] + string.Empty;
+			string m_num = iResponseDataTable[iVarName] + string.Empty;
 			try{
 				lResult = float.Parse(m_num);
 			}catch(Exception e){
