@@ -127,7 +127,7 @@ public class CharacterPanel : MonoBehaviour
         // Replaces any helper already on the character, so the prefabs below come from a fresh
         // component.
         if (character.GetComponent<CharacterSpriteAnimationHelperLWF>() != null) {
-            Destroy(character.GetComponent<CharacterSpriteAnimationHelperLWF>());
+            DestroyImmediate(character.GetComponent<CharacterSpriteAnimationHelperLWF>());
         }
 
         // Now this is quite a bit nasty really.

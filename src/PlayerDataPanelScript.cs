@@ -452,7 +452,7 @@ public class PlayerDataPanelScript: PanelScript
         // that new helper.
         if (character.GetComponent<CharacterSpriteAnimationHelperLWF>()!= null)
         {
-            Destroy(character.GetComponent<CharacterSpriteAnimationHelperLWF>());
+            DestroyImmediate(character.GetComponent<CharacterSpriteAnimationHelperLWF>());
         }
         CharacterSpriteAnimationHelper cash = (CharacterSpriteAnimationHelper)character.AddComponent(typeof(CharacterSpriteAnimationHelperLWF));
         animationBodySpritePrefab = cash.LoadCharacterBodySpritePrefab(BaseCharacterID.Dust);
