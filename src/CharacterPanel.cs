@@ -80,6 +80,11 @@ public class CharacterPanel : MonoBehaviour
         LoadCharacterLWFs();
     }
 
+    private void OnDestroy()
+    {
+        PlayerModel.playerModelSyncedDelegate -= PlayerModelSyncedHandler;
+    }
+
     protected void Start()
     {
         Camera hudCam = MenuHandler.instance.HUDCamera;

@@ -110,7 +110,7 @@ public class CustomizationPanelScript : MonoBehaviour {
 	}
 	
 	void Start () {
-		// These subscriptions are never removed in OnDestroy. Only the language delegate is.
+		// These subscriptions are removed again in OnDestroy.
 		GameModel.instance.customizationModel.customizationStateChangedDelegate += CustomizationStateChangedHandler;
 		GameModel.instance.customizationModel.customizationStateSyncedDelegate += CustomizationStateSyncedHandler;
 		GameModel.instance.customizationModel.purchaseCustomizationResultDelegate += PurchaseCustomizationResultHandler;
@@ -155,6 +155,12 @@ public class CustomizationPanelScript : MonoBehaviour {
 	
 	void OnDestroy() {
 		PlayerModel.languageChangedDelegate -= UpdateLanguage;
+		GameModel.newSaveFileLoadedDelegate -= SaveFileLoadedHandler;
+		MainMenu.playButtonPressedDelegate -= PlayButtonPressedHandler;
+		GameModel.instance.customizationModel.customizationStateChangedDelegate -= CustomizationStateChangedHandler;
+		GameModel.instance.customizationModel.customizationStateSyncedDelegate -= CustomizationStateSyncedHandler;
+		GameModel.instance.customizationModel.purchaseCustomizationResultDelegate -= PurchaseCustomizationResultHandler;
+		PlayerModel.newAccountLoggedInDelegate -= NewAccountLoggedInHandler;
 	}
 	
 	public CustomizationType GetCurrentSelectedTab()

@@ -17,6 +17,11 @@ public class HiddenPassageScript : MonoBehaviour
 		images = front.GetComponentsInChildren<tk2dSprite>();
 		characters = new List<GameObject>();
 	}
+
+	void OnDestroy()
+	{
+		ClientLogic.gotOwnerCharacterDelegate -= gotOwnerCharacter;
+	}
 	
 	private void gotOwnerCharacter(GameObject iCharacter)
 	{

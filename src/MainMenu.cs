@@ -65,13 +65,14 @@ public class MainMenu : MenuView
 	}
 
 	/// <summary>
-	/// Only the play button and game-loaded handlers are removed here; the language handler added
-	/// in Awake stays on the static delegate.
+	/// The play button, game-loaded and language handlers are removed here, so the static delegates
+	/// do not keep a destroyed menu.
 	/// </summary>
 	public void OnDestroy()
 	{
 		this.playButton.ButtonPressedEvent -= this.PlayButtonHandler;
 		LoadingModel.gameLoadedDelegate -= GameLoadedHandler;
+		PlayerModel.languageChangedDelegate -= UpdateLanguage;
 	}
 
 	/// <summary>
