@@ -320,7 +320,7 @@ public class AccountLoginModel : MonoBehaviour
 		}
 		else if (tempSpecialRemoved.Length != trimmedNewPassword1.Length)
 		{
-			tempError	= tempError = LocalizationModel.GetLocalizedString(71);			
+			tempError	= LocalizationModel.GetLocalizedString(71);			
 		}
 		else if(trimmedNewPassword1 != iNewPassword2)
 		{

@@ -247,8 +247,7 @@ public class AccountLoginPanel : AccountsPanelScript
     {
         // trim spaces off names
         string strippedLoginName = AccountLoginModel.StripNonSupportedCharacters(loginNameLabel.Text.Trim(), false);
-        // Despite its name this holds the stripped, trimmed password.
-        string loginNameAlpha = AccountLoginModel.StripNonSupportedCharacters(loginPasswordLabel.Text.Trim(), false);
+        string strippedPassword = AccountLoginModel.StripNonSupportedCharacters(loginPasswordLabel.Text.Trim(), false);
         // Each non-word character becomes two characters, so the length differs from the stripped
         // name whenever the name has one, e.g. "ab-c" (4) becomes "ab99c" (5).
         string loginNameNonAlpha = Regex.Replace(loginNameLabel.Text, @"[\W]", "99");
@@ -265,7 +264,7 @@ public class AccountLoginPanel : AccountsPanelScript
         {
             AccountLoginModel.instance.ShowAlertPanel(FH.TRANSLATION.ACCT_LOGIN_ERROR, FH.TRANSLATION.USERNAME_REQUIRED);
         }
-        else if (loginNameAlpha.Length < 1)
+        else if (strippedPassword.Length < 1)
         {
             AccountLoginModel.instance.ShowAlertPanel(FH.TRANSLATION.ACCT_LOGIN_ERROR, FH.TRANSLATION.PASSWORD_REQUIRED);
         }

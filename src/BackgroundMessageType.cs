@@ -52,5 +52,5 @@ public sealed class EggType
 public sealed class RewardType
 {
     // Could add more!
-    public const string p = "point_reset_1";
+    public const string PointReset = "point_reset_1";
 }
