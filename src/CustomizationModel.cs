@@ -187,8 +187,7 @@ public class CustomizationModel
         }
         else
         {
-            Dictionary<string, object> full = new Dictionary<string, object>();
-            full = Json.Deserialize(iPlayerSaveFile.allCharacterCustomizationsJSON) as Dictionary<string, object>;
+            Dictionary<string, object> full = Json.Deserialize(iPlayerSaveFile.allCharacterCustomizationsJSON) as Dictionary<string, object>;
             foreach (string key in full.Keys)
             {
                 CharacterLookInfo aCharacterLookInfo = new CharacterLookInfo(full[key] as Dictionary<string, object>);
@@ -889,13 +888,13 @@ public class CustomizationModel
             }
             else if (customizationType == CustomizationType.FaceAccessory)
             {
-                string headPieceString = allValues[1].Trim();
+                string faceAccessoryString = allValues[1].Trim();
                 
                 // second is faceAccessory ID
-                customCustomizationTypeAsEnum = GetEnum(typeof(FaceAccessoryID), headPieceString);
+                customCustomizationTypeAsEnum = GetEnum(typeof(FaceAccessoryID), faceAccessoryString);
                 if (customCustomizationTypeAsEnum == null)
                 {
-                    Debug.LogWarning(headPieceString + " is not found in GHConst.FaceAccessoryID");
+                    Debug.LogWarning(faceAccessoryString + " is not found in GHConst.FaceAccessoryID");
                     continue;
                 }
                 FaceAccessoryID newFaceAccessoryID = (FaceAccessoryID)(int)customCustomizationTypeAsEnum;

@@ -261,13 +261,13 @@ public class ItemModel {
             }
             ItemCategory itemCategory = (ItemCategory)(int)itemCategoryEnum;    
             
-            float powerLimit = (float) System.Convert.ToDouble(tokens[1]);
+            float weightFirst = (float) System.Convert.ToDouble(tokens[1]);
             
-            float weight1 = (float) System.Convert.ToDouble(tokens[2]);
-            float weight2 = (float) System.Convert.ToDouble(tokens[3]);
-            float weight3 = (float) System.Convert.ToDouble(tokens[4]);
+            float weightSecond = (float) System.Convert.ToDouble(tokens[2]);
+            float weightThird = (float) System.Convert.ToDouble(tokens[3]);
+            float weightFourth = (float) System.Convert.ToDouble(tokens[4]);
             
-            ItemCategoryInfo itemCategoryInfo = new ItemCategoryInfo(itemCategory, powerLimit, weight1, weight2, weight3);
+            ItemCategoryInfo itemCategoryInfo = new ItemCategoryInfo(itemCategory, weightFirst, weightSecond, weightThird, weightFourth);
             
             // Dictionary.Add throws on a duplicate category row, stopping the load for all later
             // rows.
