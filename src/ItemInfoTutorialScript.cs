@@ -51,7 +51,6 @@ public class ItemInfoTutorialScript : MonoBehaviour {
 		item4TrapButton.ButtonPressedEvent += Item4TrapButtonHandler;
 		item5SpeedBoostButton.ButtonPressedEvent += Item5SpeedBoostButtonHandler;
 		item6OverpowerButton.ButtonPressedEvent += Item6OverpowerButtonHandler;	
-		CharacterPanel characterPanel = MenuHandler.instance.mainMenu.characterPanel;
 		StartCoroutine(WaitAndPositionDarkScreen());
 	}
 
@@ -67,8 +66,8 @@ public class ItemInfoTutorialScript : MonoBehaviour {
 		// this read above the yield would measure them mid-move.
 		yield return new WaitForSeconds(0.73f);
 		
-		GameObject customizationPanelRightGO  = (GameObject) MenuHandler.instance.mainMenu.customizationPanel.panelRightGO;
-		GameObject leaguePanelLeftGO = (GameObject) MenuHandler.instance.mainMenu.leagueAndFriendsModel.panelLeftGO;
+		GameObject customizationPanelRightGO  = MenuHandler.instance.mainMenu.customizationPanel.panelRightGO;
+		GameObject leaguePanelLeftGO = MenuHandler.instance.mainMenu.leagueAndFriendsModel.panelLeftGO;
 		
 		// 1st screen
 		float newX1 = leaguePanelLeftGO.transform.position.x + darkScreenGO1.collider.bounds.size.x/2 - 0.16f;

@@ -4,4 +4,4 @@ using UnityEngine;
 /// <summary>
 /// Takes a string and returns a path string for it.
 /// </summary>
-public delegate string PathFromGUIDDelegate(string path);
+public delegate string PathFromGUIDDelegate(string guid);
