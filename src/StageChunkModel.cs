@@ -89,9 +89,9 @@ public class StageChunkModel
 			
 			//Element[0] - Chunk Name
 			//Element[1] - StageID
-			//Element[2] - Chunk Order
-			//Element[3] - Start X
-			//Element[4] - Start Y
+			//Element[2] - Difficulty Level
+			//Element[3] - Repeatable
+			//Element[4] - Rarity
 			
 			if(elements[0].Trim() == "ChunkName" || elements[0].Trim() == string.Empty)
 				continue;
@@ -109,11 +109,11 @@ public class StageChunkModel
 			StageID stageID = (StageID)tmpEnum;	
 			
 			// Non-numeric values throw FormatException and stop loading the remaining rows.
-			int chunkOrder = Convert.ToInt32(elements[2]);
-			int startX = Convert.ToInt32(elements[3]);
-			int startY = Convert.ToInt32(elements[4]);
+			int difficultyLevel = Convert.ToInt32(elements[2]);
+			int repeatable = Convert.ToInt32(elements[3]);
+			int rarity = Convert.ToInt32(elements[4]);
 			
-			StageChunkInfo tmpStageChunkInfo = new StageChunkInfo(chunkName, stageID, chunkOrder, startX, startY);
+			StageChunkInfo tmpStageChunkInfo = new StageChunkInfo(chunkName, stageID, difficultyLevel, repeatable, rarity);
 			
 			if(stageID == StageID.MagicForest)
 			{

@@ -920,10 +920,10 @@ public class WebModel : MonoBehaviour
 	public void GetUnreadNotifications(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler)
 	{	
             DateTime lastSavedTime = ServerVarsModel.instance.GetCurrentServerTime();
-            PlayerSaveFile ploginisterModelPlayerSaveFile = GameModel.instance.GetCurrentSaveFile();
-            if (ploginisterModelPlayerSaveFile != null)
+            PlayerSaveFile saveFile = GameModel.instance.GetCurrentSaveFile();
+            if (saveFile != null)
             {
-                lastSavedTime = ploginisterModelPlayerSaveFile.lastSavedTime;
+                lastSavedTime = saveFile.lastSavedTime;
             }
             int unixShifted = (int)(lastSavedTime - new DateTime(1970, 1, 1)).TotalSeconds;
             
