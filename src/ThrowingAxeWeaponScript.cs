@@ -7,10 +7,6 @@ using UnityEngine;
 /// </summary>
 public class ThrowingAxeWeaponScript : WeaponScript
 {
-	public ThrowingAxeWeaponScript()
-	{
-	}
-
 	protected override void Start()
 	{
 		base.Start();
@@ -252,7 +248,7 @@ public class ThrowingAxeWeaponScript : WeaponScript
 		startAlpha.a = 1f;
 		Color endAlpha = Color.white;
 		endAlpha.a = 1f;
-		while (this.trail != null && (double)endAlpha.a > 0.0)
+		while (this.trail != null && endAlpha.a > 0f)
 		{
 			for (int i = 0; i < this.trail.Length; i++)
 			{

@@ -6,10 +6,6 @@ using UnityEngine;
 /// </summary>
 public class ThrowingBoneWeaponScript : WeaponScript
 {
-	public ThrowingBoneWeaponScript()
-	{
-	}
-
 	protected override void Start()
 	{
 		base.Start();
@@ -130,12 +126,12 @@ public class ThrowingBoneWeaponScript : WeaponScript
 		{
 			return;
 		}
-		CharacterStateOPS component = Player.GetComponent<CharacterStateOPS>();
-		if (component.IsCharacterInvulnerable())
+		CharacterStateOPS characterStats = Player.GetComponent<CharacterStateOPS>();
+		if (characterStats.IsCharacterInvulnerable())
 		{
 			return;
 		}
-		if (!component.IsCharacterMounted())
+		if (!characterStats.IsCharacterMounted())
 		{
 			this.SlowPlayer(Player);
 		}
@@ -211,14 +207,14 @@ public class ThrowingBoneWeaponScript : WeaponScript
 		base.StartCoroutine(this.FadeTrail());
 		if (uLink.Network.isClient)
 		{
-			GameObject characterFromViewID = ClientLogic.instance.GetCharacterFromViewID(characterViewID);
-			characterFromViewID.GetComponent<CharacterAnimationOP>().AttachGOToRagdoll(base.gameObject);
-			CharacterAnimationOP component = characterFromViewID.GetComponent<CharacterAnimationOP>();
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.destroyAnimationPS) as GameObject;
+			GameObject character = ClientLogic.instance.GetCharacterFromViewID(characterViewID);
+			character.GetComponent<CharacterAnimationOP>().AttachGOToRagdoll(base.gameObject);
+			CharacterAnimationOP animationOP = character.GetComponent<CharacterAnimationOP>();
+			GameObject hitPS = UnityEngine.Object.Instantiate(this.destroyAnimationPS) as GameObject;
 			// The effect is parented to the character's attach point, 1.4 up and 10 toward the
 			// camera in local space.
-			gameObject.transform.parent = component.AttachPSToThisGO.transform;
-			gameObject.transform.localPosition = new Vector3(0f, 1.4f, -10f);
+			hitPS.transform.parent = animationOP.AttachPSToThisGO.transform;
+			hitPS.transform.localPosition = new Vector3(0f, 1.4f, -10f);
 		}
 	}
 
@@ -229,14 +225,14 @@ public class ThrowingBoneWeaponScript : WeaponScript
 		this.doUpdate = false;
 		if (uLink.Network.isClient)
 		{
-			GameObject characterFromViewID = ClientLogic.instance.GetCharacterFromViewID(characterViewID);
-			CharacterAnimationOP component = characterFromViewID.GetComponent<CharacterAnimationOP>();
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.playerDizzyPS) as GameObject;
-			gameObject.transform.parent = component.AttachPSToThisGO.transform;
-			gameObject.transform.localPosition = new Vector3(0f, 1.4f, -10f);
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(this.destroyAnimationPS) as GameObject;
-			gameObject2.transform.parent = component.AttachPSToThisGO.transform;
-			gameObject2.transform.localPosition = new Vector3(0f, 1.4f, -10f);
+			GameObject character = ClientLogic.instance.GetCharacterFromViewID(characterViewID);
+			CharacterAnimationOP animationOP = character.GetComponent<CharacterAnimationOP>();
+			GameObject dizzyPS = UnityEngine.Object.Instantiate(this.playerDizzyPS) as GameObject;
+			dizzyPS.transform.parent = animationOP.AttachPSToThisGO.transform;
+			dizzyPS.transform.localPosition = new Vector3(0f, 1.4f, -10f);
+			GameObject hitPS = UnityEngine.Object.Instantiate(this.destroyAnimationPS) as GameObject;
+			hitPS.transform.parent = animationOP.AttachPSToThisGO.transform;
+			hitPS.transform.localPosition = new Vector3(0f, 1.4f, -10f);
 		}
 		// The fade coroutine belongs to this object, and Destroy at the end of the frame stops it,
 		// so the trail barely fades.
@@ -257,8 +253,8 @@ public class ThrowingBoneWeaponScript : WeaponScript
 			{
 				SoundManager.instance.PlaySound(this.destructionSound, base.transform.position);
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.boneDustPS) as GameObject;
-			gameObject.transform.position = base.transform.position;
+			GameObject boneDust = UnityEngine.Object.Instantiate(this.boneDustPS) as GameObject;
+			boneDust.transform.position = base.transform.position;
 		}
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
@@ -276,8 +272,8 @@ public class ThrowingBoneWeaponScript : WeaponScript
 			{
 				SoundManager.instance.PlaySound(this.destructionSound, base.transform.position);
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.boneDustPS) as GameObject;
-			gameObject.transform.position = base.transform.position;
+			GameObject boneDust = UnityEngine.Object.Instantiate(this.boneDustPS) as GameObject;
+			boneDust.transform.position = base.transform.position;
 		}
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
@@ -292,7 +288,7 @@ public class ThrowingBoneWeaponScript : WeaponScript
 		// The trail is looked up here instead of using the field, and the Unity bool check ends
 		// the loop once it is destroyed.
 		LineRenderer trail = base.gameObject.GetComponentInChildren<LineRenderer>();
-		while (trail && (double)endAlpha.a > 0.0)
+		while (trail && endAlpha.a > 0f)
 		{
 			startAlpha.a -= 0.1f;
 			endAlpha.a -= 0.0666666767f;

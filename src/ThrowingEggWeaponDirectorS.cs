@@ -6,10 +6,6 @@ using UnityEngine;
 /// </summary>
 public class ThrowingEggWeaponDirectorS : WeaponDirectorS
 {
-	public ThrowingEggWeaponDirectorS()
-	{
-	}
-
 	protected override void Start()
 	{
 		base.Start();
