@@ -1338,11 +1338,11 @@ public class MountModel : MonoBehaviour
 	{
 		double mtime = GetHatchTimeLeft(iMountInfo).TotalMinutes;
 		//round it up to nearest hour
-		int rtimeRounded = Mathf.CeilToInt((float)(mtime/60)) * ServerVarsModel.fastHatchDiamondRatio;
-		return rtimeRounded;
+		int diamondCost = Mathf.CeilToInt((float)(mtime/60)) * ServerVarsModel.fastHatchDiamondRatio;
+		return diamondCost;
 	}
 	
-	private void FastHandler(PanelScript iPanelScript)
+	private void FacebookLoginHandler(PanelScript iPanelScript)
 	{
 		FaceBookModel.instance.Login(true);
 	}

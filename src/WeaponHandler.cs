@@ -50,9 +50,9 @@ public class WeaponHandler : MonoBehaviour {
 		if(sendingCharacter == null)
 			return;
 		Debug.Log("Attempting to create mount " + mountID);
-		string curWeaponName = "PrefabsMount/Mount"+mountID;
-		GameObject curMountProxy = Resources.Load(curWeaponName+"Proxy") as GameObject;
-		GameObject curMountServer = Resources.Load(curWeaponName+"Server") as GameObject;
+		string curMountName = "PrefabsMount/Mount"+mountID;
+		GameObject curMountProxy = Resources.Load(curMountName+"Proxy") as GameObject;
+		GameObject curMountServer = Resources.Load(curMountName+"Server") as GameObject;
 		Vector3 spawnPosition = sendingCharacter.transform.position;
 		Quaternion spawnRotation = Quaternion.identity;
 		
