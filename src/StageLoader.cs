@@ -99,7 +99,7 @@ public class StageLoader : MonoBehaviour
     }
     
     DoBlueCoinLogic();
-    Random.seed = ((int)Time.frameCount + (int)Time.time + Time.renderedFrameCount);
+    Random.seed = (Time.frameCount + (int)Time.time + Time.renderedFrameCount);
     return stageBaseObject;
   }
 

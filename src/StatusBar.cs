@@ -618,7 +618,7 @@ public class StatusBar : MonoBehaviour
 			
 			// The bank panel is placed 10 units nearer in z than this bar, while the objective and
 			// option panels use 2, so the bank draws above those panels.
-			createdPrefab.transform.localPosition = new Vector3(0f, 0f, (float) this.transform.localPosition.z - 10f);
+			createdPrefab.transform.localPosition = new Vector3(0f, 0f, this.transform.localPosition.z - 10f);
 		}
 		else
 		{
