@@ -429,7 +429,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
                         Vector3 newPos = positionLastFrame;
 
                         //Set the z to to wizardEffect Z                   
-                        newPos.z = zOrder * 0.2f + 0.18f;
+                        newPos.z = zOrder * GHConst.OFFSET_BETWEEN_CHARACTERS_Z + GHConst.CHARACTERS_JUMP_SWOOSH_Z;
 
                         PlaySwooshAtPos(newPos);
 
@@ -521,7 +521,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
                         Vector3 newPos = positionLastFrame;
 
                         //Set the z to to wizardEffect Z                   
-                        newPos.z = zOrder * 0.2f + 0.18f;
+                        newPos.z = zOrder * GHConst.OFFSET_BETWEEN_CHARACTERS_Z + GHConst.CHARACTERS_JUMP_SWOOSH_Z;
 
                         PlaySwooshAtPos(newPos);
 
@@ -597,7 +597,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
                         Vector3 newPos = positionLastFrame;
 
                         //Set the z to to wizardEffect Z                   
-                        newPos.z = zOrder * 0.2f + 0.18f;
+                        newPos.z = zOrder * GHConst.OFFSET_BETWEEN_CHARACTERS_Z + GHConst.CHARACTERS_JUMP_SWOOSH_Z;
 
                         PlaySwooshAtPos(newPos);
 
@@ -669,7 +669,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
                             Vector3 newPos = positionLastFrame;
 
                             //Set the z to to wizardEffect Z                   
-                            newPos.z = zOrder * 0.2f + 0.18f;
+                            newPos.z = zOrder * GHConst.OFFSET_BETWEEN_CHARACTERS_Z + GHConst.CHARACTERS_JUMP_SWOOSH_Z;
 
                             PlaySwooshAtPos(newPos);
 
@@ -1303,7 +1303,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
         
         Vector3 pos = transform.position;
         //Set the z to to wizardEffect Z                   
-        pos.z = zOrder * 0.2f + 0.9f;
+        pos.z = zOrder * GHConst.OFFSET_BETWEEN_CHARACTERS_Z + GHConst.CHARACTERS_BASE_RAGDOLL_Z;
 
         GameObject ragdoll;
 
@@ -1623,12 +1623,12 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
     {
         Vector3 pos = Vector3.zero;
         //Set the z to to wizardEffect Z                   
-        pos.z = zOrder * 0.2f;
+        pos.z = zOrder * GHConst.OFFSET_BETWEEN_CHARACTERS_Z;
 
         // Create parent game object
         GameObject parent = new GameObject("MiniMapHead", typeof(CharacterSpriteAnimationHelperLWF));
 
-        Vector3 spritePos = pos + new Vector3(0.0f, 0.0f, 0.085f);
+        Vector3 spritePos = pos + new Vector3(0.0f, 0.0f, GHConst.CHARACTERS_BASE_CHARACTER_HEAD_Z);
         GameObject headSprite = (parent.GetComponent<CharacterSpriteAnimationHelper>()).
                 LoadCharacterHeadSprite(characterLookInfo.baseCharacterID, spritePos, Quaternion.identity);
         (parent.GetComponent<CharacterSpriteAnimationHelper>()).InitializeCharacterHeadSprite(headSprite);
@@ -1636,7 +1636,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
 
         if (characterLookInfo.headAccessoryID != HeadAccessoryID.none)
         {
-            spritePos = pos + new Vector3(0.0f, 0.0f, 0.0f);
+            spritePos = pos + new Vector3(0.0f, 0.0f, GHConst.CHARACTERS_HEAD_ACCESSORY_Z);
             GameObject headAccessorySprite = (parent.GetComponent<CharacterSpriteAnimationHelper>()).
                 LoadCharacterHeadAccessorySprite(characterLookInfo.headAccessoryID, spritePos, Quaternion.identity);
             (parent.GetComponent<CharacterSpriteAnimationHelper>()).InitializeCharacterHeadAccessorySprite(headAccessorySprite);
@@ -1645,7 +1645,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
 
         if (characterLookInfo.faceAccessoryId != FaceAccessoryID.none)
         {
-            spritePos = pos + new Vector3(0.0f, 0.0f, 0.04f);
+            spritePos = pos + new Vector3(0.0f, 0.0f, GHConst.CHARACTERS_FACE_ACCESSORY_Z);
             GameObject faceAccessorySprite = (parent.GetComponent<CharacterSpriteAnimationHelper>()).
                 LoadCharacterFaceAccessorySprite(characterLookInfo.faceAccessoryId, spritePos, Quaternion.identity);
             (parent.GetComponent<CharacterSpriteAnimationHelper>()).InitializeCharacterFaceAccessorySprite(faceAccessorySprite);
@@ -1877,7 +1877,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
         zOrder = ClientLogic.instance.GetCharacterZOrder(this.gameObject);
 
         Vector3 pos = this.transform.position;
-        pos.z = zOrder * 0.2f;
+        pos.z = zOrder * GHConst.OFFSET_BETWEEN_CHARACTERS_Z;
 
         characterLookInfo = new CharacterLookInfo( baseCharacterID,
                                                     clothID,
@@ -1891,14 +1891,14 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
         // stacking a second set.
         characterSpriteAnimationHelper.DestroySpriteGameObject();
 
-        Vector3 accessoryPosition = pos + new Vector3(0.0f, 0.0f, 0.089f);
+        Vector3 accessoryPosition = pos + new Vector3(0.0f, 0.0f, GHConst.CHARACTERS_BASE_CHARACTER_Z);
 
         animationBodySpriteGO = characterSpriteAnimationHelper.
             LoadCharacterBodySprite(baseCharacterID, clothID, accessoryPosition, transform.rotation);
         animationBodySpriteGO.transform.parent = characterSpriteAnimationHelper.gameObject.transform;
         characterSpriteAnimationHelper.InitializeCharacterBodySprite(animationBodySpriteGO);
 
-        accessoryPosition = pos + new Vector3(0.0f, 0.0f, 0.085f);
+        accessoryPosition = pos + new Vector3(0.0f, 0.0f, GHConst.CHARACTERS_BASE_CHARACTER_HEAD_Z);
         animationHeadSpriteGO = characterSpriteAnimationHelper.
             LoadCharacterHeadSprite(baseCharacterID, accessoryPosition, transform.rotation);
         animationHeadSpriteGO.transform.parent = characterSpriteAnimationHelper.gameObject.transform;
@@ -1906,7 +1906,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
 
         if (headAccessoryID != HeadAccessoryID.none)
         {
-            accessoryPosition = pos + new Vector3(0.0f, 0.0f, 0.0f);
+            accessoryPosition = pos + new Vector3(0.0f, 0.0f, GHConst.CHARACTERS_HEAD_ACCESSORY_Z);
             animationHeadAccessorySpriteGO = characterSpriteAnimationHelper.
                 LoadCharacterHeadAccessorySprite(headAccessoryID, accessoryPosition, transform.rotation);
             animationHeadAccessorySpriteGO.transform.parent = characterSpriteAnimationHelper.gameObject.transform;
@@ -1915,7 +1915,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
 
         if (faceAccessoryId != FaceAccessoryID.none)
         {
-            accessoryPosition = pos + new Vector3(0.0f, 0.0f, 0.04f);
+            accessoryPosition = pos + new Vector3(0.0f, 0.0f, GHConst.CHARACTERS_FACE_ACCESSORY_Z);
             animationFaceAccessorySpriteGO = characterSpriteAnimationHelper.
                 LoadCharacterFaceAccessorySprite(faceAccessoryId, accessoryPosition, transform.rotation);
             animationFaceAccessorySpriteGO.transform.parent = characterSpriteAnimationHelper.gameObject.transform;
@@ -1931,7 +1931,7 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
 
             Vector3 trailPos = pos;
             // The trail uses a fixed z of 0.69 rather than a value taken from zOrder.
-            trailPos.z = 0.69f;
+            trailPos.z = GHConst.CHARACTERS_TRAIL_Z;
 
             if (trailEffect != null)
             {
@@ -1994,11 +1994,11 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
             // In front of the character the mount goes 0.01 nearer the camera. Behind it, the
             // mount goes to +0.19999, just short of the next slot. For zOrder 3 that gives 0.59 or
             // 0.79999, both below the next character's 0.8.
-            mountPos.z = zOrder * 0.2f + -0.01f;
+            mountPos.z = zOrder * GHConst.OFFSET_BETWEEN_CHARACTERS_Z + GHConst.CHARACTERS_MOUNT_FRONT_Z;
         }
         else
         {
-            mountPos.z = zOrder * 0.2f + 0.19999f;
+            mountPos.z = zOrder * GHConst.OFFSET_BETWEEN_CHARACTERS_Z + GHConst.CHARACTERS_MOUNT_BEHIND_Z;
         }
 
         myMountSprite = GameObject.Instantiate(mountSpritePrefab , mountPos, Quaternion.identity) as GameObject;

@@ -176,17 +176,17 @@ public class CharacterPanel : MonoBehaviour
 
         // The z offsets set the draw order of the parts: body 0.089, head 0.085, face accessory
         // 0.04, head accessory 0. Keep that order if you change the values.
-        Vector3 animationBodySpritePosition = characterPos + (new Vector3(0, 0, 0.089f));
+        Vector3 animationBodySpritePosition = characterPos + (new Vector3(0, 0, GHConst.CHARACTERS_BASE_CHARACTER_Z));
         animationBodySpriteGO = cash.LoadCharacterBodySprite(animationBodySpritePrefab, BaseCharacterID.Dust, ClothID.DustBase, animationBodySpritePosition, base.transform.rotation);
         animationBodySpriteGO.transform.parent = character.transform;
         cash.InitializeCharacterBodySprite(animationBodySpriteGO);
 
-        animationBodySpritePosition = characterPos + (new Vector3(0, 0, 0.085f));
+        animationBodySpritePosition = characterPos + (new Vector3(0, 0, GHConst.CHARACTERS_BASE_CHARACTER_HEAD_Z));
         animationHeadSpriteGO = cash.LoadCharacterHeadSprite(animationHeadSpritePrefab, BaseCharacterID.Dust, animationBodySpritePosition, base.transform.rotation);
         animationHeadSpriteGO.transform.parent = character.transform;
         cash.InitializeCharacterHeadSprite(animationHeadSpriteGO);
 
-        animationBodySpritePosition = characterPos + (new Vector3(0, 0, 0.0f));
+        animationBodySpritePosition = characterPos + (new Vector3(0, 0, GHConst.CHARACTERS_HEAD_ACCESSORY_Z));
         animationHeadAccessorySpriteGO = cash.LoadCharacterHeadAccessorySprite(animationHeadAccessorySpritePrefab, HeadAccessoryID.BeeCap, animationBodySpritePosition, base.transform.rotation);
         animationHeadAccessorySpriteGO.transform.parent = character.transform;
         // Saves where the accessory sits, so SetHeadAccessory can bring it back after None moved
@@ -194,7 +194,7 @@ public class CharacterPanel : MonoBehaviour
         headAccessoryPosition = animationHeadAccessorySpriteGO.transform.localPosition;
         cash.InitializeCharacterHeadAccessorySprite(animationHeadAccessorySpriteGO);
 
-        animationBodySpritePosition = characterPos + (new Vector3(0, 0, 0.04f));
+        animationBodySpritePosition = characterPos + (new Vector3(0, 0, GHConst.CHARACTERS_FACE_ACCESSORY_Z));
         animationFaceAccessorySpriteGO = cash.LoadCharacterFaceAccessorySprite(animationFaceAccessorySpritePrefab, FaceAccessoryID.Beak, animationBodySpritePosition, base.transform.rotation);
         animationFaceAccessorySpriteGO.transform.parent = character.transform;
         faceAccessoryPosition = animationFaceAccessorySpriteGO.transform.localPosition;
