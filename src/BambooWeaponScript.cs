@@ -35,7 +35,7 @@ public class BambooWeaponScript : WeaponScript {
 	{
 		// Depth is forced to -0.15 in front of or 1.15 behind the character, ignoring the passed
 		// z.
-		iPosition.z = (weaponInFrontOfCharacter) ? -0.15f : 1.15f;
+		iPosition.z = (weaponInFrontOfCharacter) ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
 		transform.position = iPosition;
 		doUpdate = true;
 	}
@@ -76,7 +76,7 @@ public class BambooWeaponScript : WeaponScript {
 			Vector3 newPosition = transform.position;
 			// Hazards get depth 2 and ground depth 0 before parenting, so the stick then moves
 			// with what it struck.
-			newPosition.z = (iCollider.gameObject.tag == "Hazard") ? 2f : 0;
+			newPosition.z = (iCollider.gameObject.tag == "Hazard") ? GHConst.WEAPON_BEHIND_HAZARD_Z : 0;
 			transform.position = newPosition;
 			
 			transform.parent = iCollider.transform;
@@ -99,7 +99,7 @@ public class BambooWeaponScript : WeaponScript {
 		
 		if (Network.isClient)
 		{
-			transform.position = new Vector3(transform.position.x, transform.position.y, 1.15f);
+			transform.position = new Vector3(transform.position.x, transform.position.y, GHConst.WEAPON_BACK_Z);
 			GameObject playerHit = ClientLogic.instance.GetCharacterFromViewID(characterViewID);
 			// The stick is parented to the hit player's ragdoll on clients only.
 			playerHit.GetComponent<CharacterAnimationOP>().AttachGOToRagdoll(gameObject);
@@ -109,7 +109,7 @@ public class BambooWeaponScript : WeaponScript {
 		if (hitPS != null) 
 		{
 			Vector3 newPosition = transform.position;
-			newPosition.z = (destructionAnimationInFrontOfCharacter) ? -0.15f : 1.15f;
+			newPosition.z = (destructionAnimationInFrontOfCharacter) ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
 			
 			GameObject.Instantiate(hitPS, newPosition, transform.rotation);
 		}

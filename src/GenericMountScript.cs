@@ -272,7 +272,7 @@ public class GenericMountScript : uLink.MonoBehaviour
 		{
 			Vector3 position = transform.position;
 			// A fixed z puts the effect in front of the character (-0.15) or behind it (1.15).
-			position.z = destructionAnimationInFrontOfCharacter ? -.15f : 1.15f;
+			position.z = destructionAnimationInFrontOfCharacter ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
 			Instantiate(destroyAnimationPS, position, transform.rotation);
 		}
 		
@@ -360,7 +360,7 @@ public class GenericMountScript : uLink.MonoBehaviour
 	{
 		if (hitPSPrefab != null)
 		{
-			Vector3 position = new Vector3(pos.x, pos.y, -.15f);
+			Vector3 position = new Vector3(pos.x, pos.y, GHConst.WEAPON_FRONT_Z);
 			Instantiate(hitPSPrefab, position, Quaternion.identity);
 		}
 		if (attackSound != SoundEnum.none)

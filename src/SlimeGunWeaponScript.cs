@@ -244,7 +244,7 @@ public class SlimeGunWeaponScript : WeaponScript
       if(destroyAnimationPS != null )
       {
         Vector3 opsPosition = transform.position;
-        opsPosition.z = destructionAnimationInFrontOfCharacter == true ? -0.15f : 1.15f;
+        opsPosition.z = destructionAnimationInFrontOfCharacter == true ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
         
         Instantiate(destroyAnimationPS, opsPosition, Quaternion.identity);
       }
@@ -276,7 +276,7 @@ public class SlimeGunWeaponScript : WeaponScript
         RaycastHit groundHit = new RaycastHit();
         
         Vector3 opsPosition = transform.position;
-        opsPosition.z = destructionAnimationInFrontOfCharacter == true ? -0.15f : 1.15f;
+        opsPosition.z = destructionAnimationInFrontOfCharacter == true ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
         
         Instantiate(destroyAnimationPS, opsPosition, Quaternion.identity);
         // Looks only 1.2 units below the impact, so a splat that lands in the air leaves no

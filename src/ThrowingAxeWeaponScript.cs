@@ -201,7 +201,7 @@ public class ThrowingAxeWeaponScript : WeaponScript
 				Vector3 hitPosition = base.transform.position;
 				// Z decides whether the effect draws in front of the character (-0.15) or behind
 				// it (1.15).
-				hitPosition.z = (this.destructionAnimationInFrontOfCharacter ? -0.15f : 1.15f);
+				hitPosition.z = (this.destructionAnimationInFrontOfCharacter ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z);
 				UnityEngine.Object.Instantiate(hitPS, hitPosition, base.transform.rotation);
 			}
 		}
@@ -220,7 +220,7 @@ public class ThrowingAxeWeaponScript : WeaponScript
 		if (this.RegHitPS != null)
 		{
 			Vector3 hitPosition = base.transform.position;
-			hitPosition.z = (this.destructionAnimationInFrontOfCharacter ? -0.15f : 1.15f);
+			hitPosition.z = (this.destructionAnimationInFrontOfCharacter ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z);
 			UnityEngine.Object.Instantiate(this.RegHitPS, hitPosition, base.transform.rotation);
 		}
 	}
@@ -238,7 +238,7 @@ public class ThrowingAxeWeaponScript : WeaponScript
 		if (this.RegHitPS != null)
 		{
 			Vector3 hitPosition = base.transform.position;
-			hitPosition.z = (this.destructionAnimationInFrontOfCharacter ? -0.15f : 1.15f);
+			hitPosition.z = (this.destructionAnimationInFrontOfCharacter ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z);
 			UnityEngine.Object.Instantiate(this.RegHitPS, hitPosition, base.transform.rotation);
 		}
 	}

@@ -282,7 +282,7 @@ public class ThrowingEggWeaponScript : WeaponScript
 			Vector3 effectPosition = transform.position;
 			// -0.15 draws the effect in front of characters and 1.15 behind them, the same depths
 			// WeaponAnimationOP uses.
-			effectPosition.z = destructionAnimationInFrontOfCharacter ? -0.15f : 1.15f;
+			effectPosition.z = destructionAnimationInFrontOfCharacter ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
 			Instantiate(destroyAnimationPS, effectPosition, Quaternion.identity);
 		}
 		
@@ -310,7 +310,7 @@ public class ThrowingEggWeaponScript : WeaponScript
 			RaycastHit hit = new RaycastHit();
 			
 			Vector3 effectPosition = transform.position;
-			effectPosition.z = destructionAnimationInFrontOfCharacter ? -0.15f : 1.15f;
+			effectPosition.z = destructionAnimationInFrontOfCharacter ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
 			Instantiate(destroyAnimationPS, effectPosition, Quaternion.identity);
 
 			if (Physics.Raycast(endPosition, -(transform.up), out hit, 1.2f))

@@ -28,7 +28,7 @@ public class WeaponAnimationOP : uLink.MonoBehaviour {
 		{
 			Vector3 currentPosition = mySprite.gameObject.transform.position;
 			// -0.15 puts the sprite in front of characters and 1.15 behind them.
-			currentPosition.z = weaponInFrontOfCharacter ? -0.15f : 1.15f;
+			currentPosition.z = weaponInFrontOfCharacter ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
 			mySprite.gameObject.transform.position = currentPosition;
 		}
 	}
@@ -45,7 +45,7 @@ public class WeaponAnimationOP : uLink.MonoBehaviour {
 		if(cartoonDestroyAnimationPS != null)
 		{
 			Vector3 effectPosition = transform.position;
-			effectPosition.z = destructionAnimationInFrontOfCharacter ? -0.15f : 1.15f;
+			effectPosition.z = destructionAnimationInFrontOfCharacter ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
 			Instantiate(cartoonDestroyAnimationPS, effectPosition, transform.rotation);
 		}
 		SoundManager.instance.PlaySound(destructionSound,transform.position);

@@ -172,7 +172,7 @@ public class WeaponScript : uLink.MonoBehaviour
 		if (uLink.Network.isClient && destroyAnimationPS != null)
 		{
 			Vector3 position = transform.position;
-			position.z = destructionAnimationInFrontOfCharacter ? -.15f : 1.15f;
+			position.z = destructionAnimationInFrontOfCharacter ? GHConst.WEAPON_FRONT_Z : GHConst.WEAPON_BACK_Z;
 			Instantiate(destroyAnimationPS, position, transform.rotation);
 		}
 		
