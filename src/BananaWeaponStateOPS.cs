@@ -26,7 +26,7 @@ public class BananaWeaponStateOPS : WeaponStateOPS {
 		
 		// Casts down up to 50 units against layer 10; on a miss hit.point is zero, so the item
 		// falls to y 0.
-		int layerMask = 1 << 10;
+		int layerMask = 1 << GHConst.LAYER_STAGE_GROUND;
 		Ray rayForHorizontal = new Ray(startPosition, Vector3.down);
 		RaycastHit hitForHorizontal;
 		Physics.Raycast(rayForHorizontal, out hitForHorizontal, 50f, layerMask);	

@@ -52,7 +52,7 @@ public class GooItemScript : ItemScript {
                 timer = 0;
                 Vector3 rayOrigin = ownerCharacter.transform.position + new Vector3(0, 1, 0);
                 // Ray hits only layer 10, within 50 units below a point one unit above the owner.
-                int layerMask = 1 << 10;
+                int layerMask = 1 << GHConst.LAYER_STAGE_GROUND;
                 RaycastHit hitInfo;
                 // A missed ray does not count, so the drop is retried after the next delay until
                 // ground is found.

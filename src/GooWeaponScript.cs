@@ -21,7 +21,7 @@ public class GooWeaponScript : WeaponScript {
 
         Vector3 startPosition = transform.position;
         // Only colliders on layer 10 are treated as ground.
-        int mask = 1 << 10;
+        int mask = 1 << GHConst.LAYER_STAGE_GROUND;
         Ray ray = new Ray (startPosition, Vector3.down);
         RaycastHit hit;
         Physics.Raycast(ray, out hit, 50, mask);
@@ -99,7 +99,7 @@ public class GooWeaponScript : WeaponScript {
                 falling = false;
                 GHTool.ChangeSprite(gooSprite, pathGooOnGround);
 
-                int mask = 1 << 10;
+                int mask = 1 << GHConst.LAYER_STAGE_GROUND;
 
                 // Snaps to the landing height so that overshooting in one frame never leaves the
                 // goo under the ground.

@@ -22,7 +22,7 @@ public class LandMineWeaponScript : WeaponScript
 		Vector3 startPosition = transform.position;
 		
 		// Only layer 10 is tested, so the mine lands on that layer and not on players.
-		int layerMask = 1 << 10; //ignore other player layers
+		int layerMask = 1 << GHConst.LAYER_STAGE_GROUND; //ignore other player layers
 		
 		Ray ray = new Ray(startPosition, Vector3.down);
 		

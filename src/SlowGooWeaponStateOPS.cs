@@ -13,7 +13,7 @@ public class SlowGooWeaponStateOPS : WeaponStateOPS
     Vector3 startRay = transform.position;
     startRay += ( Vector3.left * 6.0f ) + Vector3.up;
 
-    int mask = 1 << 10; //stage ground only
+    int mask = 1 << GHConst.LAYER_STAGE_GROUND; //stage ground only
     Ray ray = new Ray(startRay, Vector3.down);
     RaycastHit hit;
     // With no ground below, the goo keeps its spawn position and rotation.

@@ -15,8 +15,8 @@ public class SpacecraftMountScript : GenericMountScript
 	/// <summary>
 	/// Bit masks: 1024 selects layer 10 and 256 selects layer 8.
 	/// </summary>
-	protected int groundLayerMask = 1024;
-	protected int playerLayerMask = 256;
+	protected int groundLayerMask = 1 << GHConst.LAYER_STAGE_GROUND;
+	protected int playerLayerMask = 1 << GHConst.LAYER_PLAYERS;
 	protected float transformTime = 2f;
 	
 	protected override void Awake()

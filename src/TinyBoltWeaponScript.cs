@@ -27,7 +27,7 @@ public class TinyBoltWeaponScript : WeaponScript
 		
 		// Only layer 10 is probed, within 50 units. If nothing is hit, the end point is 100 below
 		// the start, so the bolt keeps falling that far.
-		int mask = 1 << 10;
+		int mask = 1 << GHConst.LAYER_STAGE_GROUND;
 		Ray ray = new Ray(sPosition, Vector3.down);
 		RaycastHit hit;
 		Physics.Raycast (ray, out hit, 50, mask);

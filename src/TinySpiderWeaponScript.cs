@@ -30,7 +30,7 @@ public class TinySpiderWeaponScript : WeaponScript
 		Vector3 sPosition = transform.position + Vector3.up;
 		
 		// Layer 10 only, within 50 units; with no hit it falls 100 units.
-		int mask = 1 << 10;
+		int mask = 1 << GHConst.LAYER_STAGE_GROUND;
 		Ray ray = new Ray(sPosition, Vector3.down);
 		RaycastHit hit;
 		Physics.Raycast (ray, out hit, 50f, mask);
