@@ -402,7 +402,7 @@ public class CharacterDirectorO : uLink.MonoBehaviour {
 	public void SetPositionInRace(int position) {
 		
 		// Positions outside 1..4 are ignored and the last valid one stays.
-		if(position < 1 || position > 4) {
+		if(position < 1 || position > GHConst.MAX_PLAYERS) {
 			return;
 		}
 		

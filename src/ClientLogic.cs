@@ -920,7 +920,7 @@ public class ClientLogic : uLink.MonoBehaviour
         {
             // Ranks at most four racers by x, furthest first; any beyond four get no position that
             // tick.
-            GameObject[] sortedCharacters = new GameObject[4];
+            GameObject[] sortedCharacters = new GameObject[GHConst.MAX_PLAYERS];
 
             List<GameObject> remainingCharacters = new List<GameObject>();
             remainingCharacters.AddRange(proxyCharacterList);

@@ -19,7 +19,7 @@ public class EggSpeedModifierObjectScript : SpeedModifierObjectScript {
     // Use this for initialization
     protected override void Start() {
         base.Start();
-        characterSlowHasBegun = new Dictionary<NetworkViewID, bool>(4);
+        characterSlowHasBegun = new Dictionary<NetworkViewID, bool>(GHConst.MAX_PLAYERS);
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ public class GooSpeedModifierObjectScript : SpeedModifierObjectScript {
     // Use this for initialization
     protected override void Start() {
         base.Start();
-        characterSlowHasBegun = new Dictionary<NetworkViewID, bool>(4);
+        characterSlowHasBegun = new Dictionary<NetworkViewID, bool>(GHConst.MAX_PLAYERS);
     }
 
     protected void OnTriggerEnter(Collider iCollider) {

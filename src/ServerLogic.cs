@@ -358,7 +358,7 @@ public class ServerLogic : uLink.MonoBehaviour
 
 	private IEnumerator StartRaceLoadingLogic()
 	{
-		int playerCount = 4;
+		int playerCount = GHConst.MAX_PLAYERS;
 
 		//retriving roomID from the server
 		if (connectionManager.useLobby)
@@ -637,9 +637,9 @@ public class ServerLogic : uLink.MonoBehaviour
 		}
 
 		// Fill in the rest of the player spots with bots
-		if (createBots && playerList.Count < 4)
+		if (createBots && playerList.Count < GHConst.MAX_PLAYERS)
 		{
-			int emptySpots = 4 - playerList.Count;
+			int emptySpots = GHConst.MAX_PLAYERS - playerList.Count;
 
 			AverageAILevel = 0;
 

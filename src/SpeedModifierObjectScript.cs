@@ -43,7 +43,7 @@ public class SpeedModifierObjectScript : MonoBehaviour
 	protected virtual void Start () 
 	{
 		// Keyed by network view so each racer's component is looked up once.
-		characterState = new Dictionary<uLink.NetworkViewID, CharacterStateOPS>(4); //number of players
+		characterState = new Dictionary<uLink.NetworkViewID, CharacterStateOPS>(GHConst.MAX_PLAYERS); //number of players
 		
 		//sets the type of pad
 		if(!OverrideDefaultValues)
