@@ -249,7 +249,7 @@ public class PlayerModel
         {
             // Top speed is 8 plus 0.5 per top-speed level: level 4 gives 8 + 2 = 10. It is 0 for a
             // level missing from the table.
-            tTopSpeed = 8 + (float)0.5 * tLevelInfo.topSpeedLevel;
+            tTopSpeed = GHConst.BASE_TOPSPEED + (float)0.5 * tLevelInfo.topSpeedLevel;
         }
         else
         {
@@ -266,7 +266,7 @@ public class PlayerModel
         GetAllPlayerLevelInfo().TryGetValue(level, out tLevelInfo);
         if (tLevelInfo != null)
         {
-            tAcceleration = 13 + ((float)0.5 * tLevelInfo.accelerationLevel);
+            tAcceleration = GHConst.BASE_ACCELERATION + ((float)0.5 * tLevelInfo.accelerationLevel);
         }
         else
         {
@@ -300,13 +300,13 @@ public class PlayerModel
     {
         // Uses the same formula as GetTopSpeed, applied to the highest top-speed level in the
         // table.
-        return (8 + (float)0.5 * TOTAL_LEVEL_TOPSPEED);
+        return (GHConst.BASE_TOPSPEED + (float)0.5 * TOTAL_LEVEL_TOPSPEED);
     }
 
 
     public static float GetTotalAcceleration()
     {
-        return (13 + (float)0.5 * TOTAL_LEVEL_ACCELERATION);
+        return (GHConst.BASE_ACCELERATION + (float)0.5 * TOTAL_LEVEL_ACCELERATION);
     }
 
     public static float GetTotalCoinBonus()
