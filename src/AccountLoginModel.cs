@@ -283,15 +283,15 @@ public class AccountLoginModel : MonoBehaviour
 		{
 			tempError = LocalizationModel.GetLocalizedString(68);
 		}		
-		else if (tempLength < 6)
+		else if (tempLength < GHConst.MIN_LOGIN_NAME_LENGTH)
 		{
 			tempError = LocalizationModel.GetLocalizedString(69);
-			tempError = GHTool.ReplaceStringInString(tempError, "[min]", 6 + string.Empty);
+			tempError = GHTool.ReplaceStringInString(tempError, "[min]", GHConst.MIN_LOGIN_NAME_LENGTH + string.Empty);
 		}
-		else if (tempLength > 12)
+		else if (tempLength > GHConst.MAX_LOGIN_NAME_LENGTH)
 		{
 			tempError = LocalizationModel.GetLocalizedString(70);
-			tempError = GHTool.ReplaceStringInString(tempError, "[max]", 12 + string.Empty);
+			tempError = GHTool.ReplaceStringInString(tempError, "[max]", GHConst.MAX_LOGIN_NAME_LENGTH + string.Empty);
 		}
 		else if (tempSpecialRemoved.Length != tempLength)
 		{
