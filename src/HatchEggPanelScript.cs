@@ -79,7 +79,7 @@ public class HatchEggPanelScript : MonoBehaviour
 		egg3Count.Text = "x" + MountModel.instance.GetEggCount("legendary");
 		// Spawns the second mount tutorial only for players at level 5 or above who own no mounts
 		// yet. The null check keeps repeated refreshes from stacking copies.
-		if (GameModel.instance.playerModel.level >= 5 && MountModel.instance.GetMountCount() <= 0 && mountTutorial2GO == null)
+		if (GameModel.instance.playerModel.level >= GHConst.LEVEL_TO_UNLOCK_MOUNT && MountModel.instance.GetMountCount() <= 0 && mountTutorial2GO == null)
 		{
 			mountTutorial2GO = MenuHandler.ShowMountTutorial2(gameObject.transform.position);
 		}

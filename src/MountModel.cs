@@ -171,7 +171,7 @@ public class MountModel : MonoBehaviour
 	{
 		// The first mount tutorial shows only at level 5 or above, with no hatched mounts, while
 		// the Mount tab is open, and only once while its object exists.
-		if(GameModel.instance.playerModel.level >=5 && GetMountCount()<=0 && mountTutorial1GO == null
+		if(GameModel.instance.playerModel.level >=GHConst.LEVEL_TO_UNLOCK_MOUNT && GetMountCount()<=0 && mountTutorial1GO == null
 			&& MenuHandler.instance.mainMenu.customizationPanel.GetCurrentSelectedTab() == CustomizationType.Mount)
 		{
 			mountTutorial1GO = MenuHandler.ShowMountTutorial1();
@@ -926,7 +926,7 @@ public class MountModel : MonoBehaviour
 		{			
 			// Below level 5, the mount list, hatch button and info panel are hidden behind the
 			// locked text. At level 5 or above, they are shown again.
-			if(GameModel.instance.playerModel.level < 5)
+			if(GameModel.instance.playerModel.level < GHConst.LEVEL_TO_UNLOCK_MOUNT)
 			{
 				if (mountLockedText.gameObject.activeSelf == false )
 				{
@@ -1127,7 +1127,7 @@ public class MountModel : MonoBehaviour
 	{
 		bool isNew = false;
 
-		if(GetMountCount() <=0 && GameModel.instance.playerModel.level >=5)
+		if(GetMountCount() <=0 && GameModel.instance.playerModel.level >=GHConst.LEVEL_TO_UNLOCK_MOUNT)
 		{
 			isNew = true;	
 		}
