@@ -361,7 +361,7 @@ public class LeagueAndFriendsModel : MonoBehaviour
 
 			// The ranking is shown only after 5 games. Below that, one row tells how many remain,
 			// e.g. 2 played shows 3 left.
-			if (myNumOfGamesPlayed >= 5)
+			if (myNumOfGamesPlayed >= GHConst.NUM_GAMES_SHOW_LEAGUE)
 			{
 				for (int j = 0; j < iList.Count; j++)
 				{
@@ -388,7 +388,7 @@ public class LeagueAndFriendsModel : MonoBehaviour
 			}
 			else
 			{
-				CreatePlayMoreGamesItem(5 - myNumOfGamesPlayed);
+				CreatePlayMoreGamesItem(GHConst.NUM_GAMES_SHOW_LEAGUE - myNumOfGamesPlayed);
 			}
 		}
 		else
