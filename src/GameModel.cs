@@ -98,11 +98,11 @@ public class GameModel : MonoBehaviour
 
 	public static bool IsIPad(){
 		if( MenuHandler.instance != null ){
-			bool isiPad = (Camera.allCameras[0].aspect <= 1.3333334f) && (deviceType == DeviceType.iOS);
+			bool isiPad = (Camera.allCameras[0].aspect <= GHConst.IPAD_ASPECT_RATIO) && (deviceType == DeviceType.iOS);
 			return isiPad;
 		} else {
 			//only used when uLink server  design resolution is not set
-			bool isiPad = (Camera.allCameras[0].aspect <= 1.3333334f);
+			bool isiPad = (Camera.allCameras[0].aspect <= GHConst.IPAD_ASPECT_RATIO);
 			return isiPad;
 		}
 		
@@ -148,7 +148,7 @@ public class GameModel : MonoBehaviour
 			
 			if (loadingModel == null) {
 				GameObject loadingModelPrefab = Resources.Load( "HUD/LoadingModel") as GameObject;
-				Instantiate( loadingModelPrefab, new Vector3(0,0,-60), Quaternion.identity);
+				Instantiate( loadingModelPrefab, new Vector3(0,0,GHConst.LOADING_MODEL_Z), Quaternion.identity);
 			}
 
 			LoadAllCharacterAnimationInfo();

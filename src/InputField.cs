@@ -187,9 +187,9 @@ public class InputField : MonoBehaviour{
 		} else {
 			// On screens narrower than 3:2 the height is scaled, so at 4:3 it becomes
 			// orthographicSize * 1.333 / 1.5.
-			if (aspectRatio < 1.5f) {
+			if (aspectRatio < GHConst.MIN_ASPECT_RATIO) {
 				//Higher than 3:2
-				screenCenterY = hudCam.orthographicSize * aspectRatio/1.5f;
+				screenCenterY = hudCam.orthographicSize * aspectRatio/GHConst.MIN_ASPECT_RATIO;
 			}
 		}
 		

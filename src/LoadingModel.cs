@@ -51,7 +51,7 @@ public class LoadingModel : MonoBehaviour
 	protected bool showStatus = true;
 	
 	protected Vector3 shownPos;
-	protected Vector3 hiddenPos = new Vector3(0,0,2000);
+	protected Vector3 hiddenPos = GHConst.POS_OFF_SCREEN;
 	
 	public bool isShowingDownloadNewGamePanel = false;
 	
@@ -101,7 +101,7 @@ public class LoadingModel : MonoBehaviour
 		}
 		
 		theTransform = transform;
-		theTransform.position = new Vector3(0, 0, -60);
+		theTransform.position = new Vector3(0, 0, GHConst.LOADING_MODEL_Z);
 				
 		InitLoadingModel();
 		
@@ -125,7 +125,7 @@ public class LoadingModel : MonoBehaviour
 
 		if (GameModel.IsIPad()) 
 		{
-			Camera.allCameras[0].orthographicSize = (4.0f/3.0f) * Camera.allCameras[0].orthographicSize;			
+			Camera.allCameras[0].orthographicSize = GHConst.IPAD_ASPECT_RATIO * Camera.allCameras[0].orthographicSize;			
 			float loadingScale = 1;
 			splashGO.transform.localScale = new Vector3(loadingScale, loadingScale, loadingScale);
 		}

@@ -69,11 +69,11 @@ public class MenuHandler : MonoBehaviour
             HUDCamera.orthographicSize = 13.333334f;
             MakeIPadLayout();
         }
-        else if (HUDCamera.aspect < 1.5f)
+        else if (HUDCamera.aspect < GHConst.MIN_ASPECT_RATIO)
         {
             // Grows the view for screens narrower than 3:2 so the width stays constant, e.g.
             // aspect 1.333 gives size times 1.125; the black boxes then cover the extra height.
-            HUDCamera.orthographicSize *= 1.5f / HUDCamera.aspect;
+            HUDCamera.orthographicSize *= GHConst.MIN_ASPECT_RATIO / HUDCamera.aspect;
 
             GHTool.MoveIn(blackBoxTop);
             GHTool.MoveIn(blackBoxBottom);
@@ -142,7 +142,7 @@ public class MenuHandler : MonoBehaviour
         GameObject newPanel = Instantiate(iPanelPrefab) as GameObject;
         // Throws if no MenuHandler has awoken, because instance is still null.
         newPanel.transform.parent = instance.transform;
-        newPanel.transform.localPosition = new Vector3(iPosition.x, iPosition.y, -50f - (allPanels.Count * 4f));
+        newPanel.transform.localPosition = new Vector3(iPosition.x, iPosition.y, GHConst.MAIN_MENU_PANEL_Z - (allPanels.Count * 4f));
 
         allPanels.Add(newPanel);
         // Destroyed panels compare equal to null in Unity, so this pass drops them and restacks
@@ -163,7 +163,7 @@ public class MenuHandler : MonoBehaviour
             for (int i = 0; i < allPanels.Count; i++)
             {
                 Vector3 temp = allPanels[i].transform.localPosition;
-                temp.z = -50f - (i * 4f);
+                temp.z = GHConst.MAIN_MENU_PANEL_Z - (i * 4f);
                 allPanels[i].transform.localPosition = temp;
             }
         }
