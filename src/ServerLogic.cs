@@ -687,7 +687,7 @@ public class ServerLogic : uLink.MonoBehaviour
 			}
 		}
 
-		timeStampToBeginRace = uLink.Network.time + 5.0f;   // client
+		timeStampToBeginRace = uLink.Network.time + GHConst.RACE_COUNTDOWN_TIMER;   // client
 
 		serverState = ServerState.isStartingRace;
 
