@@ -694,7 +694,7 @@ public class CustomizationPanelScript : MonoBehaviour {
 				UpdateSelectedIconPos();
 			}
 			
-			currentTriedOnCustomization = 0;
+			currentTriedOnCustomization = CUSTOMIZATION_NONE;
 		}
 		
 	}
