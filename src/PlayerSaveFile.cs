@@ -38,7 +38,7 @@ public class PlayerSaveFile
 		if(iSavedDict.ContainsKey("leaguePanelState"))
 		{
 			leaguePanelState					=	WebModel.GetIntFromResponseData		("leaguePanelState"							,iSavedDict);		
-			if(leaguePanelState == -1)			leaguePanelState = 1; // 1 would do fine.
+			if(leaguePanelState == (int)LeaguePanelState.None)			leaguePanelState = (int)LeaguePanelState.Friends; // 1 would do fine.
 		}
 		
 		if(iSavedDict.ContainsKey("lastSavedTime"))
@@ -74,7 +74,7 @@ public class PlayerSaveFile
 	public int			lastReadLobbyHint;
 	
 	public string 		allChatHistoryJSON							= string.Empty;
-	public int 			leaguePanelState							= 1;	
+	public int 			leaguePanelState							= (int)LeaguePanelState.Friends;	
 	
 	public DateTime 	lastSavedTime							 	= DateTime.MinValue;
 	
