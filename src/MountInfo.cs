@@ -92,11 +92,11 @@ public class MountInfo : CustomizationInfo
 				List <object> stats = iSaveDictionary["stats"] as List<object>;
 				if (stats != null)
 				{
-					mountBoostAmount = float.Parse(stats[0].ToString());
-					mountAttackDuration = float.Parse(stats[1].ToString());
-					respawnTime = float.Parse(stats[2].ToString());
-					mountTotalDuration = float.Parse(stats[3].ToString());
-					special = float.Parse(stats[4].ToString());
+					mountBoostAmount = float.Parse(stats[MountStats.MountBoostAmount].ToString());
+					mountAttackDuration = float.Parse(stats[MountStats.MountAttackDuration].ToString());
+					respawnTime = float.Parse(stats[MountStats.RespawnTime].ToString());
+					mountTotalDuration = float.Parse(stats[MountStats.MountTotalDuration].ToString());
+					special = float.Parse(stats[MountStats.Special].ToString());
 				}
 			}
 		}

@@ -772,8 +772,8 @@ public class MountModel : MonoBehaviour
 				// The stats list must hold at least five numeric entries, or the indexing or
 				// float.Parse will throw.
 				allMountInfo[uniqueID] = new MountInfo(customizationID, GetMountNames(customizationID), uniqueID,
-					(float.Parse(mountStats[0].ToString())),(float.Parse(mountStats[1].ToString())),(float.Parse(mountStats[2].ToString())),
-					(float.Parse(mountStats[3].ToString())), (float.Parse(mountStats[4].ToString())),
+					(float.Parse(mountStats[MountStats.MountBoostAmount].ToString())),(float.Parse(mountStats[MountStats.MountAttackDuration].ToString())),(float.Parse(mountStats[MountStats.RespawnTime].ToString())),
+					(float.Parse(mountStats[MountStats.MountTotalDuration].ToString())), (float.Parse(mountStats[MountStats.Special].ToString())),
 					eggType,
 					hatchEndTime,
 					MountStatus.Collected);
