@@ -139,7 +139,7 @@ public class IAPModel : MonoBehaviour
 	//Also remembers the convert type and note of the purchase.
 	public string PurchaseIAP(IAPItem iIAPItem, IAPConvertType iIAPConvertType, string iConvertNote)
 	{
-		LoadingModel.instance.ShowBusySpin(string.Empty, 4);
+		LoadingModel.instance.ShowBusySpin(string.Empty, GHConst.BANK_CLICK_DARK_SCREEN_DUR);
 		lastIAPConvertType = iIAPConvertType;
 		lastConvertNote = iConvertNote;
 
