@@ -171,7 +171,7 @@ public class MountModel : MonoBehaviour
 	{
 		// The first mount tutorial shows only at level 5 or above, with no hatched mounts, while
 		// the Mount tab is open, and only once while its object exists.
-		if(GameModel.instance.playerModel.level >=5 && GetMountCount()<=0 && mountTutorial1GO == null
+		if(GameModel.instance.playerModel.level >=GHConst.LEVEL_TO_UNLOCK_MOUNT && GetMountCount()<=0 && mountTutorial1GO == null
 			&& MenuHandler.instance.mainMenu.customizationPanel.GetCurrentSelectedTab() == CustomizationType.Mount)
 		{
 			mountTutorial1GO = MenuHandler.ShowMountTutorial1();
@@ -772,8 +772,8 @@ public class MountModel : MonoBehaviour
 				// The stats list must hold at least five numeric entries, or the indexing or
 				// float.Parse will throw.
 				allMountInfo[uniqueID] = new MountInfo(customizationID, GetMountNames(customizationID), uniqueID,
-					(float.Parse(mountStats[0].ToString())),(float.Parse(mountStats[1].ToString())),(float.Parse(mountStats[2].ToString())),
-					(float.Parse(mountStats[3].ToString())), (float.Parse(mountStats[4].ToString())),
+					(float.Parse(mountStats[MountStats.MountBoostAmount].ToString())),(float.Parse(mountStats[MountStats.MountAttackDuration].ToString())),(float.Parse(mountStats[MountStats.RespawnTime].ToString())),
+					(float.Parse(mountStats[MountStats.MountTotalDuration].ToString())), (float.Parse(mountStats[MountStats.Special].ToString())),
 					eggType,
 					hatchEndTime,
 					MountStatus.Collected);
@@ -926,7 +926,7 @@ public class MountModel : MonoBehaviour
 		{			
 			// Below level 5, the mount list, hatch button and info panel are hidden behind the
 			// locked text. At level 5 or above, they are shown again.
-			if(GameModel.instance.playerModel.level < 5)
+			if(GameModel.instance.playerModel.level < GHConst.LEVEL_TO_UNLOCK_MOUNT)
 			{
 				if (mountLockedText.gameObject.activeSelf == false )
 				{
@@ -1127,7 +1127,7 @@ public class MountModel : MonoBehaviour
 	{
 		bool isNew = false;
 
-		if(GetMountCount() <=0 && GameModel.instance.playerModel.level >=5)
+		if(GetMountCount() <=0 && GameModel.instance.playerModel.level >=GHConst.LEVEL_TO_UNLOCK_MOUNT)
 		{
 			isNew = true;	
 		}
