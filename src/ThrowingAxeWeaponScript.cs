@@ -207,9 +207,9 @@ public class ThrowingAxeWeaponScript : WeaponScript
 	public void DestroyAndStickInHazard(Vector3 endPosition)
 	{
 		base.transform.position = endPosition;
-		Quaternion identity = Quaternion.identity;
-		identity.eulerAngles = new Vector3(0f, 0f, 240f);
-		base.transform.rotation = identity;
+		Quaternion stuckRotation = Quaternion.identity;
+		stuckRotation.eulerAngles = new Vector3(0f, 0f, 240f);
+		base.transform.rotation = stuckRotation;
 		this.PlayHitGroundSound();
 		this.doUpdate = false;
 		base.StartCoroutine(this.FadeTrail());
@@ -225,9 +225,9 @@ public class ThrowingAxeWeaponScript : WeaponScript
 	public void DestroyAndStickInGround(Vector3 endPosition)
 	{
 		base.transform.position = endPosition;
-		Quaternion identity = Quaternion.identity;
-		identity.eulerAngles = new Vector3(0f, 0f, 250f);
-		base.transform.rotation = identity;
+		Quaternion stuckRotation = Quaternion.identity;
+		stuckRotation.eulerAngles = new Vector3(0f, 0f, 250f);
+		base.transform.rotation = stuckRotation;
 		this.PlayHitGroundSound();
 		this.doUpdate = false;
 		base.StartCoroutine(this.FadeTrail());
