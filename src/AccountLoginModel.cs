@@ -190,12 +190,12 @@ public class AccountLoginModel : MonoBehaviour
 		if (currentAlertBackGround == null)
 		{
 			currentAlertBackGround = Instantiate(backGround) as GameObject;
-			Vector3 tempPosition2 = currentAlertBackGround.gameObject.transform.position;
-			tempPosition2.z -= 10;
-			currentAlertBackGround.transform.position = tempPosition2;
 			AccountsPanelScript backgroundScript = currentAlertBackGround.GetComponent<AccountsPanelScript>();
 			currentAlertBackGround.transform.parent = MenuHandler.instance.gameObject.transform;
 			currentAlertBackGround.transform.localPosition = new Vector3(0, 0, transform.localPosition.z - 40);	
+			Vector3 tempPosition2 = currentAlertBackGround.gameObject.transform.position;
+			tempPosition2.z -= 10;
+			currentAlertBackGround.transform.position = tempPosition2;
 			// Marks the background as the alert layer so tapping it closes the alert instead of
 			// the main panel.
 			backgroundScript.isAlertPanelLayer = true;
@@ -224,11 +224,11 @@ public class AccountLoginModel : MonoBehaviour
 		if (currentAlertBackGround == null)
 		{
 			currentAlertBackGround = Instantiate(backGround) as GameObject;
+			currentAlertBackGround.transform.parent = MenuHandler.instance.gameObject.transform;
+			currentAlertBackGround.transform.localPosition = new Vector3(0, 0, transform.localPosition.z - 40);	
 			Vector3 tempPosition2 = currentAlertBackGround.gameObject.transform.position;
 			tempPosition2.z -= 10;
 			currentAlertBackGround.transform.position = tempPosition2;
-			currentAlertBackGround.transform.parent = MenuHandler.instance.gameObject.transform;
-			currentAlertBackGround.transform.localPosition = new Vector3(0, 0, transform.localPosition.z - 40);	
 			AccountsPanelScript backgroundScript = currentAlertBackGround.GetComponent<AccountsPanelScript>();
 			backgroundScript.isAlertPanelLayer = true;
 		}	

@@ -52,6 +52,9 @@ public class AccountTests
 			edit.confirmButton.Press();
 			Engine.Step();
 			Assert.Equal(LocalizationModel.GetLocalizedString(215), Alert().messageText.Text);
+			// The alert's dimmer lies in front of the open panel, so it dims and blocks it.
+			AccountsPanelScript dimmer = System.Array.Find(Object.FindObjectsOfType<AccountsPanelScript>(), p => p.isAlertPanelLayer);
+			Assert.True(dimmer.transform.position.z < edit.transform.position.z);
 
 			TestGame.Type(edit.emailEditButton, "racer@example.com");
 			edit.confirmButton.Press();
