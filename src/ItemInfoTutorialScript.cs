@@ -58,13 +58,13 @@ public class ItemInfoTutorialScript : MonoBehaviour {
 	
 	private IEnumerator WaitAndPositionDarkScreen() {
 		CharacterPanel characterPanel = MenuHandler.instance.mainMenu.characterPanel;
+		// The wait gives the menu panels time to settle before their positions are read; moving
+		// this read above the yield would measure them mid-move.
+		yield return new WaitForSeconds(0.73f);
 		// Only hands 1 and 3 are lined up over the first and sixth item buttons; hand 2 keeps its
 		// scene position.
 		handSprite1.transform.position = new Vector3(characterPanel.itemWeakProjectileButton.transform.position.x + 0.1f, handSprite1.transform.position.y, handSprite1.transform.position.z);
 		handSprite3.transform.position = new Vector3(characterPanel.itemOverPowerButton.transform.position.x + 0.1f, handSprite3.transform.position.y, handSprite3.transform.position.z);
-		// The wait gives the menu panels time to settle before their positions are read; moving
-		// this read above the yield would measure them mid-move.
-		yield return new WaitForSeconds(0.73f);
 		
 		GameObject customizationPanelRightGO  = MenuHandler.instance.mainMenu.customizationPanel.panelRightGO;
 		GameObject leaguePanelLeftGO = MenuHandler.instance.mainMenu.leagueAndFriendsModel.panelLeftGO;

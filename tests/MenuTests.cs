@@ -103,4 +103,21 @@ public class MenuTests
 			Assert.Empty(exceptions);
 		}
 	}
+
+	// The item tutorial (objective 20's announcement) points its hand at the character panel's first item button once the panels settle.
+	[Fact]
+	public void TheItemTutorialPointsAtTheSettledItemButtons()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.True(game.StartClient());
+			MenuHandler.ShowItemInfoTutorial();
+			ItemInfoTutorialScript tutorial = TestGame.Panel<ItemInfoTutorialScript>();
+			// The character panel is still moving into place when the tutorial opens.
+			Transform button = MenuHandler.instance.mainMenu.characterPanel.itemWeakProjectileButton.transform;
+			button.position += new Vector3(2f, 0f, 0f);
+			Assert.True(Engine.RunUntil(() => tutorial.item1WeakProjectileButton.transform.position.x == button.position.x, 2));
+			Assert.Equal(button.position.x + 0.1f, tutorial.handSprite1.transform.position.x, 3);
+		}
+	}
 }
