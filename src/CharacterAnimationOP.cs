@@ -218,10 +218,6 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
     protected virtual void Awake()
     {
 
-        // The particle holder has to exist before anything else runs, because StopPSEffects and
-        // the trail code use it later.
-        StartPSEffects();
-
         if (characterSpriteAnimationHelper == null)
         {
             characterSpriteAnimationHelper = 
@@ -232,6 +228,10 @@ public class CharacterAnimationOP : uLink.MonoBehaviour
                 Debug.LogError("Character Animation can not find CharacterSpriteAnimationHelper");
             }
         }
+
+        // The particle holder hangs on the sprite helper found above, and has to exist before the
+        // rest runs, because StopPSEffects and the trail code use it later.
+        StartPSEffects();
 
         // The static guards are checked here and again inside each initializer, so a second
         // character's Awake does not build a second pool or soul.
