@@ -8,7 +8,7 @@ public class HeadAccessory : AccessoryLWF
 	{
 		base.Awake();
 
-		// An unset ID falls back to BeeCap so the texture folder path is never built from Empty.
+		// An unset ID falls back to BeeCap so the texture folder path is never built from none.
 		if(headAccessoryID == HeadAccessoryID.none)
 			headAccessoryID = HeadAccessoryID.BeeCap;
 
