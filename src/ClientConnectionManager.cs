@@ -131,6 +131,7 @@ public class ClientConnectionManager : uLink.MonoBehaviour {
 		currentRacePort = 0;
 		isFriendlyMatchHost = false;
 		isFriendlyMatch = false;
+		allGameInvites.Clear();
         
         SetHasHostStarted(false);
 		
@@ -215,6 +216,9 @@ public class ClientConnectionManager : uLink.MonoBehaviour {
 
     void RequestForFriendlyMatchSuccessfulHandler(Dictionary<string, object> iResult, object iSenderID)
     {
+        if (lobbyState != LobbyState.WaitingForFriendlyMatchRoom) {
+			return;
+		}
         currentRoomID = WebModel.GetStringFromResponseData(GHConst.field_race_id, iResult);
 
         if (currentRoomID.Length > 1) {

@@ -99,6 +99,32 @@ public class RaceStartTests
 		}
 	}
 
+	// A host who backs out while the room is still asked for stays in the main menu, and the next match invites only its own friend.
+	[Fact]
+	public void AHostWhoBacksOutInvitesOnlyTheNextMatchsFriend()
+	{
+		using (TestGame game = new TestGame())
+		{
+			// Two free rooms, as two lobby servers register them.
+			for (int port = 7100; port < 7102; port++)
+				game.Post("/actions/register_unity_server", null, new Dictionary<string, object> { ["public_ip"] = "127.0.0.1", ["udp_port"] = port });
+			Assert.True(game.StartClient(7100, true));
+			ClientConnectionManager connection = ClientLogic.instance.clientConnectionManager;
+			Dictionary<string, object> first = game.Post("/resources/player", null, new Dictionary<string, object> { ["device_id"] = "first" });
+			Dictionary<string, object> second = game.Post("/resources/player", null, new Dictionary<string, object> { ["device_id"] = "second" });
+
+			// A moment in the main menu, then as a friend's invite button and at once the lobby's home button do.
+			Engine.RunUntil(() => false, 1.5f);
+			connection.SendGameInvite((string)first["login_name"]);
+			ClientLogic.instance.GoToMainMenu();
+			Assert.False(Engine.RunUntil(() => connection.lobbyState != LobbyState.Hidden, 2));
+
+			connection.SendGameInvite((string)second["login_name"]);
+			Assert.True(Engine.RunUntil(() => Invite(game.Get("/resources/unread_notifications", (string)second["auth_token"])) != null, 10));
+			Assert.Null(Invite(game.Get("/resources/unread_notifications", (string)first["auth_token"])));
+		}
+	}
+
 	// The dedicated server as the README starts it, with config.txt pointing at the test's web server.
 	private static Process StartServer(TestGame game, string options, List<string> log)
 	{
