@@ -113,8 +113,8 @@ public class RaceStartTests
 			Dictionary<string, object> first = game.Post("/resources/player", null, new Dictionary<string, object> { ["device_id"] = "first" });
 			Dictionary<string, object> second = game.Post("/resources/player", null, new Dictionary<string, object> { ["device_id"] = "second" });
 
-			// A moment in the main menu, then as a friend's invite button and at once the lobby's home button do.
-			Engine.RunUntil(() => false, 1.5f);
+			// Once the client's race lists are made, as a friend's invite button and at once the lobby's home button do.
+			Assert.True(Engine.RunUntil(() => ClientLogic.instance.ragDollList != null, 2));
 			connection.SendGameInvite((string)first["login_name"]);
 			ClientLogic.instance.GoToMainMenu();
 			Assert.False(Engine.RunUntil(() => connection.lobbyState != LobbyState.Hidden, 2));
